@@ -1,0 +1,16 @@
+namespace Connect.Adapter.ObjectPropertisAttributes
+{
+    /// <summary>
+    /// Only allowed on properties and fields, may be repeated, and is not inherited.
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.Property | System.AttributeTargets.Field, Inherited = false, AllowMultiple = true)]
+    public class IsIdentityAttribute : System.Attribute
+    {
+        public IsIdentityAttribute(bool Value)
+        {
+            this.Value = Value;
+        }
+
+        public bool Value { get; private set; }
+    }
+}

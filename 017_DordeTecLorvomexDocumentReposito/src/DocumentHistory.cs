@@ -1,0 +1,33 @@
+using Connect.Adapter.SQL;
+using Connect.Adapter.SQL.Helper;
+using DordeTec.Lorvomex.DocumentRepository.DAL.Properties;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace DordeTec.Lorvomex.DocumentRepository.DAL
+{
+   /// <summary>
+   /// Only GetTable is shown, and it runs the DocumentAttachment query.
+   /// </summary>
+   public  class DocumentHistory
+    {
+        private SqlConnection connection { get; set; }
+     
+
+        public DocumentHistory(SqlConnection connection)
+        {
+            this.connection = connection;
+        }
+
+      
+        public Connect.Adapter.SQL.Helper.ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
+        {
+            // The query is the DocumentAttachment one, so results are attachment rows, not history
+            // rows.
+            string RemoteDocumentAttachment = Resources.DocumentAttachment;
+            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
+            return results;
+        }
+    }
+}

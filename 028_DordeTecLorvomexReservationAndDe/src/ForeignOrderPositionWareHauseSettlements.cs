@@ -1,0 +1,89 @@
+#region Imports
+
+using Connect.Adapter.Extensions.DataTableExtension;
+using Connect.Adapter.SQL.Helper;
+using DordeTec.Lorvomex.ReservationAndDelivery.Model;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using Helper;
+using DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties;
+using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
+using DordeTec.Lorvomex.Common.DAL;
+using Connect.Adapter.Concurrency;
+using Connect.Adapter.Extensions.DataRowsExtensions;
+
+#endregion
+
+namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
+{
+	/// <summary>
+	/// Reads foreign order position settlements for warehouses through the query held in the
+	/// project resources.
+	/// </summary>
+	public class ForeignOrderPositionWareHauseSettlements
+	{
+		private SqlConnection connection { get; set; }
+		private ContextApp ContextApp { get; set; }
+
+		#region InitData
+
+		public ForeignOrderPositionWareHauseSettlements(ContextApp ContextApp) {
+			this.ContextApp = ContextApp;
+			connection = ContextApp.SqlConnection;
+		}
+
+		/// <summary>
+		/// connection is always null here, so this always creates a new SqlConnection with no
+		/// connection string.
+		/// </summary>
+		public ForeignOrderPositionWareHauseSettlements() {
+			connection = connection ?? new SqlConnection();
+		}
+
+		public ForeignOrderPositionWareHauseSettlements(SqlConnection connection)
+		{
+			this.connection = connection;
+		}
+
+		#endregion
+
+		#region Method
+		/// <summary>
+		/// Get DataTable
+		/// </summary>
+		/// <returns></returns>
+		public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
+		{
+			// GetTable appends the WHERE clause built from Filter with GetWhere_AdvFilter(false),
+			// while GetDate passes the bare query and leaves filtering to GetDataFor.
+			string qry = Resources.ForeignOrderPositionWareHauseSettlements + Filter.GetWhere_AdvFilter(false);
+			return new GetData(connection).GetTable(Filter, qry);
+		}
+
+		/// <summary>
+		/// Get ForeignOrderPositionSettlements
+		/// </summary>
+		/// <returns></returns>
+		public ResultSet<List<ForeignOrderPositionSettlements>> GetDate(List<AdvFilter> Filter)
+		{
+			var qry = Resources.ForeignOrderPositionWareHauseSettlements;
+			return new GetDataFor<ForeignOrderPositionSettlements>(connection).Get(Filter, qry);
+		}
+		/// <summary>
+		/// Get ForeignOrderPositionSettlements By PositionId
+		/// </summary>
+		/// <returns></returns>
+		public ResultSet<List<ForeignOrderPositionSettlements>> GetData_ByPositionId(int id)
+		{
+			// Filters on one OrderPositionId, so the list is empty when the position has no
+			// settlements.
+			return GetDate(new List<AdvFilter> {
+				new AdvFilter{ ColumnName = "OrderPositionId", ColumnNameParameter = "OrderPositionId", DataTypeTsql =SqlDbType.Int, Value = id },
+			});
+		}
+
+		#endregion
+	}
+}
