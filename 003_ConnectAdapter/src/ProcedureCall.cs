@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Annotations;
 using Connect.Adapter.SQL.Helper;
 
 namespace Connect.Adapter

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using Sharefullness = DordeTec.Lorvomex.Common.DAL.Helper.ShareMeth;
 using Model = DordeTec.Lorvomex.Common.Model;
 using ClasificationsModel = DordeTec.Lorvomex.Common.Model.Clasifications;
 using Static = DordeTec.Lorvomex.Common.Model.ClasificationsTables.ClasificationsStatic;
@@ -262,7 +261,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// <param name="FieldsDef">Def workonextfields</param>
         /// <param name="row">Datarow with query from database</param>
         /// <returns>Finally instance T</returns>
-        public static T MappExtendedFields<T>(T Header, List<Model.ExtendedFieldsDefinition> FieldsDef, DataRow row)
+        public static T MappExtendedFields<T>(this T Header, List<Model.ExtendedFieldsDefinition> FieldsDef, DataRow row)
         {
             // Each definition becomes one extended field, in definition order, even when its
             // column is absent from the row; such a field then keeps only its definition.

@@ -98,7 +98,7 @@ namespace DordeTec.Lorvomex.Common.DAL
 
         public bool CheckExists(Model.ExtendedField extendedField,Int32 ElementId)
         {
-            var parameters =new Parameters();
+            IParameters parameters =new Parameters();
             // The table name is built from the prefix plus name inside one bracket pair in the
             // SSCOMMON schema; only ElementId goes in as a parameter.
             string sqlU = @"Select Guid from [SSCOMMON].[" +
@@ -128,7 +128,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         }
         public bool CheckExists(Model.DimClasifications dimClasifications, Int32 ElementId)
         {
-            var parameters = new Parameters();
+            IParameters parameters = new Parameters();
             string sqlU = @"Select Guid from [SSCOMMON].[" +
                             dimClasifications.ClasTableNamePrefix +
                             dimClasifications.ClasTableName + "] ";
@@ -156,7 +156,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// </summary>
         public void CreateNewRow(Model.ExtendedField extendedField, Int32 ElementId)
         {
-            var parameters = new Parameters();
+            IParameters parameters = new Parameters();
             string sqlU = @"Insert into [SSCOMMON].[" +
                             extendedField.Definition.Definition.ClasTableNamePrefix +
                             extendedField.Definition.Definition.ClasTableName + "] (Guid,ElementId)";
@@ -173,7 +173,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         }
         public void CreateNewRow(Model.DimClasifications dimClasifications, Int32 ElementId)
         {
-            var parameters = new Parameters();
+            IParameters parameters = new Parameters();
             string sqlU = @"Insert into [SSCOMMON].[" +
                             dimClasifications.ClasTableNamePrefix +
                             dimClasifications.ClasTableName + "] (Guid,ElementId)";
@@ -205,7 +205,7 @@ namespace DordeTec.Lorvomex.Common.DAL
             catch (Exception)
             {
             }
-            var parameters = new Parameters();
+            IParameters parameters = new Parameters();
                  string sqlU = @"Update [SSCOMMON].[" + 
                              extendedField.Definition.Definition.ClasTableNamePrefix +
                              extendedField.Definition.Definition.ClasTableName +"] ";
@@ -253,7 +253,7 @@ namespace DordeTec.Lorvomex.Common.DAL
                 CreateNewRow(dimClasifications, ElementId);
 
             }
-            var parameters = new Parameters();
+            IParameters parameters = new Parameters();
             string sqlU = @"Update [SSCOMMON].[" +
                             dimClasifications.ClasTableNamePrefix +
                             dimClasifications.ClasTableName + "] ";

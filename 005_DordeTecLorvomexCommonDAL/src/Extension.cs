@@ -16,7 +16,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// Symbols are compared without regard to case by lowering both sides. A null symbol on
         /// either side throws.
         /// </summary>
-        public static ExtendedFieldsDefinition GetBy_DimSymbol(this List<ExtendedFieldsDefinition> V, string DimSymbol)
+        public static Model.ExtendedFieldsDefinition GetBy_DimSymbol(this List<Model.ExtendedFieldsDefinition> V, string DimSymbol)
         {
             // When several definitions share a symbol, the first in list order wins.
             return V.Where(v => v.Definition.DimSymbol.ToLower() == DimSymbol.ToLower()).ToList().FirstOrNew();
@@ -34,7 +34,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// Fields are matched by column, not symbol, so two definitions with the same column are
         /// treated as the same.
         /// </summary>
-        public static ExtendedField GetBy_Definition(this List<ExtendedField> V, ExtendedFieldsDefinition DimSymbol)
+        public static ExtendedField GetBy_Definition(this List<ExtendedField> V, Model.ExtendedFieldsDefinition DimSymbol)
         {
             return V.Where(v => v.Definition.Definition.DimColumn.ToLower() == DimSymbol.Definition.DimColumn.ToLower()).ToList().FirstOrNew();
         }

@@ -1,5 +1,5 @@
 using Connect.Adapter.SQL.Helper;
-using DordeTec.Lorvomex.Common.DAL.Helper;
+using static DordeTec.Lorvomex.Helper;
 using System.Data.SqlClient;
 
 namespace DordeTec.Lorvomex.Common.DAL

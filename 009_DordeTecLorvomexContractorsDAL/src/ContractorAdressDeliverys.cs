@@ -9,11 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
-using Connect.Adapter.SQL.Enums.MS_SQL_SERVER;
 using Connect.Adapter.Extensions.DataTableExtension;
-using Connect.Adapter.Extensions.DataReaderExtensions;
-using Connect.Adapter.SQL.Enums;
-using Connect.Adapter.Extensions.SqlConnectionExtensions;
 
 namespace DordeTec.Lorvomex.Contractors.DAL
 {

@@ -4,7 +4,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Helper = DordeTec.Lorvomex.App.Helpers;
+using Helper = DordeTec.Lorvomex.Helper;
 
 using System.Data;
 using System.Data.SqlClient;

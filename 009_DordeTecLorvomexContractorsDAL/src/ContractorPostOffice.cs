@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Helper = DordeTec.Lorvomex.App.Helpers;
+using Helper = DordeTec.Lorvomex.Helper;
 
 using System.Data;
 using System.Data.SqlClient;

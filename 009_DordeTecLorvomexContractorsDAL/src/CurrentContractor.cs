@@ -1,4 +1,4 @@
-using Connect.Adapter.SQL.GlobalSettings.ConnectionRepository;
+using static Connect.Adapter.SQL.GlobalSettings.ConnectionRepository;
 using Connect.Adapter.SQL.Helper;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.Extensions.ListExtensions;
 using Connect.Adapter.SQL.Helper;
-using DordeTec.Lorvomex.Dictionarys.Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Dictionarys.Model;
 using DordeTec.Lorvomex.Dictionarys.DAL.Properties;
 

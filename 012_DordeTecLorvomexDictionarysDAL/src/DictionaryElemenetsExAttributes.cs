@@ -1,5 +1,4 @@
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
-using DordeTec.Lorvomex.Dictionarys.DAL.Helper;
 using DordeTec.Lorvomex.Dictionarys.Model;
 using System;
 using System.Collections.Concurrent;

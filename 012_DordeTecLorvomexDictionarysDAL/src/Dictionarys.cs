@@ -3,7 +3,7 @@ using Connect.Adapter;
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.SQL.Helper;
-using DordeTec.Lorvomex.Dictionarys.Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Dictionarys.Model;
 
 namespace DordeTec.Lorvomex.Dictionarys.DAL

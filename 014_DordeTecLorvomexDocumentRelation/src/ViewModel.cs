@@ -1,4 +1,4 @@
-using Connect.Adapter.SQL.GlobalSettings.ConnectionRepository;
+using static Connect.Adapter.SQL.GlobalSettings.ConnectionRepository;
 using DordeTec.Lorvomex.DocumentRelation.DAL;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -54,7 +54,7 @@ namespace DordeTec.Lorvomex.DocumentRelation
             {
                 case Model.RelationFromSource.FV:
                     return Source_FV.Get(DocumentId).Object;
-                case Model.RelationFromSource.WZ:
+                case Model.RelationFromSource.MG:
                     return Source_WZ.Get(DocumentId).Object;
                 case Model.RelationFromSource.ZO:
                     return Source_ZO.Get(DocumentId).Object;

@@ -1,9 +1,7 @@
-using Connect.Adapter.Extensions.DataSetExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.Extensions.DataTableExtension;
 using Connect.Adapter.Extensions.ListExtensions;
 using Connect.Adapter.SQL.Helper;
-using Connect.Adapter.SQL.Helper.TSQL;
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using System;
 using System.Collections.Concurrent;
@@ -49,7 +47,7 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         /// </summary>
         public ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {
-            var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(addNoLock: false), Query);
+            var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(false), Query);
             var tmp = new ResultSet<DataTable>();
             tmp.Object = ret.Object;
             tmp.SetInfo(ret.Info);

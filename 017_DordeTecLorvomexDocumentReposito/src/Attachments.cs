@@ -1,7 +1,6 @@
 using Connect.Adapter.Extensions.ListExtensions;
 using Connect.Adapter.Extensions.SharedExtensions;
 using Connect.Adapter.SQL;
-using Connect.Adapter.SQL.Adapter.Async;
 using Connect.Adapter.SQL.Helper;
 using Connect.Adapter.SQL.Readers;
 using DordeTec.Lorvomex.DocumentRepository.DAL.Properties;
@@ -110,7 +109,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             System.Exception Remoteex = null;
             // Any SQL error is caught into Remoteex and is not rethrown here.
-            bool resultXMLResult = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, ref Remoteex);
+            bool resultXMLResult = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
            
             // The row is read again with content just to get its identity id; if the insert
             // failed, id is missing and Value throws.
@@ -205,8 +204,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             SqlCommand RemoteMysqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
 
             System.Exception Remoteex = null;
-           var result = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, ref Remoteex);
-          // Remoteex stays null when no error is raised, and then reading Message throws.
+           var result = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
           var resultOut = new ResultSet<bool> { Message = Remoteex.Message,Succes = result, Object = result }; 
 
 

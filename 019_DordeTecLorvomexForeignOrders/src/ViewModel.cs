@@ -4,7 +4,8 @@ using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.Contractors.DAL;
 using DordeTec.Lorvomex.ForeignOrders.DAL;
 using DordeTec.Lorvomex.ForeignOrders.Model;
-using DordeTec.Lorvomex.ForeignOrders.Helper;
+using static DordeTec.Lorvomex.Helper;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.DAL.ExtendedFieldsDefinition;
 using System;
 using System.Collections.Generic;
 namespace DordeTec.Lorvomex.ForeignOrders

@@ -14,6 +14,7 @@ using DordeTec.Lorvomex.ForeignOrders.Model;
 using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.ForeignOrders.DAL.Res;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.ForeignOrders.DAL
 {

@@ -16,6 +16,7 @@ using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.ReservationAndDelivery.Model;
 using DordeTec.Lorvomex.ReservationAndDelivery.DAL;
 using DordeTec.Lorvomex.Common.DAL;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.ForeignOrders.DAL
 {

@@ -1,8 +1,7 @@
-using Connect.Adapter.Extensions.AssignValuesExtensions;
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.SQL.Helper;
-using Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Payments.DAL.Properties;
 using DordeTec.Lorvomex.Payments.Model;
 using System.Collections.Concurrent;

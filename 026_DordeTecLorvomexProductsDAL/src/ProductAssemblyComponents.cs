@@ -1,7 +1,7 @@
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.SQL.Helper;
-using Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Products.DAL.Properties;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.SQL.Helper;
-using Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.Products.DAL.Properties;
@@ -12,6 +12,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.DAL.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.Products.DAL
 {

@@ -7,11 +7,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties;
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using DordeTec.Lorvomex.Common.DAL;
-using Connect.Adapter.Concurrency;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 
 #endregion

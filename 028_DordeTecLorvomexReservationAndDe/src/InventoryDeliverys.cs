@@ -12,8 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.Extensions;
-using DordeTec.Lorvomex.ReservationAndDelivery.Model.Extensions;
-using DordeTec.Lorvomex.ReservationAndDelivery.DAL.Helper;
+using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 
 namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 {

@@ -1,11 +1,10 @@
 #region Imports
 
-using Connect.Adapter.Concurrency;
 using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 using Connect.Adapter.Extensions.DataRowsExtensions;
 using Connect.Adapter.Extensions.DataTableExtension;
 using Connect.Adapter.SQL.Helper;
-using Helper;
+using static DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties;
@@ -17,6 +16,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 #endregion Imports
 namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL

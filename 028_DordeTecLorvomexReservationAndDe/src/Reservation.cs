@@ -76,14 +76,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.Order,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.OrderDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.Order,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.OrderPositionDocument,
             };
             // The position id is matched only together with the two base filters, so an id from
             // another base kind returns nothing.
@@ -114,14 +114,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.Order,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.OrderDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.Order,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.OrderPositionDocument,
             };
             // Document ids from different bases can overlap, so this filter depends on f1 and f2
             // to pick the Order base.
@@ -151,14 +151,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.Sales,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.SalesDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.Sales,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.SalesPositionDocument,
             };
             AdvFilter f3 = new AdvFilter
             {
@@ -186,14 +186,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.Sales,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.SalesDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.Sales,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.SalesPositionDocument,
             };
             AdvFilter f3 = new AdvFilter
             {
@@ -221,14 +221,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.WareHause,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.WareHauseDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.WareHause,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.WareHausePositionDocument,
             };
             AdvFilter f3 = new AdvFilter
             {
@@ -255,14 +255,14 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 ColumnName = "DocumentBaseId",
                 ColumnNameParameter = "@DocumentBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumDocumentBase.WareHause,
+                Value = (int)Model.enumValues.enumReservationDocumentBase.WareHauseDocument,
             };
             AdvFilter f2 = new AdvFilter
             {
                 ColumnName = "PositionBaseId",
                 ColumnNameParameter = "@PositionBaseId",
                 DataTypeTsql = SqlDbType.Int,
-                Value = (int)Model.enumValues.enumPositionBase.WareHause,
+                Value = (int)Model.enumValues.enumReservationDocumentPositionBase.WareHausePositionDocument,
             };
             AdvFilter f3 = new AdvFilter
             {

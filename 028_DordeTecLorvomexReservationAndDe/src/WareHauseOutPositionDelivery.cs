@@ -1,5 +1,3 @@
-using Connect.Adapter.ExceptionHelper;
-using Connect.Adapter.SQL.Extensions;
 using Connect.Adapter.SQL.Helper;
 using System;
 using System.Collections.Concurrent;
@@ -11,12 +9,11 @@ using System.Threading.Tasks;
 
 using DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties;
 using DordeTec.Lorvomex.ReservationAndDelivery.Model;
-using DordeTec.Lorvomex.Helper.QueryString;
 using static Connect.Adapter.Extensions.ConcurrentDictionaryExtensions.ConcurrentDictionaryExtensions;
 using static Connect.Adapter.Extensions.DataRowsExtensions.DataRowsExtensions;
 using DordeTec.Lorvomex.Common.Model;
-using DordeTec.Lorvomex.Helper;
 using DordeTec.Lorvomex.Common.DAL;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 {

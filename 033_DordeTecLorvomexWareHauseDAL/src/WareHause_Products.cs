@@ -13,7 +13,7 @@ using static DordeTec.Lorvomex.Common.DAL.CommonExtension;
 using DordeTec.Lorvomex.Common.Model;
 using Connect.Adapter.Extensions;
 using Connect.Adapter.SQL.Helper;
-using Connect.Adapter.Extensions.static_extensions;
+using Connect.Adapter.Extensions.ConcurrentDictionaryExtensions;
 namespace DordeTec.Lorvomex.WareHause.DAL
 {
     /// <summary>

@@ -11,6 +11,7 @@ namespace DordeTec.Lorvomex.WareHause.DAL
     using DordeTec.Lorvomex.Common.Model;
     using System.Collections.Generic;
     using DordeTec.Lorvomex.Common.DAL;
+    using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
     #region Get WareHause_StockByDate
     public class WareHause_StockByDate
     {

@@ -13,6 +13,7 @@ using DordeTec.Lorvomex.Common.Model;
 using DordeTec.Lorvomex.Common.DAL;
 using System.Linq;
 using Connect.Adapter.Extensions.ListExtensions;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.WareHauseDocument.DAL
 {

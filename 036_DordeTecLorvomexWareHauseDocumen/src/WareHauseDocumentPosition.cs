@@ -4,13 +4,14 @@ using Connect.Adapter.Extensions.ListExtensions;
 using Connect.Adapter.SQL.Helper;
 using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.Common.Model;
-using DordeTec.Lorvomex.WareHauseDocument.DAL.Helper;
+using static DordeTec.Lorvomex.Helper;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using ExtendedFieldsDefinition = DordeTec.Lorvomex.Common.Model.ExtendedFieldsDefinition;
 
 namespace DordeTec.Lorvomex.WareHauseDocument.DAL
 {

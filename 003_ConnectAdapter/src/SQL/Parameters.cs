@@ -1,8 +1,6 @@
 using Connect.Adapter.Extensions.DataColumnExtension;
 using Connect.Adapter.Extensions.ObjectAttributesExtension;
 using Connect.Adapter.Extensions.SharedExtensions;
-using Connect.Adapter.Extensions.StringExtensions;
-using Connect.Adapter.Messages.MessagesUserBase;
 using Connect.Adapter.SQL.Helper;
 using System;
 using System.Collections.Generic;

@@ -192,7 +192,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ICommand command = new  Command().GetInterface();
             
-            IAdapter reader = new Adapter().GetInterface();
+            IAdapter reader = new Readers.Adapter().GetInterface();
             DataTable oDt = null;
 
             // With no connection supplied, the global one is fetched once and kept on this
@@ -218,7 +218,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ICommand command = new Command().GetInterface();
             
-            IAdapter reader = new Adapter().GetInterface();
+            IAdapter reader = new Readers.Adapter().GetInterface();
             DataTable oDt = null;
 
             if (connection == null)
@@ -264,7 +264,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ICommand command = new Command().GetInterface();
             
-            IAdapter reader = new Adapter().GetInterface();
+            IAdapter reader = new Readers.Adapter().GetInterface();
             object oDt = null;
 
             if (connection == null)
@@ -298,7 +298,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ICommand command = new Command().GetInterface();
             
-            IAdapter reader = new Adapter().GetInterface();
+            IAdapter reader = new Readers.Adapter().GetInterface();
             object oDt = null;
 
             if (connection == null)
