@@ -286,9 +286,9 @@ namespace DordeTec.Lorvomex.Common.DAL
                             ext.Definition.sqlTypeName = SqlDbType.Int;
                             ext.Definition.sqlTypeNameValue = SqlDbType.NVarChar;
                             // Only ColumnName is checked, so a missing ColumnNameValue column
-                            // makes this lookup fail; a null value here also throws on ToString,
-                            // unlike the non-dictionary branch.
-                            ext.StringValue = row.GetValue(tmpDef.ColumnNameValue).ToString();
+                            // makes this lookup fail; a null value gives "", as in the
+                            // non-dictionary branch.
+                            ext.StringValue = row.GetValue(tmpDef.ColumnNameValue) == null ? "" : row.GetValue(tmpDef.ColumnNameValue).ToString();
                         }
                     }
                     else

@@ -235,10 +235,9 @@ namespace DordeTec.Lorvomex.Common.DAL
             Exception ex;
            rs.Succes= adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
                                 out ex);
-            // The message and exception are copied straight from the adapter's out value, and
-            // Object repeats Succes.
-            rs.Message = ex.Message;
-            rs.Exception = ex;
+            // The adapter's exception is kept only on failure (it is a placeholder on success),
+            // and Object repeats Succes.
+            rs.Exception = !rs.Succes ? ex : null;
             rs.Object = rs.Succes;
 
             return rs;
@@ -289,8 +288,7 @@ namespace DordeTec.Lorvomex.Common.DAL
             Exception ex;
             rs.Succes = adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
                                  out ex);
-            rs.Message = ex.Message;
-            rs.Exception = ex;
+            rs.Exception = !rs.Succes ? ex : null;
             rs.Object = rs.Succes;
 
             return rs;

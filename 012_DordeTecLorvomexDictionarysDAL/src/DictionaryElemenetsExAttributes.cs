@@ -101,20 +101,29 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 new AdvFilter()
                 {
                     // The column name is a subquery that turns the kind GUID into its
-                    // ElementKindid. hasCustomOnName and HasCustomOnValue, with an empty
-                    // Expression, mark this filter for handling different from the plain "column =
-                    // @param" ones.
+                    // ElementKindid; it is compared with the row's [ElementKindId], written as
+                    // raw text (HasNullCustomOnValue), and the GUID is bound by the next filter.
                     ColumnName = $" ( select ElementKindid from sscommon.stelementkinds where guid = @ElementKindId) ",
                     ColumnNameParameter = "@ElementKindId",
                     DataTypeTsql = SqlDbType.UniqueIdentifier,
                     Expression = "",
-                    Value = ElementKindId,
+                    Value = "[ElementKindId]",
                     hasCustomOnName=true,
-                    HasCustomOnValue= true
+                    HasCustomOnValue= true,
+                    HasNullCustomOnValue = true
+                },
+                new AdvFilter()
+                {
+                    // Only binds @ElementKindId for the subquery above; IsParameterValue keeps it
+                    // out of the WHERE text.
+                    ColumnNameParameter = "@ElementKindId",
+                    DataTypeTsql = SqlDbType.UniqueIdentifier,
+                    Value = ElementKindId,
+                    IsParameterValue = true
                 },
                  new AdvFilter()
                 {
-                    ColumnName = "[ShortCut]",
+                    ColumnName = "ShortCut",
                     ColumnNameParameter = "@ShortCut",
                     DataTypeTsql = SqlDbType.NVarChar,
                     Expression = "=",
