@@ -13,6 +13,14 @@
 -- Each area adds its objects under its own marker.
 
 -- == common-dictionaries ==
+-- The dimensions (extended fields) assigned to each classification, one row per dimension: ElementKindId > 0
+-- marks a dictionary dimension; DimColumn / DimValColumn name the id or value column and the text column in
+-- the value table SSCommon.<ClasTableNamePrefix><ClasTableName> and in the rows of the texts that read it.
+CREATE TABLE dbo.View_DimDefinitionsAssign (ClasId int, ClasGuid uniqueidentifier, ClasClasificationsDefId int,
+    ClasTypeName nvarchar(255), ClasTableName nvarchar(128), ClasTableNamePrefix nvarchar(128), DimSymbol nvarchar(128),
+    DimName nvarchar(255), DimGuid uniqueidentifier, Guid uniqueidentifier, ElementKindGuid uniqueidentifier,
+    ElementKindId int, DimCLRType nvarchar(255), DimActive bit, DimVisible bit, DimColumn nvarchar(128),
+    DimValColumn nvarchar(128));
 
 -- == company-contractors ==
 

@@ -16,6 +16,18 @@
 -- Each area adds its CREATE TABLEs under its own marker.
 
 -- == common-dictionaries ==
+-- Classifications (TableNamePrefix + TableName names the classification's value table in SSCommon).
+CREATE TABLE SSCommon.STClasifications (Id int, Guid uniqueidentifier, Name nvarchar(255), ClasificationsDefId int,
+    TypeName nvarchar(255), TypeTable nvarchar(255), Owner nvarchar(255), Description nvarchar(max), UseIntFK bit,
+    TableName nvarchar(128), FKColumnName nvarchar(128), TableNamePrefix nvarchar(128), SaveDictValues bit);
+CREATE TABLE SSCommon.STTableConfig (Id int, OrderVersion int, DataSetSchema nvarchar(max), InstallDate datetime,
+    CommonVersion nvarchar(50), ServiceVersion nvarchar(50), ForteVersion nvarchar(50), Guid uniqueidentifier,
+    MinCommonVersion nvarchar(50));
+-- Dictionaries: kinds and their elements (ElementKindId = DimDefinitionsAssign.ElementKindId).
+CREATE TABLE SSCommon.STElementKinds (ElementKindId int NOT NULL, Guid uniqueidentifier);
+CREATE TABLE SSCommon.STElements (ElementId int, ElementKindId int NOT NULL, Guid uniqueidentifier, Title nvarchar(255),
+    Active bit NOT NULL DEFAULT 1, AccountNo nvarchar(50), Description nvarchar(max), Shortcut nvarchar(50),
+    Position int NOT NULL DEFAULT 0);
 
 -- == company-contractors ==
 
