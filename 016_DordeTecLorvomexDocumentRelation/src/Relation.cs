@@ -23,10 +23,10 @@ namespace DordeTec.Lorvomex.DocumentRelation.Model
         {
             get
             {
-                if (Type == "ZO") return RelationFromSource.ZO;
+                if (Type == "ZMO") return RelationFromSource.ZO;
                 else if (Type == "MG") return RelationFromSource.MG;
                 else if (Type == "FV") return RelationFromSource.FV;
-                else if (Type == "ZMW") return RelationFromSource.FV;
+                else if (Type == "ZMW") return RelationFromSource.ZMW;
                 else return RelationFromSource.NN;
             }
         }

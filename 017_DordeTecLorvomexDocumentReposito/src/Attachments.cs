@@ -135,7 +135,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             attachments.id = id;
             result.Message = "";
-            result.Exception = new Exception();
+            result.Succes = true;
             result.Object = attachments;
 
             return result;

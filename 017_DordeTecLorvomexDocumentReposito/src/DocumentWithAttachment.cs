@@ -148,7 +148,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             var visPdf =  Get_AttachmentVisual_PDF(DocumentGuid);
 
 
-            if (!(visPdf.IsEmpty && visPdf.Object == null) || visPdf.Object.AttachmentGuid != Guid.Empty)
+            if (visPdf.Object.AttachmentGuid != Guid.Empty)
             {
                 //update visPdf
                 visPdf.Object.Comments = Comment;
@@ -170,12 +170,13 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                 newAttachment.Comments = Comment;
                 newAttachment.Content = Content;
                 newAttachment.Name = FileName;
-                newAttachment.CRC = visPdf.Object.CRC_Calc;
-                newAttachment.Size = visPdf.Object.Size_Calc;
+                newAttachment.CRC = newAttachment.CRC_Calc;
+                newAttachment.Size = newAttachment.Size_Calc;
                 newAttachment.type = 1;
                 newAttachment.DocumentGuid = DocumentGuid;
                 newAttachment.ContentTypeId = 1;
-                AddAttachment(visPdf.Object);
+                newAttachment.AttachmentGuid = Guid.NewGuid();
+                AddAttachment(newAttachment);
 
             }
 
@@ -189,13 +190,14 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
 
         /// <summary>
-        /// Reads the same XML detail content type as Get_AttachmentData_XML.
+        /// Returns the first accounting XML attachment of the document, or a new empty object when
+        /// there is none.
         /// </summary>
         public Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.DocumentAttachment> Get_AttachmentAccunting_XML(Guid DocumentGuid)
         {
             var result = new Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.DocumentAttachment>();
        
-            var data = Get_DocumentAttachment_ByContentType(DocumentGuid, AttachemntsContentTypeStatic.TradeDocument_XMLDetail);
+            var data = Get_DocumentAttachment_ByContentType(DocumentGuid, AttachemntsContentTypeStatic.TradeDocument_AccountingXMLDetails);
             result.SetInfo(data.Info);
             result.Object = data.Object.FirstOrNew();
 
@@ -304,9 +306,8 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             attachments.name = attachment.Name;
             attachments.Size = attachments.Size_Calc;
             attachments.type = attachment.type;
-            // Version is taken from the new Attachments object, so the stored value does not
-            // depend on the attachment's current version.
-            attachments.Version = attachments.Version++;
+            // Each update stores the stored row's version plus one.
+            attachments.Version = checkHasGuid.Object.Version + 1;
 
             // The update matches rows by GUID only.
             var resultIn = new Attachments(connection).Update(attachments);

@@ -48,7 +48,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the select_dr_Attachments query.
+        ///   Looks up a localized string similar to SELECT id, guid, Version, type, name, ContentFormatId, ContentTypeId, Content, Size, CRC, Comments FROM dr.Attachments.
         /// </summary>
         internal static string select_dr_Attachments {
             get {
@@ -57,7 +57,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the select_dr_Attachments_small query.
+        ///   Looks up a localized string similar to SELECT id, guid, Version, type, name, ContentFormatId, ContentTypeId, Size, CRC, Comments FROM dr.Attachments.
         /// </summary>
         internal static string select_dr_Attachments_small {
             get {
@@ -66,7 +66,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the dr_Attachment_Insert query.
+        ///   Looks up a localized string similar to INSERT INTO dr.Attachments (guid, Version, type, name, ContentFormatId, ContentTypeId, Content, Size, CRC, Comments) VALUES (@Guid, @Version, @Type, @Name, @ContentFormatId, @ContentTypeId, @Content, @Size, @CRC, @Comments).
         /// </summary>
         internal static string dr_Attachment_Insert {
             get {
@@ -75,7 +75,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the dr_Attachment_Update query.
+        ///   Looks up a localized string similar to UPDATE dr.Attachments SET Version = @Version, type = @Type, name = @Name, ContentFormatId = @ContentFormatId, ContentTypeId = @ContentTypeId, Content = @Content, Size = @Size, CRC = @CRC, Comments = @Comments WHERE.
         /// </summary>
         internal static string dr_Attachment_Update {
             get {
@@ -84,7 +84,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the DocumentAttachment query.
+        ///   Looks up a localized string similar to SELECT * FROM (SELECT d.guid AS DocumentGuid, d.number AS Number, a.guid AS AttachmentGuid, a.Content, a.name AS Name, a.Size, a.ContentTypeId, t.ShortCut AS ContentTypeId_ShortCut, t.guid AS ContentTypeGuid, a.Comments, a.ContentFormatId, f.ShortCut[rest of string was truncated]&quot;;.
         /// </summary>
         internal static string DocumentAttachment {
             get {
@@ -93,7 +93,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the select_dr_DocumentsAttachments query.
+        ///   Looks up a localized string similar to SELECT Id, Guid, DocumentId, AttachmentId FROM dr.DocumentsAttachments.
         /// </summary>
         internal static string select_dr_DocumentsAttachments {
             get {
