@@ -17,6 +17,21 @@
 -- == company-contractors ==
 
 -- == relations-repository ==
+-- 015's relation texts: one row per related document, RelationKind = the text's name without TSQL_MVVM_Relation_.
+CREATE TABLE dbo.View_Relation (RelationKind nvarchar(20) NOT NULL, DocumentId int NOT NULL, Oid int NOT NULL, DocumentNumber nvarchar(50) NULL,
+    IssueDate datetime NULL, SaleDate datetime NULL, OperationDate datetime NULL, BuyerOid int NULL, RecipientOid int NULL,
+    Type nvarchar(10) NOT NULL, IsActive bit NULL, IsCanceled bit NULL, InBuffer bit NULL)
+CREATE TABLE dr.Documents (id int NOT NULL PRIMARY KEY, guid uniqueidentifier NOT NULL UNIQUE, number nvarchar(50) NULL)
+CREATE TABLE dr.Attachments (id int IDENTITY(1,1) PRIMARY KEY, guid uniqueidentifier NOT NULL UNIQUE, Version int NOT NULL, type int NOT NULL,
+    name nvarchar(260) NULL, ContentFormatId int NULL, ContentTypeId int NULL, Content varbinary(max) NULL, Size bigint NOT NULL,
+    CRC nvarchar(32) NULL, Comments nvarchar(max) NULL)
+CREATE TABLE dr.DocumentsAttachments (Id int IDENTITY(1,1) PRIMARY KEY, Guid uniqueidentifier NOT NULL, DocumentId int NOT NULL, AttachmentId int NOT NULL)
+-- 018 StaticModel.cs; the PDF add path stores ContentTypeId 1.
+CREATE TABLE dr.ContentTypes (id int NOT NULL PRIMARY KEY, ShortCut nvarchar(20) NOT NULL, guid uniqueidentifier NOT NULL)
+CREATE TABLE dr.ContentFormats (id int NOT NULL PRIMARY KEY, ShortCut nvarchar(20) NOT NULL, guid uniqueidentifier NOT NULL)
+INSERT INTO dr.ContentTypes (id, ShortCut, guid) VALUES (1, N'PDF_VIS', '743FC3FA-8FE8-4678-852A-9DAC328F888A'),
+    (2, N'XML_DET', 'EE2A7A74-9362-4EDA-9217-34F8BC895DDF'), (3, N'XML_ACC', '44018198-F29B-4707-921C-67897A5D8BFD')
+INSERT INTO dr.ContentFormats (id, ShortCut, guid) VALUES (1, N'XML', '1F6F5005-FB45-4D18-A4A3-5737DD602D35'), (2, N'PDF', '6458AEDE-C633-4D24-A294-EE2FCE79B7B9')
 
 -- == orders-payments ==
 
