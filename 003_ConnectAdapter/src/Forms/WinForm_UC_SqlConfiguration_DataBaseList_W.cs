@@ -1,5 +1,3 @@
-using Connect.Adapter.Devtool.ObjectExtension.v3.DynamicObject;
-using Connect.Adapter.Extensions.SqlExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

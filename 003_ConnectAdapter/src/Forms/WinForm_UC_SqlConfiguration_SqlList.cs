@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Connect.Adapter.Devtool.ObjectExtension.v3.DynamicObject;
 namespace Connect.Adapter.Forms
 {
     /// <summary>

@@ -1,0 +1,269 @@
+using Connect.Adapter.SQL;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Connect.Adapter.Forms
+{
+    /// <summary>
+    /// User control that edits the server, the SQL login, the password and the database of a
+    /// connection string. With Selection_DataBase on, the database can be picked from the server's
+    /// list. Save or cancel sets IsSaved and raises IsSavedChanged; after a save GetConnection
+    /// returns a connection built from the fields.
+    /// </summary>
+    public class WinForm_UC_SqlConfiguration : UserControl
+    {
+        private bool _IsSaved;
+        private TableLayoutPanel tableLayoutPanel1;
+        private FlowLayoutPanel flowLayoutPanel1;
+        private Label lbl_Server;
+        private Label lbl_User;
+        private Label lbl_Password;
+        private Label lbl_DataBase;
+        private Label lbl_Status;
+        private TextBox txt_Server;
+        private TextBox txt_User;
+        private TextBox txt_Password;
+        private TextBox txt_DataBase;
+        private Button btn_DataBase;
+        private Button btn_Test;
+        private Button btn_Save;
+        private Button Btn_Close;
+
+        public List<ExtensionTSQL_DB> ExtensionDB { get; set; }
+        /// <summary>
+        /// Keeps the other keywords of the given string (port, encryption, timeouts); the fields
+        /// overwrite only their own.
+        /// </summary>
+        private SqlConnectionStringBuilder builder { get; set; }
+
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        public WinForm_UC_SqlConfiguration()
+        {
+            InitializeComponent();
+            builder = new SqlConnectionStringBuilder();
+            Selection_DataBase(false);
+        }
+
+        /// <summary>
+        /// Spreads the connection string into the fields. The connection is never opened here.
+        /// </summary>
+        public void ConnectionToFields(SqlConnection connection)
+        {
+            builder = new SqlConnectionStringBuilder(connection?.ConnectionString ?? "");
+            txt_Server.Text = builder.DataSource;
+            txt_User.Text = builder.UserID;
+            txt_Password.Text = builder.Password;
+            txt_DataBase.Text = builder.InitialCatalog;
+        }
+
+        /// <summary>
+        /// Shows the button that opens the database list.
+        /// </summary>
+        public void Selection_DataBase(bool value)
+        {
+            btn_DataBase.Visible = value;
+        }
+
+        /// <summary>
+        /// A new string on every call, so the caller's connection still holds the password.
+        /// </summary>
+        private string FieldsToConnectionString(string DataBase)
+        {
+            var rtnv = new SqlConnectionStringBuilder(builder.ConnectionString);
+            var fields = new Dictionary<string, string> { { "Data Source", txt_Server.Text }, { "User ID", txt_User.Text }, { "Password", txt_Password.Text }, { "Initial Catalog", DataBase } };
+            foreach (var item in fields)
+            {
+                // An empty field leaves its keyword out of the string.
+                if (string.IsNullOrEmpty(item.Value))
+                    rtnv.Remove(item.Key);
+                else
+                    rtnv[item.Key] = item.Value;
+            }
+            return rtnv.ConnectionString;
+        }
+
+        /// <summary>
+        /// Null until saved; after a save a new connection built from the fields.
+        /// </summary>
+        public SqlConnection GetConnection()
+        {
+            if (!IsSaved)
+                return null;
+            return new SqlConnection(FieldsToConnectionString(txt_DataBase.Text));
+        }
+
+        public event EventHandler IsSavedChanged;
+        protected virtual void OnIsSavedChanged()
+        {
+            if (IsSavedChanged != null)
+                IsSavedChanged(this, EventArgs.Empty);
+        }
+        public bool IsSaved
+        {
+            get { return _IsSaved; }
+            // Every assignment raises IsSavedChanged, even when the value is unchanged.
+            private set
+            {
+                _IsSaved = value;
+                OnIsSavedChanged();
+            }
+        }
+
+        private void btn_DataBase_Click(object sender, EventArgs e)
+        {
+            // The list connects to the server without a database, so a name not yet on the server
+            // does not stop the lookup.
+            var list = new WinForm_UC_SqlConfiguration_DataBaseList_W();
+            list.ExtensionDB = ExtensionDB;
+            list.LoadView(new SqlConnection(FieldsToConnectionString(null)));
+            list.IsSelectedNameChanged += (s, a) =>
+            {
+                // An empty name means nothing was chosen in the list.
+                if (list.IsSelectedName != "")
+                    txt_DataBase.Text = list.IsSelectedName;
+            };
+            list.ShowDialog(FindForm());
+            list.Dispose();
+        }
+
+        private void btn_Test_Click(object sender, EventArgs e)
+        {
+            // The tested connection is opened and loses its password, so it is closed here and
+            // never handed on.
+            using (var connection = new SqlConnection(FieldsToConnectionString(txt_DataBase.Text)))
+            {
+                IConnectionExtension cnv = new ConnectionExtension();
+                lbl_Status.Text = cnv.TryOpenConnection(connection, out Exception ex) ? "Połączenie poprawne" : ex.Message;
+            }
+        }
+
+        private void btn_Save_Click(object sender, EventArgs e)
+        {
+            IsSaved = true;
+        }
+
+        private void Btn_Close_Click(object sender, EventArgs e)
+        {
+            IsSaved = false;
+        }
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private Label NewLabel(string name, string text)
+        {
+            return new Label() { Name = name, Text = text, AutoSize = true, Anchor = AnchorStyles.Left };
+        }
+
+        private TextBox NewTextBox(string name)
+        {
+            return new TextBox() { Name = name, Dock = DockStyle.Fill };
+        }
+
+        private Button NewButton(string name, string text, EventHandler click)
+        {
+            var rtnv = new Button() { Name = name, Text = text, AutoSize = true, UseVisualStyleBackColor = true };
+            rtnv.Click += click;
+            return rtnv;
+        }
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            tableLayoutPanel1 = new TableLayoutPanel();
+            flowLayoutPanel1 = new FlowLayoutPanel();
+            lbl_Server = NewLabel("lbl_Server", "Serwer");
+            lbl_User = NewLabel("lbl_User", "Użytkownik");
+            lbl_Password = NewLabel("lbl_Password", "Hasło");
+            lbl_DataBase = NewLabel("lbl_DataBase", "Baza danych");
+            lbl_Status = NewLabel("lbl_Status", "");
+            txt_Server = NewTextBox("txt_Server");
+            txt_User = NewTextBox("txt_User");
+            txt_Password = NewTextBox("txt_Password");
+            txt_Password.UseSystemPasswordChar = true;
+            txt_DataBase = NewTextBox("txt_DataBase");
+            btn_DataBase = NewButton("btn_DataBase", "Wybierz bazę", btn_DataBase_Click);
+            btn_Test = NewButton("btn_Test", "Testuj połączenie", btn_Test_Click);
+            btn_Save = NewButton("btn_Save", "Zapisz", btn_Save_Click);
+            Btn_Close = NewButton("Btn_Close", "Anuluj", Btn_Close_Click);
+            tableLayoutPanel1.SuspendLayout();
+            flowLayoutPanel1.SuspendLayout();
+            SuspendLayout();
+            // 
+            // tableLayoutPanel1
+            // 
+            tableLayoutPanel1.ColumnCount = 3;
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110F));
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 130F));
+            tableLayoutPanel1.Controls.Add(lbl_Server, 0, 0);
+            tableLayoutPanel1.Controls.Add(txt_Server, 1, 0);
+            tableLayoutPanel1.Controls.Add(lbl_User, 0, 1);
+            tableLayoutPanel1.Controls.Add(txt_User, 1, 1);
+            tableLayoutPanel1.Controls.Add(lbl_Password, 0, 2);
+            tableLayoutPanel1.Controls.Add(txt_Password, 1, 2);
+            tableLayoutPanel1.Controls.Add(lbl_DataBase, 0, 3);
+            tableLayoutPanel1.Controls.Add(txt_DataBase, 1, 3);
+            tableLayoutPanel1.Controls.Add(btn_DataBase, 2, 3);
+            tableLayoutPanel1.Controls.Add(lbl_Status, 1, 4);
+            tableLayoutPanel1.Controls.Add(flowLayoutPanel1, 0, 5);
+            tableLayoutPanel1.SetColumnSpan(flowLayoutPanel1, 3);
+            tableLayoutPanel1.Dock = DockStyle.Fill;
+            tableLayoutPanel1.Padding = new Padding(20);
+            tableLayoutPanel1.Name = "tableLayoutPanel1";
+            tableLayoutPanel1.RowCount = 6;
+            for (int i = 0; i < 4; i++)
+                tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 32F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 36F));
+            tableLayoutPanel1.TabIndex = 0;
+            // 
+            // flowLayoutPanel1
+            // 
+            flowLayoutPanel1.Controls.Add(btn_Save);
+            flowLayoutPanel1.Controls.Add(Btn_Close);
+            flowLayoutPanel1.Controls.Add(btn_Test);
+            flowLayoutPanel1.Dock = DockStyle.Fill;
+            flowLayoutPanel1.FlowDirection = FlowDirection.RightToLeft;
+            flowLayoutPanel1.Name = "flowLayoutPanel1";
+            // 
+            // WinForm_UC_SqlConfiguration
+            // 
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
+            Controls.Add(tableLayoutPanel1);
+            Name = "WinForm_UC_SqlConfiguration";
+            Size = new Size(729, 392);
+            tableLayoutPanel1.ResumeLayout(false);
+            tableLayoutPanel1.PerformLayout();
+            flowLayoutPanel1.ResumeLayout(false);
+            flowLayoutPanel1.PerformLayout();
+            ResumeLayout(false);
+        }
+
+        #endregion
+    }
+}
