@@ -71,8 +71,8 @@ namespace Backend.Tests.ConnectAdapter.Forms
         [Fact]
         public void PicksTheDatabaseFromTheFilteredListAndHandsBackItsConnectionString()
         {
-            fixture.Execute(fixture.ConnectionString("FormsDbA"), "EXEC sp_addextendedproperty @name = N'Lorvomex', @value = N'ERP'");
-            fixture.Execute(fixture.ConnectionString("FormsDbB"), "EXEC sp_addextendedproperty @name = N'Lorvomex', @value = N'Other'");
+            fixture.Execute(fixture.ConnectionString("FormsDbA"), "INSERT INTO sys.extended_properties (name, value) VALUES (N'Lorvomex', N'ERP')");
+            fixture.Execute(fixture.ConnectionString("FormsDbB"), "INSERT INTO sys.extended_properties (name, value) VALUES (N'Lorvomex', N'Other')");
             var given = new SqlConnectionStringBuilder(fixture.ConnectionString("FormsDbB"));
             string password = given.Password;
             given.Remove("User ID");
