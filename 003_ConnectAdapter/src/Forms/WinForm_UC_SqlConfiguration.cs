@@ -73,7 +73,7 @@ namespace Connect.Adapter.Forms
         }
 
         /// <summary>
-        /// A new string on every call, so the caller's connection still holds the password.
+        /// Built anew on every call: the fields over the other keywords of the given string.
         /// </summary>
         private string FieldsToConnectionString(string DataBase)
         {
@@ -200,6 +200,9 @@ namespace Connect.Adapter.Forms
             lbl_Password = NewLabel("lbl_Password", "Hasło");
             lbl_DataBase = NewLabel("lbl_DataBase", "Baza danych");
             lbl_Status = NewLabel("lbl_Status", "");
+            // Fills its cell, so a long error message wraps.
+            lbl_Status.AutoSize = false;
+            lbl_Status.Dock = DockStyle.Fill;
             txt_Server = NewTextBox("txt_Server");
             txt_User = NewTextBox("txt_User");
             txt_Password = NewTextBox("txt_Password");
@@ -229,6 +232,7 @@ namespace Connect.Adapter.Forms
             tableLayoutPanel1.Controls.Add(txt_DataBase, 1, 3);
             tableLayoutPanel1.Controls.Add(btn_DataBase, 2, 3);
             tableLayoutPanel1.Controls.Add(lbl_Status, 1, 4);
+            tableLayoutPanel1.SetColumnSpan(lbl_Status, 2);
             tableLayoutPanel1.Controls.Add(flowLayoutPanel1, 0, 5);
             tableLayoutPanel1.SetColumnSpan(flowLayoutPanel1, 3);
             tableLayoutPanel1.Dock = DockStyle.Fill;
