@@ -15,7 +15,7 @@ namespace Connect.Adapter.SQL
         void Add(SqlParameter value);
         void Add(string ParameterName, SqlDbType DbType, Object Value);
         void Add(string ParameterName, Object Value);
-        void Add(List<AdvFilter> filter);
+        void Add(List<AdvFilter> filter, bool Iteration = false);
         void Remove(string ParameterName);
         SqlParameter[] Get();
 

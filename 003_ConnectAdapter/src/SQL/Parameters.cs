@@ -75,9 +75,9 @@ namespace Connect.Adapter.SQL
             {
                 try
                 {
-                    // Longer strings are not cut. PadLeft with a smaller width returns them
-                    // unchanged. A non-string value throws the cast error, which is swallowed.
-                    if (((String)Value).Length > (Int32)stringLenght) { Value = ((String)Value).PadLeft((Int32)stringLenght); }
+                    // Longer strings are cut to the limit. A non-string value throws the cast
+                    // error, which is swallowed.
+                    if (((String)Value).Length > (Int32)stringLenght) { Value = ((String)Value).Substring(0, (Int32)stringLenght); }
                 }
                 catch (Exception)
                 {
@@ -208,9 +208,9 @@ namespace Connect.Adapter.SQL
         {
             this.Add(colDataColumn.GetSqlParamPrefix(), colDataColumn.GetSqlType(), Value);
         }
-        void IParameters.Add(List<AdvFilter> filter)
+        void IParameters.Add(List<AdvFilter> filter, bool Iteration)
         {
-            this.Add(filter);
+            this.Add(filter, Iteration);
         }
 
         void IParameters.Remove(string ParameterName)
@@ -238,25 +238,26 @@ namespace Connect.Adapter.SQL
             return this.Count;
         }
 
-        private void Add(List<AdvFilter> filter)
+        private void Add(List<AdvFilter> filter, bool Iteration)
         {
             int index = 1;
             foreach (AdvFilter item in filter)
             {
-                // Items with a custom value are skipped, but they still use up an index, so later
-                // suffixes match the list positions.
+                // Items with a custom value are skipped, but they still use up an index, so the
+                // suffixes match the numbers GetWhere_AdvFilter(true) writes into the text.
+                string suffix = Iteration && !item.IsParameterValue ? index.ToString() : "";
                 if (!item.HasCustomOnValue)
                 {
                     if (!item.DataTypeTsql_HasValue)
                     {
-                        this.Add(item.ColumnNameParameter + index.ToString(), item.Value);
+                        this.Add(item.ColumnNameParameter + suffix, item.Value);
                     }
                     else
                     {
-                        this.Add(item.ColumnNameParameter + index.ToString(), item.DataTypeTsql,  item.Value);
+                        this.Add(item.ColumnNameParameter + suffix, item.DataTypeTsql,  item.Value);
                     }
                 }                
-                index++;
+                if (!item.IsParameterValue) index++;
             }
         }
         #endregion

@@ -58,9 +58,9 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         {
             var NestedQuery = GetHeaderQueryWhere(DT, NestedFilter);
 
-            int Colunmcounter = 1, Totalcolumns = ViewColumns.Count;
+            int Colunmcounter = 0, Totalcolumns = ViewColumns.Count;
             var columnq = "Select ";
-            foreach (DataColumn dc in DT.Columns)
+            foreach (DataColumn dc in ViewColumns)
             {
                 columnq += Environment.NewLine + " [Nested].[" + dc.ColumnName + "] ";
                 Colunmcounter++;
@@ -85,6 +85,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                 string Cntname = "";
                 int Acount = AF.Count;
                 var GroupIdLoop = 0;
+                string Joiner = "";
 
                 foreach (var x in AF)
                 {
@@ -93,25 +94,25 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                         Cntname = cnt + "";
                     }
 
-                    if (x.GroupId > 0 && GroupIdLoop == 0)
+                    if (x.GroupId != GroupIdLoop)
                     {
-                      sValue = sValue + Environment.NewLine + " ("+Environment.NewLine;
-                    }else if (x.GroupId == 0 && GroupIdLoop > 0)
-                    {
-                        sValue = sValue + Environment.NewLine + " )";
+                        // A group closes before the joiner of its last item, then the next opens.
+                        if (GroupIdLoop > 0) sValue = sValue.Remove(sValue.Length - Joiner.Length) + Environment.NewLine + " )" + Joiner;
+                        if (x.GroupId > 0) sValue = sValue + Environment.NewLine + " (" + Environment.NewLine;
                     }
                     GroupIdLoop = x.GroupId;
+                    Joiner = " " + x.Next + " ";
                     if (!x.HasCustomOnValue)
                     {
                         if (cnt < Acount)
                         {
-                            sValue = sValue + Environment.NewLine + (x.hasCustomOnName == false ? x.ColumnNameSchema + "[" + x.ColumnName + "] " : x.ColumnName) + x.Expression + " " + x.ColumnNameParameter +
+                            sValue = sValue + Environment.NewLine + (x.hasCustomOnName == false ? (string.IsNullOrWhiteSpace(x.ColumnNameSchema) == true ? "" : x.ColumnNameSchema + ".") + "[" + x.ColumnName + "] " : x.ColumnName) + x.Expression + " " + x.ColumnNameParameter +
                                      Cntname.ToString() +
                                      " " + x.Next + " ";
                         }
                         else
                         {
-                            sValue = sValue + Environment.NewLine + (x.hasCustomOnName == false ? x.ColumnNameSchema + "[" + x.ColumnName + "] " : x.ColumnName) + x.Expression + " " + x.ColumnNameParameter +
+                            sValue = sValue + Environment.NewLine + (x.hasCustomOnName == false ? (string.IsNullOrWhiteSpace(x.ColumnNameSchema) == true ? "" : x.ColumnNameSchema + ".") + "[" + x.ColumnName + "] " : x.ColumnName) + x.Expression + " " + x.ColumnNameParameter +
                                      Cntname.ToString() +
                                      "  ";
                         }
@@ -154,7 +155,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
 
             if (OrderBy.Count > 0)
             {
-                var cnt = 0;
+                var cnt = 1;
                 int Acount = OrderBy.Count();
 
                 sValue += Environment.NewLine;
@@ -207,7 +208,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             if (OrderBy.Count > 0)
             {
                 
-                var cnt = 0;
+                var cnt = 1;
                 int Acount = OrderBy.Count();
 
                 sValue = sValue +Environment.NewLine+ " Order By " +Environment.NewLine;
@@ -262,7 +263,9 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                 {
                     if (Iteration)
                     {
-                        Cntname = cnt + "";
+                        // Numbered as GetQuery_AdvFilter numbers the text; an IsParameterValue
+                        // filter is not in that text and keeps its own name.
+                        Cntname = x.IsParameterValue ? "" : cnt + "";
                     }
 
                     if (!x.HasCustomOnValue)
@@ -276,7 +279,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     {
                     }
 
-                    cnt = cnt + 1;
+                    if (!x.IsParameterValue) cnt = cnt + 1;
                 }
             }
 

@@ -39,9 +39,8 @@ namespace Connect.Adapter.SQL.Helper
             Command command = new Command();
 
             var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, DeleteBy, tsql), out var XException);
-            // Success is taken from the adapter's Succes list rather than from IsDone. ObjectCount
-            // is fixed at 1, not an affected-row count.
-            if (bulkread.Succes.Count > 0)
+            // ObjectCount is fixed at 1, not an affected-row count.
+            if (IsDone)
             {
                 result.ObjectCount = 1;
                 result.Succes = IsDone;

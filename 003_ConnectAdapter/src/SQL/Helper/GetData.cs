@@ -59,14 +59,12 @@ namespace Connect.Adapter.SQL.Helper
             {
                 // A non-empty OrderBy overwrites any RowIndexBy the caller set, but only when
                 // paging settings were passed.
-                if ( OrderBy.Count > 0 && indexSetting != null ) indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter();
+                if ( OrderBy.Count > 0 && indexSetting != null ) indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter().Replace(" Order By ", "");
             } 
 
             // The WHERE text must be appended before the ORDER BY below, or the statement is out
             // of order. filters must not be null, since Count is read here.
             if ( filters.Count > 0 ) tsql +=  filters.GetWhere_AdvFilter( IterationQuery );
-            OrderBy = OrderBy.NewIfEmpty();       
-            tsql += OrderBy.GetOrderBy_AdvFilter();
 
             string query = "";
 
@@ -91,6 +89,9 @@ namespace Connect.Adapter.SQL.Helper
                     }              
                 }
             }
+            // Appended after the paging wrapper, which cannot hold an ORDER BY inside it.
+            OrderBy = OrderBy.NewIfEmpty();
+            tsql += OrderBy.GetOrderBy_AdvFilter();
 
 
             // The parameters come from the same filters and the same IterationQuery flag as the
@@ -102,7 +103,7 @@ namespace Connect.Adapter.SQL.Helper
             // Unlike the list overload, this one sets RowIndexBy even when OrderBy is empty.
             if (OrderBy != null && indexSetting != null)
             {
-                indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter();
+                indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter().Replace(" Order By ", "");
             }
 
             List<AdvFilter> filters = new List<AdvFilter>();
@@ -117,9 +118,6 @@ namespace Connect.Adapter.SQL.Helper
                     filters.AddRange(query.Filter);
                 }
             }
-
-            OrderBy = OrderBy.NewIfEmpty();
-            tsql += OrderBy.GetOrderBy_AdvFilter();
 
             string rowquery = "";
 
@@ -136,6 +134,8 @@ namespace Connect.Adapter.SQL.Helper
                       ") " + RowIndexHelper.SubName + Environment.NewLine + RowIndexHelper.WhereIndex.Replace(RowIndexHelper.Replace_CurrentPage, indexSetting.CurrrentPage.ToString());
                 }
             }
+            OrderBy = OrderBy.NewIfEmpty();
+            tsql += OrderBy.GetOrderBy_AdvFilter();
 
             // false matches the false passed to GetQuery_AdvFilter above, so the parameter names
             // line up with the spliced conditions.
@@ -151,7 +151,7 @@ namespace Connect.Adapter.SQL.Helper
 
             if (OrderBy != null && indexSetting != null)
             {
-                indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter();
+                indexSetting.RowIndexBy = OrderBy.GetOrderBy_AdvFilter().Replace(" Order By ", "");
             }
 
             // The SELECT is built from the model before any placeholders are replaced, so the
@@ -166,9 +166,6 @@ namespace Connect.Adapter.SQL.Helper
                     filters.AddRange(query.Filter);
                 } 
             }
-
-              OrderBy = OrderBy.NewIfEmpty();
-            tsql += OrderBy.GetOrderBy_AdvFilter();
 
             string rowquery = "";
 
@@ -185,6 +182,8 @@ namespace Connect.Adapter.SQL.Helper
                       ") " + RowIndexHelper.SubName + Environment.NewLine + RowIndexHelper.WhereIndex.Replace(RowIndexHelper.Replace_CurrentPage, indexSetting.CurrrentPage.ToString());
                 }
             }
+            OrderBy = OrderBy.NewIfEmpty();
+            tsql += OrderBy.GetOrderBy_AdvFilter();
 
             return GetTable(filters.GetWhere_AdvFilterASParameter(false),tsql);
         }

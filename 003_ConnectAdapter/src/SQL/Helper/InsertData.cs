@@ -29,10 +29,7 @@ namespace Connect.Adapter.SQL.Helper
             Command c = new Command();
 
 
-            // The command text is built against a newly fetched global connection on every call,
-            // not the connection field, so the connection passed to the constructor has no effect
-            // here.
-            a.Command_SetSqlCommand(c.GetText(GlobalSettings.Connection.Get.AsSqlConnection(), parameters, tsql));
+            a.Command_SetSqlCommand(c.GetText(connection, parameters, tsql));
             // Asks the adapter to return the generated identity so the scalar holds the new int
             // id.
             a.SetReturnIdent = true;
@@ -79,7 +76,7 @@ namespace Connect.Adapter.SQL.Helper
             Command c = new Command();
 
 
-            a.Command_SetSqlCommand(c.GetText(GlobalSettings.Connection.Get.AsSqlConnection(), parameters, tsql));
+            a.Command_SetSqlCommand(c.GetText(connection, parameters, tsql));
             // No identity request here: the Guid must come from the statement's own scalar result,
             // for example an OUTPUT clause.
             a.SetReturnIdent = false;

@@ -45,11 +45,11 @@ namespace Connect.Adapter.SQL.Helper
     internal static class RowIndexHelper
     {
         /// <summary>
-        /// Select prefix for paging. UniqRowIndexPage is ROW_NUMBER divided by the page size using
-        /// integer division. With a page size of 10, rows 1 to 9 get page 0, rows 10 to 19 get page
-        /// 1, and so on.
+        /// Select prefix for paging. UniqRowIndexPage is ROW_NUMBER - 1 divided by the page size
+        /// using integer division, plus 1. With a page size of 10, rows 1 to 10 get page 1, rows 11
+        /// to 20 get page 2, and so on.
         /// </summary>
-        internal static string Query { get => "\r\n top 100 percent TRY_CAST( ROW_NUMBER() over (order by [$OrderBy]) as BIGINT) UniqRowIndexKey ,\r\nTRY_CAST( (ROW_NUMBER() over (order by [$OrderBy] ))/[$PageSize] as BIGINT) UniqRowIndexPage,\r\nTRY_CAST( COUNT(*) over () as BIGINT)  UniqRowIndexCount,\r\nTRY_CAST([$PageSize] as BIGINT)  UniqRowIndexPageSize,"; }
+        internal static string Query { get => "\r\n top 100 percent TRY_CAST( ROW_NUMBER() over (order by [$OrderBy]) as BIGINT) UniqRowIndexKey ,\r\nTRY_CAST( (ROW_NUMBER() over (order by [$OrderBy] ) - 1)/[$PageSize] + 1 as BIGINT) UniqRowIndexPage,\r\nTRY_CAST( COUNT(*) over () as BIGINT)  UniqRowIndexCount,\r\nTRY_CAST([$PageSize] as BIGINT)  UniqRowIndexPageSize,"; }
 
         internal static string SubName { get => " RowIndexResult "; }
 

@@ -1,13 +1,15 @@
 namespace Connect.Adapter.SQL.Helper
 {
     /// <summary>
-    /// Paging input. PageSize and CurrrentPage fall back to 1 when given zero or a negative value.
+    /// Paging input. PageSize and CurrrentPage start at 1 and fall back to 1 when given zero or a
+    /// negative value.
     /// </summary>
     public class RowIndexSetting
     {
         public RowIndexSetting()
         {
             Wrap = true;
+            PageSize = CurrrentPage = 1;
         }
 
 

@@ -37,9 +37,8 @@ namespace Connect.Adapter.SQL.Helper
             }
 
             bool r = adapter.SQL_Noreturn(command.GetText(connection, ValuesUpdate, tsql), out Exception exp);
-            // Any recorded adapter outcome counts as executed; r carries the real success.
             // ObjectCount is set to 1 no matter how many rows change.
-            if (adapter.Succes.Count > 0)
+            if (r)
             {
                 result.ObjectCount = 1;
                 result.Succes = r;
@@ -50,7 +49,7 @@ namespace Connect.Adapter.SQL.Helper
             {
                 result.Succes = false;
                 result.Exception = exp;
-                // Relies on exp being non-null when the adapter records nothing.
+                // Relies on exp being non-null when the adapter reports failure.
                 result.Message = result.Exception.Message;
             }
 
@@ -66,7 +65,7 @@ namespace Connect.Adapter.SQL.Helper
 
 
             bool r = adapter.SQL_Noreturn(command.GetText(connection, Params, tsql), out Exception exp); 
-            if (adapter.Succes.Count > 0)
+            if (r)
             {
                 result.ObjectCount = 1;
                 result.Succes = r;

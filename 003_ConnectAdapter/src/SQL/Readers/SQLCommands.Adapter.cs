@@ -190,9 +190,10 @@ namespace Connect.Adapter.SQL.Readers
                     // The date-format setting is applied to the original command before its text
                     // is copied, so it only takes effect if it changes CommandText or parameters.
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    // Each call builds a new command from the text, type and connection string, so
-                    // changes made to this one after this point do not reach the query that runs.
-                    var cmd = new SqlCommand(command.CommandText);
+                    // Each call builds a new command from the text, timeout, type and connection
+                    // string, so changes made to this one after this point do not reach the query
+                    // that runs.
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -306,7 +307,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -377,7 +378,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                 }
                 SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                var cmd = new SqlCommand(command.CommandText);
+                var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                 var strConn = command.Connection.ConnectionString.ToString();
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -442,7 +443,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -515,7 +516,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -595,7 +596,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -707,7 +708,7 @@ namespace Connect.Adapter.SQL.Readers
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
 
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -772,7 +773,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -856,7 +857,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -935,7 +936,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -1029,7 +1030,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -1142,7 +1143,7 @@ namespace Connect.Adapter.SQL.Readers
                     // The scalar overloads that take arguments never append the identity query,
                     // whatever SetReturnIdent is set to.
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -1192,7 +1193,7 @@ namespace Connect.Adapter.SQL.Readers
                     command.Connection = conn;
                     SharedExtensions.MsSQLSetTimeoutGlobal(command);
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -1239,7 +1240,7 @@ namespace Connect.Adapter.SQL.Readers
                     command.Connection = conn;
                     SharedExtensions.MsSQLSetTimeoutGlobal(command);
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
@@ -1305,7 +1306,7 @@ namespace Connect.Adapter.SQL.Readers
                         command.CommandText = command.CommandText + this.IdentityString;
                     }
                     SharedExtensions.MsSQLSetDateFormatGlobal(command);
-                    var cmd = new SqlCommand(command.CommandText);
+                    var cmd = new SqlCommand(command.CommandText) { CommandTimeout = command.CommandTimeout };
 
                     var strConn = command.Connection.ConnectionString.ToString();
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
