@@ -1,0 +1,195 @@
+using Backend.Tests.Fixture;
+using Connect.Adapter.Extensions.DataTableExtension;
+using Connect.Adapter.ObjectPropertisAttributes;
+using Connect.Adapter.SQL;
+using Connect.Adapter.SQL.Helper;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using Xunit;
+
+namespace Backend.Tests.ConnectAdapter
+{
+    /// <summary>
+    /// The rules the adapter's jobs rest on: ORDER BY and paging text, parameter numbering, the
+    /// row-to-model conversions, failure results, the write results and the process-wide settings.
+    /// </summary>
+    [Collection("SqlServer")]
+    public class AdapterRuleTests
+    {
+        readonly SqlServerFixture fixture;
+        readonly string cs;
+
+        public AdapterRuleTests(SqlServerFixture fixture)
+        {
+            this.fixture = fixture;
+            cs = AdapterData.Database(fixture);
+        }
+
+        static AdvFilter Name(string name, string next = " and ") =>
+            new AdvFilter { ColumnName = "Name", Value = name, DataTypeTsql = SqlDbType.NVarChar, Next = next };
+
+        [Fact]
+        public void OrderByAndPagesHoldTheRightRowsPageOneFirst()
+        {
+            var orderBy = new List<AdvFilterOrderBy>
+            {
+                new AdvFilterOrderBy { ColumnName = "Active", Direction = DirectionSort.Descending, OrderOf = 1 },
+                new AdvFilterOrderBy { ColumnName = "Id", OrderOf = 2 },
+            };
+            var ordered = new GetData(new SqlConnection(cs)).GetTable(new List<AdvFilter>(), "select Id, Name, Active from dbo.CaItem", false, orderBy);
+            Assert.True(ordered.Succes, ordered.Message);
+            Assert.Equal(new[] { "alpha", "gamma", "epsilon", "beta", "delta" }, ordered.Object.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+
+            var reader = new GetDataFor<CaItem>(new SqlConnection(cs));
+            string[] Page(int page) =>
+                reader.GetPage(new List<AdvFilter>(), "select Id, Name, Active from dbo.CaItem", new RowIndexSetting { PageSize = 2, CurrrentPage = page }, false, orderBy)
+                      .Object.Page.Select(i => i.Name).ToArray();
+            Assert.Equal(new[] { "alpha", "gamma" }, Page(1));
+            Assert.Equal(new[] { "epsilon", "beta" }, Page(2));
+            Assert.Equal(new[] { "delta" }, Page(3));
+
+            // The model-built SELECT pages too, and an unset page size is one row a page.
+            var first = reader.GetPageDictionary(new List<AdvFilter> { new AdvFilter { ColumnName = "Active", Value = false, DataTypeTsql = SqlDbType.Bit } }, false,
+                new RowIndexSetting { RowIndexBy = "[Id] Desc" });
+            Assert.True(first.Succes, first.Message);
+            Assert.Equal((1L, 1L, 2L), (first.Object.PageIndex, first.Object.PageSize, first.Object.TotalRows));
+            Assert.Equal("delta", Assert.Single(first.Object.Page).Value.Name);
+        }
+
+        [Fact]
+        public void IterationNumbersPairTextAndParametersAroundGroupsAndParameterValues()
+        {
+            var filters = new List<AdvFilter>
+            {
+                new AdvFilter { ColumnName = "Name", ColumnNameSchema = "t", Value = "alpha", DataTypeTsql = SqlDbType.NVarChar, GroupId = 1, Next = " or " },
+                new AdvFilter { ColumnNameParameter = "@MinQty", Value = 2m, DataTypeTsql = SqlDbType.Decimal, IsParameterValue = true },
+                new AdvFilter { ColumnName = "Name", ColumnNameSchema = "t", Value = "gamma", DataTypeTsql = SqlDbType.NVarChar, GroupId = 1 },
+                new AdvFilter { ColumnName = "Active", ColumnNameSchema = "t", Value = true, DataTypeTsql = SqlDbType.Bit },
+            };
+            Assert.Equal(new[] { "@Name1", "@MinQty", "@Name2", "@Active3" }, filters.GetWhere_AdvFilterASParameter(true).Get().Select(p => p.ParameterName).ToArray());
+            IParameters added = new Parameters();
+            added.Add(filters, true);
+            Assert.Equal(new[] { "@Name1", "@MinQty", "@Name2", "@Active3" }, added.Get().Select(p => p.ParameterName).ToArray());
+
+            var rows = new GetData(new SqlConnection(cs)).GetTable(filters, "select t.Id, t.Name from dbo.CaItem t inner join dbo.CaItem m on m.Id = t.Id and m.Qty >= @MinQty", true);
+            Assert.True(rows.Succes, rows.Message);
+            Assert.Equal("gamma", Assert.Single(rows.Object.Rows.Cast<DataRow>()).Field<string>("Name"));
+        }
+
+        public class CaMapped
+        {
+            [SqlNameColumn("Name")]
+            public string Title { get; set; }
+            [SqlNameColumn("Id")]
+            [SqlForcDataType(typeof(long))]
+            public object Key { get; set; }
+            public decimal? Qty { get; set; }
+            public DateTime Made { get; set; }
+            public Guid? code { get; set; }
+            public bool ACTIVE { get; set; }
+            public CaKind Kind { get; set; }
+            public string NoColumn { get; set; } = "untouched";
+        }
+
+        [Fact]
+        public void MappConvertsNullsTypesAndNames()
+        {
+            var rows = new GetDataFor<CaMapped>(new SqlConnection(cs)).Get(new List<AdvFilter> { Name("alpha", " or "), Name("beta") }, "select * from dbo.CaItem", true,
+                new List<AdvFilterOrderBy> { new AdvFilterOrderBy { ColumnName = "Id" } });
+            Assert.True(rows.Succes, rows.Message);
+            var alpha = rows.Object[0];
+            var beta = rows.Object[1];
+
+            Assert.Equal(("alpha", 1L, 1.50m, new DateTime(2024, 1, 2, 10, 0, 0)), (alpha.Title, (long)alpha.Key, alpha.Qty.Value, alpha.Made));
+            Assert.IsType<long>(alpha.Key);
+            Assert.Equal((new Guid("b4b8932d-e1dc-4150-9604-6da76f492970"), true, CaKind.Large, "untouched"), (alpha.code.Value, alpha.ACTIVE, alpha.Kind, alpha.NoColumn));
+            Assert.Equal(("beta", (decimal?)null, default(DateTime), (Guid?)null, false, CaKind.None), (beta.Title, beta.Qty, beta.Made, beta.code, beta.ACTIVE, beta.Kind));
+        }
+
+        [Fact]
+        public void AFailingQueryComesBackAsAFailedResult()
+        {
+            var connection = new SqlConnection(cs);
+            var table = new GetData(connection).GetTable(new List<AdvFilter> { Name("alpha") }, "select * from dbo.CaMissing");
+            Assert.False(table.Succes);
+            Assert.NotNull(table.Exception);
+            Assert.Equal(0, table.Object.Rows.Count);
+
+            var single = new GetData(connection).GetSingle("select Nope from dbo.CaItem");
+            Assert.False(single.Succes);
+            Assert.NotNull(single.Exception);
+
+            var mapped = new GetDataFor<CaItem>(connection).Get(new Parameters(), "select * from dbo.CaMissing");
+            Assert.False(mapped.Succes);
+            Assert.Empty(mapped.Object);
+
+            var written = new ExecuteData(connection).NoReturn("insert into dbo.CaMissing (Id) values (1)");
+            Assert.False(written.Succes);
+            Assert.NotNull(written.Exception);
+
+            var procedure = new ExecuteData(connection).ProcedureReturn<CaItem>(new Parameters(), "dbo.CaMissing");
+            Assert.False(procedure.Succes);
+            Assert.Empty(procedure.Object);
+        }
+
+        [Fact]
+        public void UpdateAndDeleteChangeTheMatchedRowsAndReportIt()
+        {
+            var connection = new SqlConnection(cs);
+            fixture.Execute(cs, "INSERT INTO dbo.CaNote (Tag, Body) VALUES (N'rule', N'a'), (N'rule', N'a'), (N'rule', N'b')");
+            string[] Bodies() => new GetData(connection).GetTable(new List<AdvFilter> { new AdvFilter { ColumnName = "Tag", Value = "rule", DataTypeTsql = SqlDbType.NVarChar } },
+                "select Body from dbo.CaNote").Object.Rows.Cast<DataRow>().Select(r => (string)r["Body"]).OrderBy(b => b).ToArray();
+
+            var updated = new UpdateDate(connection).Update(
+                new List<AdvFilter> { new AdvFilter { ColumnName = "Body", Value = "z", DataTypeTsql = SqlDbType.NVarChar } },
+                new List<AdvFilter> { new AdvFilter { ColumnName = "Old", Value = "a", DataTypeTsql = SqlDbType.NVarChar } },
+                "update dbo.CaNote set Body = @Body where Tag = N'rule' and Body = @Old");
+            Assert.Equal((true, true), (updated.Succes, updated.Object));
+            Assert.Equal(new[] { "b", "z", "z" }, Bodies());
+
+            IParameters old = new Parameters();
+            old.Add("@Body", SqlDbType.NVarChar, "z");
+            var deleted = new DeleteData(connection).Delete(old, "delete from dbo.CaNote where Tag = N'rule' and Body = @Body");
+            Assert.Equal((true, true), (deleted.Succes, deleted.Object));
+            Assert.Equal(new[] { "b" }, Bodies());
+
+            IParameters bad = new Parameters();
+            bad.Add("@Body", SqlDbType.NVarChar, "z");
+            var failed = new UpdateDate(connection).Update(bad, "update dbo.CaNote set Nope = @Body");
+            Assert.False(failed.Succes);
+            Assert.NotNull(failed.Exception);
+        }
+
+        [Fact]
+        public void GlobalSettingsReachTheCommand()
+        {
+            var before = GlobalSettings.Connection.Get.AsSqlConnection();
+            try
+            {
+                GlobalSettings.Connection.Set(cs, "CaSettings");
+                Assert.Equal("CaSettings", new GetData().GetSingle("select APP_NAME()").Object);
+
+                GlobalSettings.Connection.Use = true;
+                Assert.Equal("CaSettings", new GetData(new SqlConnection(cs)).GetSingle("select APP_NAME()").Object);
+
+                GlobalSettings.DateFormat.DateFormate = "dmy";
+                GlobalSettings.DateFormat.Use = true;
+                Assert.Equal(new DateTime(2024, 2, 13), new GetData().GetSingle("select CAST('13/02/2024' as datetime)").Object);
+
+                GlobalSettings.TimeOut.QueryTimeOut = 1;
+                GlobalSettings.TimeOut.UseTimeOut = true;
+                var slow = new ExecuteData().NoReturn("WAITFOR DELAY '00:00:05'");
+                Assert.False(slow.Succes);
+                Assert.Contains("Timeout", slow.Message, StringComparison.OrdinalIgnoreCase);
+            }
+            finally
+            {
+                GlobalSettings.Connection.Use = GlobalSettings.DateFormat.Use = GlobalSettings.TimeOut.UseTimeOut = false;
+                if (before != null) GlobalSettings.Connection.Set(before); else GlobalSettings.Connection.Clear();
+            }
+        }
+    }
+}
