@@ -35,9 +35,9 @@ namespace SqlServerStandIn
 
     class Session
     {
-        public string Db, LoginDb;
+        public string Db, LoginDb, App, DateFormat;
         public bool NoCount, FmtOnly;
-        public void Reset() { Db = LoginDb; NoCount = false; FmtOnly = false; }
+        public void Reset() { Db = LoginDb; NoCount = false; FmtOnly = false; DateFormat = null; }
     }
 
     class Var { public SqlType Type; public object Value; }   // Value in its SQLite form
@@ -106,6 +106,7 @@ namespace SqlServerStandIn
         {
             var db = Database.Get(s.Db);
             int i;
+            Values.DayFirst = s.DateFormat == "dmy";
             switch (t[0].Kind == K.Word ? t[0].Text.ToUpperInvariant() : "")
             {
                 case "USE":
@@ -124,6 +125,10 @@ namespace SqlServerStandIn
                     Declare(s, db, t, vars);
                     return null;
                 case "BEGIN": case "END": case "COMMIT": case "ROLLBACK": case "PRINT":
+                    return null;
+                case "WAITFOR":   // WAITFOR DELAY 'hh:mm:ss'
+                    if (t.Count > 2 && t[1].Is("DELAY")) System.Threading.Thread.Sleep(TimeSpan.Parse(t[2].Text));
+                    sink.Done(0, 0, false);
                     return null;
                 case "RETURN":
                     return t.Count > 1 ? (int)Convert.ToInt64(Values.Cast(Eval(s, db, t.Skip(1).ToList(), vars), SqlType.Int) ?? 0L) : 0;
@@ -252,7 +257,8 @@ namespace SqlServerStandIn
             bool on = t.Count > 2 && t[t.Count - 1].Is("ON");
             if (t.Count > 1 && t[1].Is("NOCOUNT")) s.NoCount = on;
             else if (t.Count > 1 && t[1].Is("FMTONLY")) s.FmtOnly = on;
-            // DATEFORMAT, ANSI_*, QUOTED_IDENTIFIER, TEXTSIZE, TRANSACTION ISOLATION LEVEL ...: accepted, no effect
+            else if (t.Count > 2 && t[1].Is("DATEFORMAT")) s.DateFormat = t[2].Text.ToLowerInvariant();   // dmy reads d/m/y text
+            // ANSI_*, QUOTED_IDENTIFIER, TEXTSIZE, TRANSACTION ISOLATION LEVEL ...: accepted, no effect
         }
 
         /// <summary>DECLARE @a type [= expr], ... (also the parameter list of sp_executesql).</summary>

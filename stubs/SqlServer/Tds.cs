@@ -128,6 +128,7 @@ namespace SqlServerStandIn
                 return w.ToArray();
             }
             session.Db = session.LoginDb = db.Name;
+            session.App = Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, 48), BitConverter.ToUInt16(d, 50) * 2);
             w.EnvChange(1, db.Name, "master");
             w.EnvCollation();
             w.LoginAck();

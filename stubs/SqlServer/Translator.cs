@@ -472,6 +472,9 @@ namespace SqlServerStandIn
                     case "DB_NAME":
                         if (t[i + 2].Op(")")) { t.RemoveRange(i + 1, 2); x.Kind = K.Str; x.Text = s.Db; x.Out = null; }
                         break;
+                    case "APP_NAME":
+                        if (t[i + 2].Op(")")) { t.RemoveRange(i + 1, 2); x.Kind = K.Str; x.Text = s.App; x.Out = null; }
+                        break;
                     case "CAST": case "TRY_CAST":
                         {
                             int close = Lexer.Match(t, i + 1), asI = Lexer.Find(t, i + 2, close, "AS");

@@ -93,10 +93,13 @@ namespace SqlServerStandIn
 
         public static string Date(System.DateTime d) => d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
 
+        public static bool DayFirst;   // SET DATEFORMAT dmy on the running session
+
         public static bool TryDate(string s, out System.DateTime d)
         {
             s = s.Trim();
-            return System.DateTime.TryParse(s, Inv, DateTimeStyles.None, out d)
+            return DayFirst && System.DateTime.TryParseExact(s, new[] { "d/M/yyyy", "d/M/yyyy HH:mm:ss" }, Inv, DateTimeStyles.None, out d)
+                || System.DateTime.TryParse(s, Inv, DateTimeStyles.None, out d)
                 || System.DateTime.TryParseExact(s, new[] { "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyyMMdd HH:mm:ss.fff" }, Inv, DateTimeStyles.None, out d);
         }
 

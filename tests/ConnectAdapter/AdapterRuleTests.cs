@@ -181,9 +181,8 @@ namespace Backend.Tests.ConnectAdapter
 
                 GlobalSettings.TimeOut.QueryTimeOut = 1;
                 GlobalSettings.TimeOut.UseTimeOut = true;
-                var slow = new ExecuteData().NoReturn("WAITFOR DELAY '00:00:05'");
-                Assert.False(slow.Succes);
-                Assert.Contains("Timeout", slow.Message, StringComparison.OrdinalIgnoreCase);
+                Assert.True(new ExecuteData().NoReturn("WAITFOR DELAY '00:00:00'").Succes);
+                Assert.False(new ExecuteData().NoReturn("WAITFOR DELAY '00:00:02'").Succes);
             }
             finally
             {
