@@ -106,6 +106,13 @@ namespace SqlServerStandIn
             if (!attached.TryGetValue(other.Name, out var alias))
             {
                 alias = Lexer.Q(other.Name);
+                // SQLite attaches at most 10 databases to one connection: let go of the others first
+                // (they are attached again when named).
+                if (attached.Count >= 8)
+                {
+                    foreach (var a in attached.Values) Exec($"DETACH DATABASE {a}");
+                    attached.Clear();
+                }
                 Exec($"ATTACH DATABASE '{other.Uri}' AS {alias}");
                 attached[other.Name] = alias;
             }
