@@ -16,7 +16,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
         private CompanyContact DAL_CompanyContact { get; set; }
         private CompanyMain DAL_CompanyMain { get; set; }
         private SqlConnection connection { get; set; }
-        private List<Connect.Adapter.SQL.Helper.ResultSetInfo> ResultInfo { get; set; }
+        public List<Connect.Adapter.SQL.Helper.ResultSetInfo> ResultInfo { get; private set; }
         private Helper.ContextApp ContextApp { get; set; }
 
         public Company(Helper.ContextApp ContextApp)
@@ -65,8 +65,8 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
             }
             catch(Exception ex)
             {
-                // Errors are recorded rather than thrown, so a partly filled CompanyCurrent may be
-                // returned.
+                // Errors are recorded in ResultInfo rather than thrown, so a partly filled
+                // CompanyCurrent may be returned.
                 ResultInfo.Add(new Connect.Adapter.SQL.Helper.ResultSetInfo(ex));
             }
             return ret;

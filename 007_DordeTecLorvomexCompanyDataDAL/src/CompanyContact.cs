@@ -88,8 +88,8 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
             ResultSet<Model.CompanyContact> ret = new ResultSet<Model.CompanyContact>();
             ResultSet<List<Model.CompanyContact>> items = GetData(filters);
             ret.SetInfo(items.Info);
-            // Object stays unset when IsEmpty reports no data, so callers should check for null.
-            if (!ret.IsEmpty)
+            // Object stays unset when no row has the Guid, so callers should check for null.
+            if (!items.IsEmpty)
             {
                 ret.Object = items.Object.FirstOrDefault();
             }
@@ -104,7 +104,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
             ResultSet<Model.CompanyContact> ret = new ResultSet<Model.CompanyContact>();
             ResultSet<List<Model.CompanyContact>> items = GetData_ByContactGuid(ContactGuid, Name);
             ret.SetInfo(items.Info);
-            if (!ret.IsEmpty)
+            if (!items.IsEmpty)
             {
                 ret.Object = items.Object.FirstOrDefault();
             }

@@ -30,6 +30,7 @@ namespace DordeTec.Lorvomex.CompanyData.Model {
         public string PersonSurname { get; set; }
         public System.DateTime PersonBirthDate { get; set; }
         public string ArchCompanyId { get; set; }
+        public System.Collections.Generic.List<DordeTec.Lorvomex.Common.Model.ExtendedField> ExtendedFields { get; set; }
     }
     #endregion Class: CompanyData
 

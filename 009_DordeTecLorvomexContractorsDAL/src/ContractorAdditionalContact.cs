@@ -69,14 +69,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var resultGenericFirst = GetList(filter);
 
             var read = new ResultSet<Model.ContractorAdditionalContact>();
-            // Status fields are copied one by one so IsEmpty below reflects the list query's
-            // outcome.
+            // Status fields are copied one by one; emptiness is read from the list result.
             read.Exception = resultGenericFirst.Exception;
             read.Message = resultGenericFirst.Message;
             read.ObjectCount = resultGenericFirst.ObjectCount;
             read.Succes = resultGenericFirst.Succes;
 
-            if (!read.IsEmpty)
+            if (!resultGenericFirst.IsEmpty)
             {
                 read.Object = resultGenericFirst.Object.FirstOrDefault();
             }

@@ -129,9 +129,8 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             tmp_.ObjectCount = tmp.ObjectCount;
             tmp_.Succes = tmp.Succes;
 
-            // Unlike the id lookup, Object stays null when nothing matched; IsEmpty is read from
-            // tmp_, so it depends on the ObjectCount copied just above.
-            if(!tmp_.IsEmpty)
+            // Unlike the id lookup, Object stays null when nothing matched.
+            if(!tmp.IsEmpty)
             {
                 // If several addresses share the name for one contractor, only the first returned
                 // row is kept.

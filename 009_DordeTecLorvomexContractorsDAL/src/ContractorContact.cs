@@ -51,14 +51,14 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             DataTable result = adapter.SQL_GetFrom(Adapter_MSSQL_Server_Command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SqlTextWhere), out bool Succes, out Exception ex, out bool NoDataSet_ReceivedFromSQl, out int RowCount);
             ResultSet<DataTable> ret = new ResultSet<DataTable>();
             // On failure Object stays null and Succes stays false; the exception and its message
-            // are still copied.
+            // are copied only then.
             if (Succes)
             {
                 ret.Object = result;
                 ret.Succes = Succes;
             }
-            ret.Exception = ex;
-            ret.Message = ex == null ? "" : ex.Message;
+            ret.Exception = Succes ? null : ex;
+            ret.Message = ret.Exception == null ? "" : ret.Exception.Message;
 
             return ret;
         }
@@ -178,9 +178,9 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             tmp_.ObjectCount = tmp.ObjectCount;
             tmp_.Succes = tmp.Succes;
 
-            // IsEmpty is read from tmp_ after ObjectCount was copied; only the first matching
-            // contact is returned when the owner has duplicates of the name.
-            if (!tmp_.IsEmpty)
+            // Only the first matching contact is returned when the owner has duplicates of the
+            // name.
+            if (!tmp.IsEmpty)
             {
                 tmp_.Object = tmp.Object.FirstOrDefault();
             }

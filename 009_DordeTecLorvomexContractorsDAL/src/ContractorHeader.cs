@@ -105,12 +105,12 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isInTrans, out int _retval);
             ResultSet<System.Data.DataTable> result = new ResultSet<System.Data.DataTable>();
             // On failure Object and Succes keep their defaults. Exception and Message are copied
-            // either way, and Message is empty when no exception came back.
+            // only on failure, so Message is empty on success.
             if (IsSucc)
             {
                 result.Object = retval; result.Succes = IsSucc;
             }
-            result.Exception = exInner; result.Message = exInner?.Message ?? "";
+            result.Exception = IsSucc ? null : exInner; result.Message = result.Exception?.Message ?? "";
             return result;
         }
 
@@ -219,7 +219,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             result.ObjectCount = rtValue.ObjectCount;
             result.Succes = rtValue.Succes;
 
-            if (!result.IsEmpty)
+            if (!rtValue.IsEmpty)
             {
                 result.Object = rtValue.Object.FirstOrDefault();
                 
@@ -285,8 +285,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // Parameter names run @A1..@An and restart for every chunk. Names are unique within
             // one statement, and n is never above 20.
             var i = 0;
-            // Every GUID becomes its own filter on ContractorGuid. How several filters are
-            // combined is left to the WHERE builder.
+            // Every GUID becomes its own filter on ContractorGuid, joined by " or ".
             foreach (var id in ConractorGuid)
             {
                 i++;
@@ -296,6 +295,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     ColumnNameParameter = "@A" + i.ToString(),
                     DataTypeTsql = SqlDbType.UniqueIdentifier,
                     Value = id,
+                    Next = " or ",
 
 
                 });
@@ -332,6 +332,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     ColumnNameParameter = "@A" + i.ToString(),
                     DataTypeTsql = SqlDbType.Int,
                     Value = id,
+                    Next = " or ",
 
 
                 });
@@ -364,7 +365,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             {
                 result.Object = retval; result.Succes = IsSucc;
             }
-            result.Exception = exInner; result.Message = exInner?.Message ?? "";
+            result.Exception = IsSucc ? null : exInner; result.Message = result.Exception?.Message ?? "";
             return result;
         }
 
@@ -372,7 +373,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
         public ResultSet<List<IdentContractorHeader>> GetIdentHeaderSearch(List<AdvFilter> filters)
         {
             ResultSet<List<IdentContractorHeader>> result = new ResultSet<List<IdentContractorHeader>>();
-            var retval = Get(filters);
+            var retval = GetIdentHeaderSearchTable(filters);
             // Mapping follows the same pattern as GetData: parallel per row, keyed by row index,
             // then ordered back.
             ConcurrentDictionary<long, IdentContractorHeader> tmpDic = new ConcurrentDictionary<long, Model.IdentContractorHeader>();

@@ -68,14 +68,14 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 );
             ResultSet<DataTable> rs = new ResultSet<DataTable>();
             // The table and the success flag are set only when the query succeeded; the exception
-            // and message are copied either way, with an empty message when there is no error.
+            // and message only when it failed, with an empty message when there is no error.
             if (result)
             {
                 rs.Object = dt;
                 rs.Succes = result;
             }
-            rs.Exception = error;
-            rs.Message = error?.Message ?? "";
+            rs.Exception = result ? null : error;
+            rs.Message = rs.Exception?.Message ?? "";
 
             return rs;
         }

@@ -98,7 +98,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
             Model_CurrentContractor.AdressDeliverys = new List<Model.ContractorAdressDelivery>(); ;
             Model_CurrentContractor.AdressDelivery = new Model.ContractorAdressDelivery();
-            if (!read.IsEmpty)
+            if (read.Object.id != 0)
             {
                 Model_CurrentContractor.AdressDeliverys.Add(read.Object);
                 Model_CurrentContractor.AdressDelivery = read.Object;
@@ -108,6 +108,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
         public void LoadData(int ContractorId, bool PostOffice = false, bool AdditionalContact = false, bool AdressDelivery = false, bool Contact = false, bool ContactMain = false, bool BankAccount = false)
         {
+            this.ContractorId = ContractorId;
             List<AdvFilter> filter = new List<AdvFilter>();
             // This filter is built but never passed on; the header is fetched by id directly
             // below.
