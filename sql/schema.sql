@@ -15,6 +15,7 @@
 -- == common-dictionaries ==
 
 -- == company-contractors ==
+CREATE TABLE dbo.View_ContractorHeader (ContractorPosition int, ContractorId int, ContractorGuid uniqueidentifier, Shortcut nvarchar(50), NaturalPerson smallint, NIP nvarchar(20), PESEL nvarchar(20), REGON nvarchar(20), NIP_UE nvarchar(20), Note nvarchar(200), ContactGuid uniqueidentifier, BankingInfoGuid uniqueidentifier, LimitFlag bit, LimitAmount float, LimitCurrency nvarchar(3), VIES bit, Negotiation bit, VATPayerActive bit, LinkedUnit bit, MainElement uniqueidentifier, MainPerson uniqueidentifier, ZnacznikFk_Code nvarchar(50), ZnacznikFk_Id int, HmZnacznikKh_Id int, HmZnacznikKh_Code nvarchar(50), HmZnacznikKh_Name nvarchar(100), IsActive bit, ContractorAccountNo nvarchar(50));
 
 -- == relations-repository ==
 

@@ -18,6 +18,16 @@
 -- == common-dictionaries ==
 
 -- == company-contractors ==
+CREATE TABLE SSCommon.STCompanyData (Id int, Guid uniqueidentifier, CompanyGuid uniqueidentifier, Name nvarchar(100), ShortName nvarchar(100), ContactGuid uniqueidentifier, BankingInfoGuid uniqueidentifier, PESEL nvarchar(20), REGON nvarchar(20), NIP nvarchar(20), NIP_UE nvarchar(20), Vies bit, BeginDate datetime, EndDate datetime, BDO nvarchar(20), KRS nvarchar(20), CompanyPersonKind tinyint, PersonFirstName nvarchar(100), PersonSurname nvarchar(100), PersonBirthDate datetime, ArchCompanyId nvarchar(50));
+CREATE TABLE SSCommon.STCompany (id int, Guid uniqueidentifier);
+CREATE TABLE SSCommon.STPostOfficeAddresses (Id int, AddressName nvarchar(100), Guid uniqueidentifier, Street nvarchar(100), Commune nvarchar(100), District nvarchar(100), Place nvarchar(100), PostCode nvarchar(20), PostOffice nvarchar(100), ApartmentNo nvarchar(20), HouseNo nvarchar(20), ContactGuid uniqueidentifier, Province nvarchar(100), Country nvarchar(100), CountryElementGuid uniqueidentifier, PostOfficeBox nvarchar(20));
+CREATE TABLE SSCommon.STTeleItContacts (Id int, Guid uniqueidentifier, ContactGuid uniqueidentifier, Name nvarchar(100), Phone nvarchar(50), Email nvarchar(100));
+CREATE TABLE SSCommon.STContacts (Id int, Name nvarchar(200), Guid uniqueidentifier, MainPostOfficeAddress uniqueidentifier, MainTeleITContact uniqueidentifier);
+CREATE TABLE SSCommon.STPersons (Id int, Firstname nvarchar(100), SecondName nvarchar(100), Surname nvarchar(100), BirthDate datetime, Guid uniqueidentifier, StringIdent nvarchar(100), DualStringIdent1 nvarchar(100), DualStringIdent2 nvarchar(100), Note nvarchar(200), ContactGuid uniqueidentifier, BankingInfoGuid uniqueidentifier, DataSourceName nvarchar(100), DataSourceAddress nvarchar(200), DataProcessingAgree bit, DataMarketingProcessingAgree bit, MainElement uniqueidentifier, ExcludedFromAnonymization bit, Anonymized bit, st_last_modified datetime);
+CREATE TABLE SSCommon.STContactsBankAccounts (Id int, Guid uniqueidentifier, ContactGuid uniqueidentifier, [Default] bit, AccountNumber nvarchar(50), Bank nvarchar(100), SWIFTBIC nvarchar(20), Active bit, WhiteList smallint, WhiteListDate datetime NULL, Position int, AccountNo nvarchar(50), Description nvarchar(200));
+CREATE TABLE SSCommon.STE1AdditionalInfo (ParentGuid uniqueidentifier, AddressName nvarchar(100), City nvarchar(100), IdentificationNumber nvarchar(50), ShortName nvarchar(100));
+CREATE TABLE CM.Contacts (ContactId int, FirstName nvarchar(100), LastName nvarchar(100), OwnerId int, Position nvarchar(100), Contractor nvarchar(200), ContractorId int, Address_Street nvarchar(100), Address_BuildingNumber nvarchar(20), Address_FlatNumber nvarchar(20), Address_Town nvarchar(100), Address_PostalCode nvarchar(20), Address_Post nvarchar(100), WwwAddress nvarchar(200), Tags nvarchar(200), IsActive bit, Nip nvarchar(20), Address_Country nvarchar(100), Address_Province nvarchar(100), IsAnonymous bit);
+CREATE TABLE HM.AD (id int, flag smallint, typkh smallint, idkh int, nip nvarchar(20), nazwa nvarchar(200), miejscowosc nvarchar(100), kodpocz nvarchar(20), ulica nvarchar(100), dom nvarchar(20), lokal nvarchar(20), idKraju int, nazwaAdr nvarchar(100));
 
 -- == relations-repository ==
 
