@@ -63,6 +63,12 @@ namespace Backend.Tests.CompanyContractors
                 "insert into SSCommon.STE1AdditionalInfo (ParentGuid, AddressName, City) values ('" + C1 + "', 'siedziba', 'Kraków')",
                 "insert into SSCommon.STE1AdditionalInfo (ParentGuid, AddressName, City) values ('" + C2 + "', 'siedziba', 'Gdańsk')",
                 "insert into SSCommon.STPersons (Id, Guid, ContactGuid, Firstname, Surname) values (1, '" + Guid.NewGuid() + "', '" + C1 + "', 'Anna', 'Kowalska')",
+                // One contractor dictionary dimension; the header view carries its id and text columns.
+                "insert into dbo.View_DimDefinitionsAssign (ClasGuid, DimSymbol, DimName, ElementKindId, DimColumn, DimValColumn, DimActive, DimVisible) values ('A3E4DB54-2E5D-4ADD-B420-A7D38B855518', 'REGION', 'Region', 7, 'Region', 'RegionName', 1, 1)",
+                "alter table dbo.View_ContractorHeader add Region int",
+                "alter table dbo.View_ContractorHeader add RegionName nvarchar(50)",
+                "update dbo.View_ContractorHeader set Region = 3, RegionName = 'Malopolska' where ContractorId = 1",
+                "update dbo.View_ContractorHeader set Region = 4 where ContractorId = 2",
             })
                 fixture.Execute(db, sql,
                     new SqlParameter("@kor", "adres korespondencyjny"), new SqlParameter("@dom", "adres domyślny"), new SqlParameter("@it", "domyślny adres IT"));
@@ -132,6 +138,25 @@ namespace Backend.Tests.CompanyContractors
             Assert.Null(loader.Model_CurrentContractor.Header);
             Assert.Empty(loader.Model_CurrentContractor.AdressDeliverys);
             Assert.Equal(0, loader.Model_CurrentContractor.AdressDelivery.id);
+        }
+
+        [Fact]
+        public void HeaderCarriesTheContractorDimensions()
+        {
+            var dimensions = new DordeTec.Lorvomex.Common.DAL.ExtendedFieldsDefinition(new SqlConnection(cs))
+                .Get(DordeTec.Lorvomex.Common.DAL.ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_Kontrahentow).Object;
+            var loader = new CurrentContractor(new SqlConnection(cs), dimensions);
+            var headers = new ContractorHeader(context);
+            headers.SetExtendedFieldList();
+
+            loader.LoadData(1);
+            // Contractor 2's dictionary element has no text.
+            var second = headers.Get_byId(2);
+
+            var field = loader.Model_CurrentContractor.Header.ExtendedFields.Single();
+            Assert.Equal(("REGION", 3, "Malopolska"), (field.Definition.ExtendedName, field.ElementId, field.StringValue));
+            Assert.True(second.Succes);
+            Assert.Equal((4, ""), (second.Object.ExtendedFields.Single().ElementId, second.Object.ExtendedFields.Single().StringValue));
         }
 
         [Fact]
