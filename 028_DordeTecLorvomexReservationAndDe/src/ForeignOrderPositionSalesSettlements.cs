@@ -55,7 +55,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 		/// <returns></returns>
 		public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
 		{
-			// Unlike the warehouse reader, this passes the bare query and lets GetData apply
+			// Like the warehouse reader, this passes the bare query and lets GetData apply
 			// Filter.
 			var qry = Resources.ForeignOrderPositionSalesSettlements;
 			return new GetData(connection).GetTable(Filter, qry);
@@ -79,7 +79,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 		{
 			// Filters on one OrderPositionId; a position with no settlements gives an empty list.
 			return GetDate(new List<AdvFilter> {
-				new AdvFilter{ ColumnName = "OrderPositionId", ColumnNameParameter = "OrderPositionId", DataTypeTsql =SqlDbType.Int, Value = id },
+				new AdvFilter{ ColumnName = "OrderPositionId", ColumnNameParameter = "@OrderPositionId", DataTypeTsql =SqlDbType.Int, Value = id },
 			});
 		}
 

@@ -55,9 +55,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 		/// <returns></returns>
 		public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
 		{
-			// GetTable appends the WHERE clause built from Filter with GetWhere_AdvFilter(false),
-			// while GetDate passes the bare query and leaves filtering to GetDataFor.
-			string qry = Resources.ForeignOrderPositionWareHauseSettlements + Filter.GetWhere_AdvFilter(false);
+			// Like GetDate, this passes the bare query and lets GetData apply Filter.
+			string qry = Resources.ForeignOrderPositionWareHauseSettlements;
 			return new GetData(connection).GetTable(Filter, qry);
 		}
 
@@ -79,7 +78,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 			// Filters on one OrderPositionId, so the list is empty when the position has no
 			// settlements.
 			return GetDate(new List<AdvFilter> {
-				new AdvFilter{ ColumnName = "OrderPositionId", ColumnNameParameter = "OrderPositionId", DataTypeTsql =SqlDbType.Int, Value = id },
+				new AdvFilter{ ColumnName = "OrderPositionId", ColumnNameParameter = "@OrderPositionId", DataTypeTsql =SqlDbType.Int, Value = id },
 			});
 		}
 

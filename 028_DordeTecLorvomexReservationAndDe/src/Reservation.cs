@@ -46,7 +46,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         {
             // The WHERE text is produced from the same filter list that supplies the parameter
             // values, so names and values stay paired.
-            string SqlCommand = Properties.Resources.Reservation + Filter.GetWhere_AdvFilter();
+            string SqlCommand = Properties.Resources.Reservation;
             return new GetData(connection)
                 .GetTable(Filter, SqlCommand);
         }

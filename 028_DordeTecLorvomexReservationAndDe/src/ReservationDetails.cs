@@ -45,16 +45,15 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            // Appends the WHERE clause built from the filters to the resource query, so the column
-            // names in the filters must exist in that query's result.
-            string SqlCommand = Properties.Resources.ReservationDetails + Filter.GetWhere_AdvFilter();
+            // GetData appends the WHERE clause built from the filters to the resource query, so the
+            // column names in the filters must exist in that query's result.
+            string SqlCommand = Properties.Resources.ReservationDetails;
             return new GetData(connection)
                 .GetTable(Filter, SqlCommand);
         }
 
         /// <summary>
-        /// Passes the bare resource query and the filters separately, unlike GetTable, which
-        /// appends the WHERE text itself.
+        /// Passes the bare resource query and the filters separately, as GetTable does.
         /// </summary>
         public ResultSet<List<Model.ReservationDetails>> GetData(List<AdvFilter> Filter)
         {
@@ -100,7 +99,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             return GetData(Filter);
         }
 
-        public ResultSet<List<Model.ReservationDetails>> GetData_DeliveryName(int DeliveryName)
+        public ResultSet<List<Model.ReservationDetails>> GetData_DeliveryName(string DeliveryName)
         {
             List<AdvFilter> Filter = new List<AdvFilter>();
             AdvFilter f1 = new AdvFilter
