@@ -1,5 +1,6 @@
 using Backend.Tests.Fixture;
 using Connect.Adapter.SQL.Helper;
+using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.ReservationAndDelivery.DAL;
 using System;
 using System.Collections.Generic;
@@ -175,19 +176,26 @@ namespace Backend.Tests.Reservations
             }
         }
 
+        /// <summary>
+        /// Delivery (dated Jan of its id, 5 available) drawn from by issue line `position` of the
+        /// document matched as WareHauseId.
+        /// </summary>
+        Dictionary<string, object> IssueLine(int document, int position, int delivery, double quantity)
+        {
+            var row = Rows.Delivery(delivery, new DateTime(2024, 1, delivery), 5m);
+            foreach (var v in new (string, object)[] { ("WareHauseId", document), ("WareHausePositionId", position), ("WareHausePosition_Quantity", 7.5),
+                ("WareHauseDeliveryId", 80 + delivery), ("WareHauseDelivery_Quantity", quantity), ("WareHauseDelivery_Value", quantity * 2), ("WareHauseCode", "MAG") })
+                row[v.Item1] = v.Item2;
+            return row;
+        }
+
         [Fact]
         public void DeliveriesAnIssueLineDrewFrom()
         {
-            Action<int, int, int, double> line = (document, position, delivery, quantity) =>
-                Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", Rows.Delivery(delivery, new DateTime(2024, 1, delivery), 5m),
-                    ("WareHauseId", document), ("WareHausePositionId", position), ("WareHausePosition_Quantity", 7.5), ("WareHauseDeliveryId", 80 + delivery),
-                    ("WareHauseDelivery_Quantity", quantity), ("WareHauseDelivery_Value", quantity * 2), ("WareHauseCode", "MAG"));
-            line(900, 91, 1, 3.5);
-            line(900, 91, 2, 4.0);
-            line(901, 92, 3, 1.0);
-            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", Rows.Delivery(4, new DateTime(2024, 1, 4), 5m),
-                ("WareHauseId", 902), ("WareHausePositionId", 93), ("WareHausePosition_Quantity", 1.0), ("WareHauseDeliveryId", 84),
-                ("WareHauseDelivery_Quantity", 1.0), ("WareHauseDelivery_Value", 2.0), ("WareHauseCode", "MAG2"), ("Delivery_InventoryId", 2), ("Delivery_InventoryCode", "MAG2"));
+            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", IssueLine(900, 91, 1, 3.5));
+            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", IssueLine(900, 91, 2, 4.0));
+            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", IssueLine(901, 92, 3, 1.0));
+            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", IssueLine(902, 93, 4, 1.0), ("Delivery_InventoryId", 2), ("Delivery_InventoryCode", "MAG2"));
             var dal = new WareHauseOutPositionDelivery(Connection);
 
             var byDocument = dal.Get_ByWareHauseDocument(900);
@@ -203,6 +211,38 @@ namespace Backend.Tests.Reservations
             Assert.Equal(new[] { 1, 2, 3 }, dal.Get_ByWareHauseIdAndProductId(1, 10, true, false).Object.Select(d => d.Delivery_Id).OrderBy(i => i));
             Assert.Equal(new[] { 4 }, dal.Get_ByWareHauseCodeAndProductCode("MAG2", "P10").Object.Select(d => d.Delivery_Id));
             Assert.Equal(new[] { 3 }, dal.Get_ByDeliveryName("D/3").Object.Select(d => d.Delivery_Id));
+        }
+
+        [Fact]
+        public void DeliveriesCarryTheExtendedFieldsOfTheDeliveryDimensions()
+        {
+            // a plain dimension (batch) and a dictionary one (country: id and text), as columns of
+            // the delivery views
+            fixture.Execute(cs, @"INSERT INTO dbo.View_DimDefinitionsAssign (ClasId, ClasGuid, ClasTableName, ClasTableNamePrefix, DimSymbol, DimName, Guid, ElementKindId, DimCLRType, DimColumn, DimValColumn)
+VALUES (1, @clas, 'Dostawy', 'CL_', 'Partia', 'Batch', NEWID(), NULL, 'System.String', 'Partia', 'Partia'),
+       (1, @clas, 'Dostawy', 'CL_', 'Kraj', 'Country', NEWID(), 5, '', 'Kraj', 'KrajNazwa')",
+                new SqlParameter("@clas", ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_dokumentow_Dostaw_HMF));
+            var dimensions = new (string, object)[] { ("Partia", "P-1"), ("Kraj", 2), ("KrajNazwa", "Niemcy") };
+            foreach (var table in new[] { "View_Deliverys", "View_Deliverys_WithOperationDate", "View_ReservationAndDelivery_ForeignOrders", "View_Delivery_WareHause_OUT" })
+                fixture.Execute(cs, "ALTER TABLE dbo." + table + " ADD Partia nvarchar(20) NULL; ALTER TABLE dbo." + table + " ADD Kraj int NULL; ALTER TABLE dbo." + table + " ADD KrajNazwa nvarchar(50) NULL");
+            Rows.Insert(fixture, cs, "View_Deliverys", Rows.Delivery(1, OnDate, 1m), dimensions);
+            Rows.Insert(fixture, cs, "View_Deliverys_WithOperationDate", Rows.WithOperation(Rows.Delivery(1, OnDate, 1m), OnDate, 1m), dimensions);
+            Rows.Insert(fixture, cs, "View_ReservationAndDelivery_ForeignOrders", Rows.ForeignOrderLine(100, 1, 1), dimensions);
+            Rows.Insert(fixture, cs, "View_Delivery_WareHause_OUT", IssueLine(900, 91, 1, 1.0), dimensions);
+            var defs = new DordeTec.Lorvomex.Common.DAL.ExtendedFieldsDefinition(Connection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_dokumentow_Dostaw_HMF).Object;
+
+            foreach (var fields in new[]
+            {
+                new InventoryDeliverys(Connection, defs).Get_ByDeliveryName("D/1").Object.Single().ExtendedFields,
+                new InventoryDeliverysWithOperationWithOperation(Connection, defs).Get_ByDeliveryName("D/1").Object.Single().ExtendedFields,
+                new ForeignOrderPositionReservationDelivery(Connection, defs).GetData_ByPositionId(1).Object.Single().ExtendedFields,
+                new WareHauseOutPositionDelivery(Connection, defs).Get_ByDeliveryName("D/1").Object.Single().ExtendedFields,
+            })
+            {
+                Assert.Equal(new[] { "Partia", "Kraj" }, fields.Select(f => f.Definition.ExtendedName));
+                Assert.Equal(("P-1", "P-1"), ((string)fields[0].Value, fields[0].StringValue));
+                Assert.Equal(((int?)2, "Niemcy"), (fields[1].ElementId, fields[1].StringValue));
+            }
         }
     }
 }

@@ -165,16 +165,7 @@ namespace Backend.Tests.Reservations
         [Fact]
         public void DeliveriesReservedForAForeignOrderLineOrOrder()
         {
-            Action<int, int, int> row = (order, position, delivery) =>
-            {
-                var d = Rows.Delivery(delivery, new DateTime(2024, 1, delivery), 5m);
-                d.Remove("Delivery_InventoryCode");
-                d.Remove("Delivery_ProductCode");
-                Rows.Insert(fixture, cs, "View_ReservationAndDelivery_ForeignOrders", d,
-                    ("OrderId", order), ("OrderPositionId", position), ("OrderPosition_Quantity", 8.5), ("OrderPositionOrdinal", 1), ("IsSet", 0), ("OwnerSetId", 0),
-                    ("ReservationId", 50 + delivery), ("ReservationPositionId", 60 + delivery), ("ReservationPosition_Quantity", 2.5),
-                    ("Guid", Guid.NewGuid()), ("ElementId", 0), ("WareHauseCode", "MAG"));
-            };
+            Action<int, int, int> row = (order, position, delivery) => Rows.Insert(fixture, cs, "View_ReservationAndDelivery_ForeignOrders", Rows.ForeignOrderLine(order, position, delivery));
             row(100, 1, 1);
             row(100, 1, 2);
             row(100, 2, 3);

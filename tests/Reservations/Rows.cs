@@ -33,6 +33,22 @@ namespace Backend.Tests.Reservations
         };
 
         /// <summary>
+        /// Delivery (dated Jan of its id, 5 available) reserved by reservation 50 + delivery for a
+        /// foreign-order line, as one row of dbo.View_ReservationAndDelivery_ForeignOrders.
+        /// </summary>
+        public static Dictionary<string, object> ForeignOrderLine(int order, int position, int delivery)
+        {
+            var row = Delivery(delivery, new DateTime(2024, 1, delivery), 5m);
+            row.Remove("Delivery_InventoryCode");
+            row.Remove("Delivery_ProductCode");
+            foreach (var v in new (string, object)[] { ("OrderId", order), ("OrderPositionId", position), ("OrderPosition_Quantity", 8.5), ("OrderPositionOrdinal", 1),
+                ("IsSet", 0), ("OwnerSetId", 0), ("ReservationId", 50 + delivery), ("ReservationPositionId", 60 + delivery), ("ReservationPosition_Quantity", 2.5),
+                ("Guid", Guid.NewGuid()), ("ElementId", 0), ("WareHauseCode", "MAG") })
+                row[v.Item1] = v.Item2;
+            return row;
+        }
+
+        /// <summary>
         /// The same delivery as one row of dbo.View_Deliverys_WithOperationDate.
         /// </summary>
         public static Dictionary<string, object> WithOperation(Dictionary<string, object> delivery, DateTime operationDate, decimal quantity)
