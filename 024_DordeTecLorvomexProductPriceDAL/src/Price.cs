@@ -101,6 +101,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
                 ColumnNameParameter = "@" + "DateTo",
                 DataTypeTsql = SqlDbType.DateTime,
                 HasCustomOnValue = true,
+                HasNullCustomOnValue = true,
                 Expression = " is ",
                 Value = " null",
             };
@@ -131,6 +132,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
                 ColumnNameParameter = "@" + "DateTo",
                 DataTypeTsql = SqlDbType.DateTime,
                 HasCustomOnValue = true,
+                HasNullCustomOnValue = true,
                 Expression = " is ",
                 Value = " null",
             };
