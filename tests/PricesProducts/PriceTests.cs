@@ -19,7 +19,7 @@ namespace Backend.Tests.PricesProducts
         {
             string cs = fixture.NewDatabase();
             fixture.Execute(cs, @"
-insert into [ProductPrice] ([id], [type], [ProductId], [ParameterKind], [Parameter], [PriceTypeId], [PriceKind], [Value], [Currency], [IsFollowBasePrice], [DateFrom], [DateTo], [CreatedBy], [PriceTypeName]) values
+insert into dbo.View_ProductPrice ([id], [type], [ProductId], [ParameterKind], [Parameter], [PriceTypeId], [PriceKind], [Value], [Currency], [IsFollowBasePrice], [DateFrom], [DateTo], [CreatedBy], [PriceTypeName]) values
  (1, 0, 10, 2, 1.5, 1, 3, 9.5, N'PLN', 0, '2023-01-01', '2023-12-31', 7, N'Price A'),
  (2, 0, 10, 2, 1.5, 1, 3, 12.25, N'PLN', 1, '2024-01-01', null, 7, N'Price A'),
  (3, 0, 10, 0, 0, 2, 3, 11, N'PLN', 0, '2024-01-01', null, null, N'Price B'),

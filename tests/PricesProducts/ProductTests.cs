@@ -1,5 +1,6 @@
 using Backend.Tests.Fixture;
 using DordeTec.Lorvomex;
+using DordeTec.Lorvomex.Common.DAL;
 using DordeTec.Lorvomex.Products.DAL;
 using System.Data.SqlClient;
 using System.Linq;
@@ -89,6 +90,28 @@ insert into Lorvomex.Products.ProductAssemblysComponents ([Id], [ProductAssembly
             Assert.Equal("Washer", component.PRoductName);
             Assert.Equal(2.5m, component.Quantity);
             Assert.Equal(new[] { 301, 303 }, components.Get_ByProductId(120).Object.Select(c => c.Id).OrderBy(i => i).ToArray());
+        }
+
+        [Fact]
+        public void ExtendedFieldsAreThoseOfTheProductClassification()
+        {
+            fixture.Execute(cs, @"
+ALTER TABLE Lorvomex.Products.Products ADD [Color] int, [ColorName] nvarchar(40), [Width] decimal(9, 2);
+INSERT INTO dbo.View_DimDefinitionsAssign (ClasGuid, DimSymbol, DimName, ElementKindId, DimCLRType, DimColumn, DimValColumn) VALUES
+ (@products, 'Color', 'Colour', 9, '', 'Color', 'ColorName'),
+ (@products, 'Width', 'Width', NULL, 'System.Decimal', 'Width', 'Width'),
+ (@contractors, 'Region', 'Region', NULL, 'System.String', 'Region', 'Region');
+INSERT INTO Lorvomex.Products.Products ([Id], [Shortcut], [Name], [Color], [ColorName], [Width]) VALUES (130, N'P-130', N'Panel', 3, N'Red', 12.5);",
+                new SqlParameter("@products", ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_towarow_HMF),
+                new SqlParameter("@contractors", ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_Kontrahentow));
+            var products = new Products(context);
+            products.LoadExtend();
+
+            var fields = products.Get_ById(130).Object.ExtendedFields;
+
+            Assert.Equal(new[] { "Color", "Width" }, fields.Select(f => f.Definition.ExtendedName).ToArray());
+            Assert.Equal((3, "Red"), ((int)fields[0].ElementId, fields[0].StringValue));
+            Assert.Equal(12.5m, (decimal)fields[1].Value);
         }
     }
 }
