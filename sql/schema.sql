@@ -21,6 +21,109 @@
 -- == orders-payments ==
 
 -- == prices-products ==
+CREATE TABLE dbo.View_ProductPrice (
+    [id] int,
+    [type] int,
+    [ProductId] int,
+    [ParameterKind] smallint,
+    [Parameter] float,
+    [PriceTypeId] smallint,
+    [PriceKind] smallint,
+    [Value] float,
+    [Currency] nvarchar(3),
+    [IsFollowBasePrice] bit,
+    [DateFrom] datetime,
+    [DateTo] datetime,
+    [CreatedBy] int,
+    [PriceTypeName] nvarchar(50)
+);
+CREATE TABLE [SellingPriceTypes] (
+    [Id] int,
+    [Name] nvarchar(50),
+    [Symbol] nvarchar(10),
+    [IsActive] bit
+);
+CREATE TABLE Lorvomex.Products.Products (
+    [Id] int,
+    [Subtype] smallint,
+    [IsActive] bit,
+    [KindId] int,
+    [CatalogId] int,
+    [Flag] smallint,
+    [Tag] smallint,
+    [Info] smallint,
+    [Shortcut] nvarchar(40),
+    [Name] nvarchar(255),
+    [Barcode] nvarchar(40),
+    [FullNameId] int,
+    [SaleMethod] smallint,
+    [PriceRecalculationMethod] smallint,
+    [SupplyTemplate] nvarchar(40),
+    [Super] int,
+    [CreatedBy] int,
+    [CreationDate] datetime,
+    [ModifiedBy] int,
+    [ModificationDate] datetime,
+    [VatRateId] int,
+    [PKWiU] nvarchar(40),
+    [PCN] nvarchar(40),
+    [FkAccount] nvarchar(40),
+    [AccountingParameterType] nvarchar(40),
+    [FiscalName] nvarchar(255),
+    [UnitOfMeassure] nvarchar(10),
+    [UoM1Symbol] nvarchar(10),
+    [UoM1ConversionFactor] float,
+    [UoM2Symbol] nvarchar(10),
+    [UoM2ConversionFactor] float,
+    [UnitOfMeassureDef] nvarchar(10),
+    [ConversionFactorUoMDef] float,
+    [DefaultUnitOfMeassure] smallint,
+    [MinState] float,
+    [MaxState] float,
+    [Rounding] smallint,
+    [IsPriceNegotiable] smallint,
+    [AgriculturalPromotionFundId] int,
+    [ConversionFactorKg] float,
+    [ConversionFactorAUoMIntrastat] float,
+    [AUoMIntrastat] nvarchar(10),
+    [IntrastatConversionType] smallint,
+    [ReverseCharge] smallint,
+    [Mpp] bit,
+    [JPK_V7] nvarchar(40),
+    [VatRateName] nvarchar(10),
+    [VatRateNameValue] float,
+    [DictionaryElementId] int,
+    [ElementId] int
+);
+CREATE TABLE Lorvomex.Products.ShortProduct (
+    [Id] int,
+    [IsActive] bit,
+    [KindId] int,
+    [CatalogId] int,
+    [Shortcut] nvarchar(40),
+    [Name] nvarchar(255),
+    [Barcode] nvarchar(40),
+    [SaleMethod] smallint,
+    [PriceRecalculationMethod] smallint,
+    [VatRateId] int,
+    [PKWiU] nvarchar(40),
+    [PCN] nvarchar(40)
+);
+CREATE TABLE Lorvomex.Products.ProductAssemblys (
+    [Id] int,
+    [ProductId] int,
+    [IsActive] bit,
+    [AssemblyCode] nvarchar(40),
+    [AssemblyName] nvarchar(255)
+);
+CREATE TABLE Lorvomex.Products.ProductAssemblysComponents (
+    [Id] int,
+    [ProductAssemblyId] int,
+    [ProductId] int,
+    [ProductCode] nvarchar(40),
+    [PRoductName] nvarchar(255),
+    [Quantity] decimal(18, 4)
+);
 
 -- == reservations ==
 
