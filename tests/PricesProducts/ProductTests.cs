@@ -96,7 +96,9 @@ insert into Lorvomex.Products.ProductAssemblysComponents ([Id], [ProductAssembly
         public void ExtendedFieldsAreThoseOfTheProductClassification()
         {
             fixture.Execute(cs, @"
-ALTER TABLE Lorvomex.Products.Products ADD [Color] int, [ColorName] nvarchar(40), [Width] decimal(9, 2);
+ALTER TABLE Lorvomex.Products.Products ADD [Color] int;
+ALTER TABLE Lorvomex.Products.Products ADD [ColorName] nvarchar(40);
+ALTER TABLE Lorvomex.Products.Products ADD [Width] decimal(9, 2);
 INSERT INTO dbo.View_DimDefinitionsAssign (ClasGuid, DimSymbol, DimName, ElementKindId, DimCLRType, DimColumn, DimValColumn) VALUES
  (@products, 'Color', 'Colour', 9, '', 'Color', 'ColorName'),
  (@products, 'Width', 'Width', NULL, 'System.Decimal', 'Width', 'Width'),
