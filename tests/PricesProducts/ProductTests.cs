@@ -98,10 +98,10 @@ insert into Lorvomex.Products.ProductAssemblysComponents ([Id], [ProductAssembly
             fixture.Execute(cs, @"
 ALTER TABLE Lorvomex.Products.Products ADD [Color] int;
 ALTER TABLE Lorvomex.Products.Products ADD [ColorName] nvarchar(40);
-ALTER TABLE Lorvomex.Products.Products ADD [Width] decimal(9, 2);
+ALTER TABLE Lorvomex.Products.Products ADD [Width] float;
 INSERT INTO dbo.View_DimDefinitionsAssign (ClasGuid, DimSymbol, DimName, ElementKindId, DimCLRType, DimColumn, DimValColumn) VALUES
  (@products, 'Color', 'Colour', 9, '', 'Color', 'ColorName'),
- (@products, 'Width', 'Width', NULL, 'System.Decimal', 'Width', 'Width'),
+ (@products, 'Width', 'Width', NULL, 'System.Double', 'Width', 'Width'),
  (@contractors, 'Region', 'Region', NULL, 'System.String', 'Region', 'Region');
 INSERT INTO Lorvomex.Products.Products ([Id], [Shortcut], [Name], [Color], [ColorName], [Width]) VALUES (130, N'P-130', N'Panel', 3, N'Red', 12.5);",
                 new SqlParameter("@products", ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_towarow_HMF),
@@ -113,7 +113,7 @@ INSERT INTO Lorvomex.Products.Products ([Id], [Shortcut], [Name], [Color], [Colo
 
             Assert.Equal(new[] { "Color", "Width" }, fields.Select(f => f.Definition.ExtendedName).ToArray());
             Assert.Equal((3, "Red"), ((int)fields[0].ElementId, fields[0].StringValue));
-            Assert.Equal(12.5m, (decimal)fields[1].Value);
+            Assert.Equal(12.5, (double)fields[1].Value);
         }
     }
 }
