@@ -67,16 +67,17 @@ namespace DordeTec.Lorvomex.ForeignOrders
             ContextApp = ContextApp ?? ContextRepository.Get("Default");
 
 
-            // The order classification fields are passed to both the header and the position
-            // access, while the contractor fields go only to CurrentContractor.
+            // The order classification fields go to the header access, the order-line ones to the
+            // position access, and the contractor fields to CurrentContractor.
             var result_extFields_ZO = new ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_zamowien_obcych_HMF);
+            var result_extFields_PZO = new ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_pozycji_zamowien_obcych_HMF);
             var result_extFields_KH = new ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_Kontrahentow);
 
             CurrentContractor = new CurrentContractor(ContextApp, result_extFields_KH.Object);
             // The ?? keeps an existing instance if InitSite runs again, but CurrentContractor
             // above is always recreated.
             DAL_OrderDocumentHeader = DAL_OrderDocumentHeader ?? new OrderDocumentHeader(ContextApp.SqlConnection, result_extFields_ZO.Object);
-            DAL_OrderDocumentPosition = DAL_OrderDocumentPosition ?? new OrderDocumentPosition(ContextApp.SqlConnection, result_extFields_ZO.Object);
+            DAL_OrderDocumentPosition = DAL_OrderDocumentPosition ?? new OrderDocumentPosition(ContextApp.SqlConnection, result_extFields_PZO.Object);
 
             Orders = Orders ?? new List<ForeignOrder>();
             Order = Order ?? new ForeignOrder();
@@ -144,11 +145,32 @@ namespace DordeTec.Lorvomex.ForeignOrders
             }
         }
         /// <summary>
-        /// Position and Contractor are not used; only the headers matching the filters are loaded.
+        /// Loads the headers matching the filters, then, as the flags ask, each order's lines and its
+        /// buyer and recipient with their delivery addresses.
         /// </summary>
         public void Load(List<AdvFilter> filters , bool Position , bool Contractor)
         {
             Load_Header(filters);
+            foreach (var order in Orders)
+            {
+                if (Position)
+                    order.Positions = DAL_OrderDocumentPosition.GetData_ByDocumentId(order.Header.Id).Object;
+                if (Contractor)
+                {
+                    // A fresh model before each party, so buyer and recipient are not the same object.
+                    CurrentContractor.Model_CurrentContractor = new Contractors.Model.CurrentContractor();
+                    CurrentContractor.LoadData(order.Header.BuyerId);
+                    CurrentContractor.LoadDelivery(order.Header.BuyerAddress);
+                    order.Buyer = CurrentContractor.Model_CurrentContractor;
+                    order.BuyerDelivery = order.Buyer.AdressDelivery;
+
+                    CurrentContractor.Model_CurrentContractor = new Contractors.Model.CurrentContractor();
+                    CurrentContractor.LoadData(order.Header.RecipientId);
+                    CurrentContractor.LoadDelivery(order.Header.RecipientAddress);
+                    order.Reciver = CurrentContractor.Model_CurrentContractor;
+                    order.ReciverDelivery = order.Reciver.AdressDelivery;
+                }
+            }
         }
 
 

@@ -98,7 +98,7 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
 
             returnResultSet.Exception = dataTableResultSet.Exception;
             returnResultSet.Message = dataTableResultSet.Message;
-            returnResultSet.Object = dataTableResultSet.Object.FirstOrNew();
+            returnResultSet.Object = dataTableResultSet.Object.FirstOrDefault();
             returnResultSet.Succes = dataTableResultSet.Succes;
             return returnResultSet;
         }
