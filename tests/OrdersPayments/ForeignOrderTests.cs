@@ -127,10 +127,15 @@ namespace Backend.Tests.OrdersPayments
         [Fact]
         public void EachLineDetailFlagFillsOnlyItsOwnList()
         {
-            Execute("INSERT INTO dbo.View_Reservation (ReservationId, DocumentBaseId, PositionBaseId, PositionId) VALUES (1, 45, 30, 100)",
-                "INSERT INTO dbo.View_ReservationAndDelivery_ForeignOrders (OrderId, OrderPositionId, Delivery_Id) VALUES (10, 100, 5)",
-                "INSERT INTO dbo.View_ForeignOrderPositionSalesSettlements (SettlementId, OrderPositionId) VALUES (2, 100)",
-                "INSERT INTO dbo.View_ForeignOrderPositionWareHauseSettlements (SettlementId, OrderPositionId) VALUES (3, 100)");
+            string settlement = " (SettlementId, OrderPositionId, OrderDocumentId, Quantity, DocumentDate, DocumentId, DocumentBaseType, DocumentPositionId) VALUES ";
+            Execute("INSERT INTO dbo.View_Reservation (ReservationId, IsAmmount, IsManual, IsLifo, [type], ProductId, ContractorId, InventoryId, ReservationDate, Amount," +
+                " RepossessedAmount, [Value], DocumentId, DocumentBaseId, PositionId, PositionBaseId, DocumentIsBuffor, DocumentIsCanceled) VALUES (1, 1, 0, 1, 2, 10, 1, 1, '2024-05-02', 2, 0, 4, 10, 45, 100, 30, 0, 0)",
+                "INSERT INTO dbo.View_ReservationAndDelivery_ForeignOrders (OrderId, OrderPositionId, OrderPosition_Quantity, OrderPositionOrdinal, IsSet, OwnerSetId, ReservationId," +
+                " ReservationPositionId, ReservationPosition_Quantity, Delivery_Id, Delivery_guid, Delivery_Date, Delivery_InventoryId, Delivery_ProductId, Delivery_AvailableQuantity," +
+                " Delivery_AvailableValue, Delivery_Price, Delivery_StockQuantity, Delivery_StockValue, Delivery_IsExhausted, Delivery_IsIssued, Delivery_IsQuantityReservation, [Guid], ElementId)" +
+                " VALUES (10, 100, 2, 1, 0, 0, 1, 1, 2, 5, NEWID(), '2024-05-01', 1, 10, 3, 6, 2, 3, 6, 0, 1, 0, NEWID(), 0)",
+                "INSERT INTO dbo.View_ForeignOrderPositionSalesSettlements" + settlement + "(2, 100, 10, 1, '2024-05-03', 300, 16, 400)",
+                "INSERT INTO dbo.View_ForeignOrderPositionWareHauseSettlements" + settlement + "(3, 100, 10, 1, '2024-05-03', 301, 16, 401)");
             var flags = new Action<OrderDocumentPosition>[] { d => d.LoadReservation = true, d => d.LoadReservationDelivery = true, d => d.LoadSettlemntSales = true, d => d.LoadSettlemntWareHause = true };
 
             for (int i = 0; i < flags.Length; i++)
