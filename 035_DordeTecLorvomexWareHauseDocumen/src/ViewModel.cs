@@ -36,7 +36,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument
         public void loadExtendedFields(bool LoadExendtDocument = true, bool LoadExendtContractor = true, bool LoadExendtDocumentPositions = true)
         {
             if (LoadExendtDocument)
-                ExtendDocumentHeader = new Common.DAL.ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_dokumentow_magazynowych).Object;
+                ExtendDocumentHeader = new Common.DAL.ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_dokumentow_magazynowych_HMF).Object;
             if (LoadExendtContractor)
                 ExtendContractor = new Common.DAL.ExtendedFieldsDefinition(ContextApp.SqlConnection).Get(ExtendedFieldsDefinitionEnuGuid.Klasyfikacja_Wymiarow_Kontrahentow).Object;
             if (LoadExendtDocumentPositions)

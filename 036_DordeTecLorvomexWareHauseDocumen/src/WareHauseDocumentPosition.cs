@@ -174,8 +174,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
      public ResultSet<System.Data.DataTable> GetTable(List<AdvFilter> Filter)
      {
           // The base SELECT comes from the WareHauseDocumentPosition resource, which reads
-          // WareHausePostion left joined to WareHauseDocument on both document guid and branch
-          // guid; filter column names must exist in that query.
+          // WareHausePostion; filter column names must exist in that query.
           var TSQL = Properties.Resources.WareHauseDocumentPosition;
           GetData gd = new GetData(connection);
           return gd.GetTable(Filter, TSQL, false, null, null);

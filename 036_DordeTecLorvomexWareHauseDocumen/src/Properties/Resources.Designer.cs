@@ -48,18 +48,8 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to     SELECT &quot;ReadDictionary&quot;.Id
-        ///          ,&quot;ReadDictionary&quot;.DictionaryGuid
-        ///         ,&quot;ReadDictionary&quot;.BranchGuid
-        ///          ,&quot;ReadDictionary&quot;.Name
-        ///          ,&quot;ReadDictionary&quot;.ShortName
-        ///          ,&quot;ReadDictionary&quot;.Symbol
-        ///          ,&quot;ReadDictionary&quot;.DirectoryGuid
-        ///          ,&quot;ReadDictionary&quot;.OwnerGuid
-        ///          ,&quot;ReadDictionary&quot;.Barcode
-        ///          ,&quot;ReadDictionary&quot;.Active
-        ///          ,&quot;ReadDictionary&quot;.User
-        ///      FROM &quot;ReadDictionary&quot;.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_WareHauseDocumentHeader.
         /// </summary>
         internal static string WareHauseDocumentHeader {
             get {
@@ -68,19 +58,8 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SELECT 
-        ///       PD.[Id]
-        ///      ,PD.[WareHausePostionGuid]
-        ///      ,PD.[BranchGuid] 
-        ///      ,PD.[WareHauseDocumentGuid]
-        ///        ,PD.[WareHauseDocumentId]
-        ///      ,PD.[No]
-        ///      ,PD.[ProductsGuid]
-        ///      ,PD.[Qty]
-        ///      ,PD.[UnitGuid]
-        ///
-        ///  FROM [WareHausePostion] PD
-        ///  left join WareHauseDocument PH on PD.WareHauseDocumentGuid = PH.WareHauseDocumentGuid and PD.BranchGuid = PH.BranchGuid.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM [WareHausePostion].
         /// </summary>
         internal static string WareHauseDocumentPosition {
             get {
