@@ -13,8 +13,17 @@
 -- Each area adds its objects under its own marker.
 
 -- == common-dictionaries ==
+-- The dimensions (extended fields) assigned to each classification, one row per dimension: ElementKindId > 0
+-- marks a dictionary dimension; DimColumn / DimValColumn name the id or value column and the text column in
+-- the value table SSCommon.<ClasTableNamePrefix><ClasTableName> and in the rows of the texts that read it.
+CREATE TABLE dbo.View_DimDefinitionsAssign (ClasId int, ClasGuid uniqueidentifier, ClasClasificationsDefId int,
+    ClasTypeName nvarchar(255), ClasTableName nvarchar(128), ClasTableNamePrefix nvarchar(128), DimSymbol nvarchar(128),
+    DimName nvarchar(255), DimGuid uniqueidentifier, Guid uniqueidentifier, ElementKindGuid uniqueidentifier,
+    ElementKindId int, DimCLRType nvarchar(255), DimActive bit, DimVisible bit, DimColumn nvarchar(128),
+    DimValColumn nvarchar(128));
 
 -- == company-contractors ==
+CREATE TABLE dbo.View_ContractorHeader (ContractorPosition int, ContractorId int, ContractorGuid uniqueidentifier, Shortcut nvarchar(50), NaturalPerson smallint, NIP nvarchar(20), PESEL nvarchar(20), REGON nvarchar(20), NIP_UE nvarchar(20), Note nvarchar(200), ContactGuid uniqueidentifier, BankingInfoGuid uniqueidentifier, LimitFlag bit, LimitAmount float, LimitCurrency nvarchar(3), VIES bit, Negotiation bit, VATPayerActive bit, LinkedUnit bit, MainElement uniqueidentifier, MainPerson uniqueidentifier, ZnacznikFk_Code nvarchar(50), ZnacznikFk_Id int, HmZnacznikKh_Id int, HmZnacznikKh_Code nvarchar(50), HmZnacznikKh_Name nvarchar(100), IsActive bit, ContractorAccountNo nvarchar(50));
 
 -- == relations-repository ==
 -- 015's relation texts: one row per related document, RelationKind = the text's name without TSQL_MVVM_Relation_.
@@ -34,10 +43,200 @@ INSERT INTO dr.ContentTypes (id, ShortCut, guid) VALUES (1, N'PDF_VIS', '743FC3F
 INSERT INTO dr.ContentFormats (id, ShortCut, guid) VALUES (1, N'XML', '1F6F5005-FB45-4D18-A4A3-5737DD602D35'), (2, N'PDF', '6458AEDE-C633-4D24-A294-EE2FCE79B7B9')
 
 -- == orders-payments ==
+-- Foreign-order headers and lines, named as the models' properties (021); extended-field columns of the order
+-- classifications are added by whoever needs them. Lines join headers on DocumentId = Id.
+CREATE TABLE dbo.View_ForeignOrderHeader (Id int, Flag smallint, IsActive bit, SubType smallint, Tag smallint, Kind int,
+ Catalog int, Info smallint, DocumentNumber nvarchar(50), NumerationShortcut nvarchar(20), NumberInNumeration int,
+ Period smallint, NumerationDepartmentId int, Name nvarchar(100), IssueDate datetime NULL, OperationDate datetime NULL,
+ ReceiveDate datetime NULL, MaturityDate datetime NULL, Description nvarchar(200), BuyerId int, BuyerAddress int,
+ RecipientId int, RecipientAddress int, IsSettled smallint, SettlementKind smallint, PaidUpAmount float, Discount float,
+ PaymentType int NULL, Netto float, Vat float, Brutto float, RecipientName nvarchar(100), DocumentSubtypeShortcut nvarchar(20),
+ PriceKind smallint, PricesGroup smallint, CorrectedDocumentId int, DocumentAmount float, FkFlag smallint, Currency nvarchar(3),
+ CurrencyRate float, DocumentProfit float, Receipt int, ForeignDocumentNumber nvarchar(50), DepartmentId int, StoreFlag smallint,
+ PaymentMethod int NULL, AccountingPattern nvarchar(50), InRegisterDate datetime, IsNotIssued smallint, Super int,
+ Canceled smallint, IsCanceled bit, IssuerId int, CreatedBy int, CreationDate datetime, ModifiedBy int, ModificationDate datetime,
+ NettoInCurrency float, GrossInCurrency float, TaxInCurrency float, RdfState smallint, Guid uniqueidentifier,
+ OrderGuid uniqueidentifier, DocumentCode nvarchar(20), DocumentStatus smallint, DocumentStatusDescription nvarchar(100),
+ SplitPayment bit);
+CREATE TABLE dbo.View_ForeignOrderPosition (Id int, IsSet int, OwnerSetId int, Flag smallint, DocumentId int, Ordinal smallint,
+ BuyerId int, BuyerAddress int, RecipientId int, RecipientAddress int, ProductId int, ProductCode nvarchar(50), IssueDate datetime,
+ Quantity float, PricesGroup smallint, PriceBase float, Currency nvarchar(3), CurrencyPrice float, PriceBasePLN float, Price float,
+ Netto float, Vat float, CountInPackage float, SettledInWarehouseStatusName nvarchar(50), SettledInWarehouseStatusId smallint,
+ QuantitySettledInWarehouse decimal(18,4), DocumentSettlementStateId smallint, DocumentSettlementState nvarchar(50),
+ DepartmentId int, DepartmentCode nvarchar(20), SuperKoryg int, GrossValue float, NettoInCurrency float, GrossInCurrency float,
+ VatRate int, PositionProductCode nvarchar(50), PositionDescription nvarchar(200), ReverseCharge smallint, LongNameId int,
+ ProductBasePrice float, OrderPositionSet_Id int, UnitOfMeasurement nvarchar(10), PriceTypeId int, ProductTypeName nvarchar(50),
+ ProductTypeId int, VatRateName nvarchar(20), VatRateNameValue float, ReservationAmmount float, ReservationRepossessedAmount float,
+ ReservationValue float, QuantityLefToSettledWarehause float, QuantityLefToReserved float, CompensationType smallint);
+-- Payment forms (023 PaymentForms) and registers (023 Register). View_PaymentRegisterWithBank holds a register once per
+-- bank account with the account's validity; a register without a bank account has one row with NULL bank columns.
+CREATE TABLE dbo.View_PaymentForms (Id int, Name nvarchar(100), Client int, Days bigint, RegistryType int, Active bit);
+CREATE TABLE dbo.View_PaymentRegistries (Id int, Code nvarchar(20), Name nvarchar(100), RegistryType int, DefaultPaymentForm int);
+CREATE TABLE dbo.View_PaymentRegisterWithBank (Id int, Code nvarchar(20), Name nvarchar(100), RegistryType int,
+ DefaultPaymentForm int, BankAccountId int NULL, AccountNo nvarchar(50) NULL, SWIFT_BIC nvarchar(11) NULL,
+ BeginDate datetime NULL, EndDate datetime NULL);
 
 -- == prices-products ==
 
 -- == reservations ==
+CREATE TABLE dbo.View_Reservation (
+    ReservationId int NOT NULL PRIMARY KEY,
+    IsAmmount bit NOT NULL,
+    IsManual bit NOT NULL,
+    IsLifo bit NOT NULL,
+    [type] smallint NOT NULL,
+    ProductId int NOT NULL,
+    ContractorId int NOT NULL,
+    InventoryId int NOT NULL,
+    ReservationDate datetime NOT NULL,
+    ExpirationDate datetime NULL,
+    Amount decimal(18,4) NOT NULL,
+    RepossessedAmount decimal(18,4) NOT NULL,
+    [Value] decimal(18,4) NOT NULL,
+    DocumentId int NOT NULL,
+    DocumentBaseId int NOT NULL,
+    PositionId int NOT NULL,
+    PositionBaseId int NOT NULL,
+    ReservationBy nvarchar(100) NULL,
+    DocumentNumber nvarchar(50) NULL,
+    DocumentIsBuffor bit NOT NULL,
+    DocumentIsCanceled bit NOT NULL,
+    DocumentTypeCode nvarchar(20) NULL
+);
+CREATE TABLE dbo.View_ReservationDetails (
+    Id int NOT NULL PRIMARY KEY,
+    [Type] smallint NOT NULL,
+    ReservationId int NOT NULL,
+    DeliveryId int NOT NULL,
+    ProductId int NOT NULL,
+    Quantity decimal(18,4) NOT NULL,
+    Amount decimal(18,4) NOT NULL,
+    RepossessedQuantity decimal(18,4) NOT NULL,
+    ReservationDate datetime NOT NULL,
+    DeliveryName nvarchar(100) NULL,
+    ProductCode nvarchar(50) NULL
+);
+CREATE TABLE dbo.View_Deliverys (
+    Delivery_Id int NOT NULL PRIMARY KEY,
+    Delivery_guid uniqueidentifier NOT NULL,
+    Delivery_Name nvarchar(100) NULL,
+    Delivery_Date datetime NOT NULL,
+    Delivery_InventoryId int NOT NULL,
+    Delivery_InventoryCode nvarchar(50) NULL,
+    Delivery_ProductId int NOT NULL,
+    Delivery_ProductCode nvarchar(50) NULL,
+    Delivery_AvailableQuantity decimal(18,4) NOT NULL,
+    Delivery_AvailableValue decimal(18,4) NOT NULL,
+    Delivery_Price decimal(18,4) NOT NULL,
+    Delivery_StockQuantity decimal(18,4) NOT NULL,
+    Delivery_StockValue decimal(18,4) NOT NULL,
+    Delivery_IsExhausted bit NOT NULL,
+    Delivery_IsIssued bit NOT NULL,
+    Delivery_IsQuantityReservation bit NOT NULL,
+    [Guid] uniqueidentifier NULL,
+    ElementId int NULL
+);
+CREATE TABLE dbo.View_Deliverys_WithOperationDate (
+    Delivery_Id int NOT NULL,
+    Delivery_guid uniqueidentifier NOT NULL,
+    Delivery_Name nvarchar(100) NULL,
+    Delivery_Date datetime NOT NULL,
+    Delivery_InventoryId int NOT NULL,
+    Delivery_InventoryCode nvarchar(50) NULL,
+    Delivery_ProductId int NOT NULL,
+    Delivery_ProductCode nvarchar(50) NULL,
+    Delivery_AvailableQuantity decimal(18,4) NOT NULL,
+    Delivery_AvailableValue decimal(18,4) NOT NULL,
+    Delivery_Price decimal(18,4) NOT NULL,
+    Delivery_StockQuantity decimal(18,4) NOT NULL,
+    Delivery_StockValue decimal(18,4) NOT NULL,
+    Delivery_IsExhausted bit NOT NULL,
+    Delivery_IsIssued bit NOT NULL,
+    Delivery_IsQuantityReservation bit NOT NULL,
+    [Guid] uniqueidentifier NULL,
+    ElementId int NULL,
+    SalesQuantityFromOperation decimal(18,4) NOT NULL,
+    DocumentDateFromOperation datetime NOT NULL,
+    SalesQuantityFromReservation decimal(18,4) NOT NULL,
+    SalesQuantityFromWareHause decimal(18,4) NOT NULL
+);
+CREATE TABLE dbo.View_ReservationAndDelivery_ForeignOrders (
+    OrderId int NOT NULL,
+    OrderPositionId int NOT NULL,
+    OrderPosition_Quantity float NOT NULL,
+    OrderPositionOrdinal int NOT NULL,
+    IsSet int NOT NULL,
+    OwnerSetId int NOT NULL,
+    ReservationId int NOT NULL,
+    ReservationPositionId int NOT NULL,
+    ReservationPosition_Quantity float NOT NULL,
+    Delivery_Id int NOT NULL,
+    Delivery_guid uniqueidentifier NOT NULL,
+    Delivery_Name nvarchar(100) NULL,
+    Delivery_Date datetime NOT NULL,
+    Delivery_InventoryId int NOT NULL,
+    Delivery_ProductId int NOT NULL,
+    Delivery_AvailableQuantity decimal(18,4) NOT NULL,
+    Delivery_AvailableValue decimal(18,4) NOT NULL,
+    Delivery_Price decimal(18,4) NOT NULL,
+    Delivery_StockQuantity decimal(18,4) NOT NULL,
+    Delivery_StockValue decimal(18,4) NOT NULL,
+    Delivery_IsExhausted bit NOT NULL,
+    Delivery_IsIssued bit NOT NULL,
+    Delivery_IsQuantityReservation bit NOT NULL,
+    [Guid] uniqueidentifier NOT NULL,
+    ElementId int NOT NULL,
+    WareHauseCode nvarchar(50) NULL
+);
+CREATE TABLE dbo.View_Delivery_WareHause_OUT (
+    WareHauseId int NOT NULL,
+    WareHausePositionId int NOT NULL,
+    WareHausePosition_Quantity float NOT NULL,
+    WareHauseDeliveryId int NOT NULL,
+    WareHauseDelivery_Quantity float NOT NULL,
+    WareHauseDelivery_Value float NOT NULL,
+    WareHauseCode nvarchar(50) NULL,
+    Delivery_Id int NOT NULL,
+    Delivery_guid uniqueidentifier NOT NULL,
+    Delivery_Name nvarchar(100) NULL,
+    Delivery_Date datetime NOT NULL,
+    Delivery_InventoryId int NOT NULL,
+    Delivery_InventoryCode nvarchar(50) NULL,
+    Delivery_ProductId int NOT NULL,
+    Delivery_ProductCode nvarchar(50) NULL,
+    Delivery_AvailableQuantity decimal(18,4) NOT NULL,
+    Delivery_AvailableValue decimal(18,4) NOT NULL,
+    Delivery_Price decimal(18,4) NOT NULL,
+    Delivery_StockQuantity decimal(18,4) NOT NULL,
+    Delivery_StockValue decimal(18,4) NOT NULL,
+    Delivery_IsExhausted bit NOT NULL,
+    Delivery_IsIssued bit NOT NULL,
+    Delivery_IsQuantityReservation bit NOT NULL,
+    [Guid] uniqueidentifier NULL,
+    ElementId int NULL
+);
+CREATE TABLE dbo.View_ForeignOrderPositionSalesSettlements (
+    SettlementId int NOT NULL PRIMARY KEY,
+    OrderPositionId int NOT NULL,
+    OrderDocumentId int NOT NULL,
+    Quantity decimal(18,4) NOT NULL,
+    DocumentDate datetime NOT NULL,
+    DocumentNumber nvarchar(50) NULL,
+    DocumentId int NOT NULL,
+    DocumentBaseType smallint NOT NULL,
+    DocumentPositionId int NOT NULL
+);
+CREATE TABLE dbo.View_ForeignOrderPositionWareHauseSettlements (
+    SettlementId int NOT NULL PRIMARY KEY,
+    OrderPositionId int NOT NULL,
+    OrderDocumentId int NOT NULL,
+    Quantity decimal(18,4) NOT NULL,
+    DocumentDate datetime NOT NULL,
+    DocumentNumber nvarchar(50) NULL,
+    DocumentId int NOT NULL,
+    DocumentBaseType smallint NOT NULL,
+    DocumentPositionId int NOT NULL
+);
 
 -- == sales-documents ==
 
