@@ -239,6 +239,35 @@ CREATE TABLE dbo.View_ForeignOrderPositionWareHauseSettlements (
 );
 
 -- == sales-documents ==
+-- Sales document headers and lines (032), named as the models' properties; extended-field columns of the sales
+-- classifications (header FD6D6B23-..., line 1E232F87-...) are added by whoever needs them. Lines join headers on
+-- DocumentId = Id; BuyerId / RecipientId are contractor ids, BuyerAddressId / DeliveryAddressId delivery-address
+-- ids (HM.AD), RegisterPaymentId a payment register and PaymentMethodId a payment form (View_Payment*).
+CREATE TABLE dbo.View_SalesDocumentHeader (Id int, SalesGuid uniqueidentifier, Guid uniqueidentifier, ElementId int,
+ DocumentType smallint, DocumentTypeName nvarchar(50), DocumentTypeDesrcription nvarchar(100), DocumentTypeShortcut nvarchar(20),
+ IsActive bit, BaseType smallint, NumerationShortcut nvarchar(20), NumberInNumeration int, Period smallint,
+ NumerationDepartmentId int, KindId int, CatalogId int, Tag smallint, DocumentNumber nvarchar(50), Name nvarchar(100),
+ Description nvarchar(200), RecipientName nvarchar(100), DepartmentId int, IssueDate datetime, OperationDate datetime,
+ InRegisterDate datetime, BuyerId int, BuyerAddressId int, RecipientId int, DeliveryAddressId int, IsSettled bit,
+ IsStoreSettled bit, IsStoreSettledName nvarchar(50), ReservationType smallint, ReservationTypeName nvarchar(50),
+ Discount decimal(18,2), RegisterPaymentId int, PaymentMethodId int, MaturityDate datetime, Netto decimal(18,2),
+ Vat decimal(18,2), NettoInCurrency decimal(18,2), GrossInCurrency decimal(18,2), PriceKind smallint, PriceTypeId int,
+ CorrectedDocumentId int, FkExported bit, HmImported bit, FiscalizationState smallint, Currency nvarchar(3),
+ CurrencyRateVAT decimal(18,4), CurrencyRateCIT decimal(18,4), AccountingPattern nvarchar(50), IssuerId int, CreatedBy int,
+ CreationDate datetime, ModifiedBy int, ModificationDate datetime, RdfState smallint, eInvoiceState smallint,
+ IsNotIssued bit, Canceled bit, CalculateVatMethod smallint, AmountToPay decimal(18,2), DocumentStatus smallint,
+ DocumentStatusDescription nvarchar(100), FromFiscalReceipt bit, SplitPayment bit, IsBuffor smallint, IsCorrection bit,
+ IsCorrectionMerged bit, HasCorection bit);
+CREATE TABLE dbo.View_SalesDocumentPosition (Id int, DocumentId int, OrdinalNumber smallint, ContractorId int, ProductId int,
+ ProductShortcut nvarchar(50), Description nvarchar(200), PKWiU nvarchar(20), Quantity decimal(18,4),
+ EvidenceQuantity decimal(18,4), UnitOfMeasurement nvarchar(10), EvidenceUnitOfMeasurement nvarchar(10), PriceTypeId int,
+ PriceListPriceInCurrency decimal(18,2), DiscountAmountInCurrency decimal(18,2), Discount decimal(18,2),
+ PriceListPrice decimal(18,2), Price decimal(18,2), PriceInCurrency decimal(18,2), VatRateId int, VatRateName nvarchar(20),
+ VatRateNameValue float, VatRateNameNormalize nvarchar(20), ValueNet decimal(18,2), ValueVat decimal(18,2),
+ ValueNetInCurrency decimal(18,2), ValueGrossInCurrency decimal(18,2), ReservationType smallint, ReverseCharge bit,
+ AccountingPattern nvarchar(50), VatRegister int, PositionGuid uniqueidentifier, JPK_V7 nvarchar(20), PCN nvarchar(20),
+ Guid uniqueidentifier, ElementId int, ProductType smallint, Compensation smallint, CorrectionPositionOf_Id int,
+ CorrectionDocumentOf_Id int);
 
 -- == warehouses ==
 

@@ -48,9 +48,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @tbl_SalesDocumentHeader AS VARCHAR(MAX) = &apos;dbo.View_SalesDocumentHeader&apos;
-        ///	
-        ///SELECT * FROM @tbl_SalesDocumentHeader.
+        ///   Looks up a localized string similar to SELECT * FROM dbo.View_SalesDocumentHeader.
         /// </summary>
         internal static string SalesDocumentHeader {
             get {
@@ -59,8 +57,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @tbl_SalesDocumentPosition AS VARCHAR(MAX) = &apos;DBO.View_SalesDocumentPosition&apos;
-        ///SELECT * FROM @tbl_SalesDocumentPosition.
+        ///   Looks up a localized string similar to SELECT * FROM DBO.View_SalesDocumentPosition.
         /// </summary>
         internal static string SalesDocumentPosition {
             get {
