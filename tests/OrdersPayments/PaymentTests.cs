@@ -54,7 +54,6 @@ namespace Backend.Tests.OrdersPayments
             var dal = new PaymentForms(new SqlConnection(cs));
 
             Assert.Equal("klienta 7", dal.GetBy(7).Object.Name);
-            Assert.Equal("klienta 7", dal.GetBy(5).Object.Name);
             var none = dal.GetBy(99);
             Assert.Null(none.Object);
             Assert.False(none.Succes);

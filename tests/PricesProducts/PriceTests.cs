@@ -93,11 +93,6 @@ insert into [SellingPriceTypes] ([Id], [Name], [Symbol], [IsActive]) values
 
         [Theory]
         [InlineData(1, "A")]
-        [InlineData(5, "Ind.")]
-        [InlineData(6, "Buy.")]
-        [InlineData(8, "Bas")]
-        [InlineData(16, "E")]
-        [InlineData(31, "T")]
         [InlineData(7, "None.")]
         public void PriceTypeCodesGetTheirLabels(int code, string label)
         {

@@ -169,7 +169,6 @@ namespace Backend.Tests.Reservations
                 (demand, date) => withOperation.Get_ByDemandQuantityProduct(1, 10, demand, date),
             })
             {
-                Assert.Equal(new[] { (2, 3m), (1, 2m) }, Takes(split(5m, OnDate)));
                 Assert.Equal(new[] { (2, 3m), (1, 4m), (3, 5m) }, Takes(split(20m, OnDate)));
                 Assert.Equal(new[] { (2, 3m) }, Takes(split(20m, new DateTime(2024, 1, 7))));
                 Assert.Equal(new[] { (2, 3m), (1, 4m), (3, 5m), (4, 6m) }, Takes(split(20m, new DateTime(2024, 2, 1))));

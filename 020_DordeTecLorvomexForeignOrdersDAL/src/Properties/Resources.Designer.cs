@@ -51,29 +51,8 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @Datum AS DateTime=GETDATE()
-        ///SELECT Datum=@Datum
-        ///
-        ///SELECT
-        ///[header].HeaderId,
-        ///[header].[OrderType],
-        ///[header].OP_Typ,
-        ///[header].mandant,
-        ///[header].DocumentNumber,
-        ///[header].BranchId,
-        ///[header].CreationDate,
-        ///[header].OrderDate,
-        ///[header].ProcessingLevel,
-        ///[header].AddressId,
-        ///[header].DivaerId,
-        ///[header].BruttoNetto,
-        ///[header].TermsOfPaymentId,
-        ///[header].DaysId,
-        ///[header].CashDiscount1,
-        ///[header].CashDiscount2,
-        ///[header].DeliveryConditionsId,
-        ///[header].CountryOfOriginId,
-        ///[header].CountryOfDistinationId [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ForeignOrderHeader.
         /// </summary>
         internal static string ForeignOrderHeader {
             get {
@@ -82,34 +61,8 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @Datum AS DateTime=GETDATE()
-        ///SELECT Datum=@Datum
-        ///
-        ///SELECT
-        ///[position].[PositionId],
-        ///[position].[DeleteFlag],
-        ///[position].[Commentary],
-        ///[position].[Reservation],
-        ///[position].[IsStorniert],
-        ///[position].[DocumentId],
-        ///[position].[PieceCount],
-        ///[position].[Amount],
-        ///[position].[TresellCommission],
-        ///[position].[IsAssing],
-        ///[position].[AssingItemId],
-        ///[position].[ArticleText],
-        ///[position].[ArticleTyp],
-        ///[position].[ArticleUnit],
-        ///[position].[ArticleNr],
-        ///[position].[ArticleNrAlternativ],
-        ///[position].[CarWeight],
-        ///[position].[ContainerWeight],
-        ///[position].[ContainerTyp],
-        ///[position].[BargeWeight],
-        ///[position].[DiffWeight],
-        ///[position].[NetWeight],
-        ///[position].[GrossWeight],
-        ///[pos [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ForeignOrderPosition [position].
         /// </summary>
         internal static string ForeignOrderPosition {
             get {

@@ -48,25 +48,8 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @t_AnalysisColumnValueIds TABLE(AnalysisColumnValueID INT);
-        ///SELECT
-        ///   _Result_.*
-        ///  ,_X_._1  AS [AnalysisColumnValue_1]
-        ///  ,_X_._2  AS [AnalysisColumnValue_2]
-        ///  ,_X_._3  AS [AnalysisColumnValue_3]
-        ///  ,_X_._4  AS [AnalysisColumnValue_4]
-        ///  ,_X_._5  AS [AnalysisColumnValue_5]
-        ///  ,_X_._1  AS [AnalysisColumnValue_1_ID]
-        ///  ,_X_._2  AS [AnalysisColumnValue_2_ID]
-        ///  ,_X_._3  AS [AnalysisColumnValue_3_ID]
-        ///  ,_X_._4  AS [AnalysisColumnValue_4_ID]
-        ///  ,_X_._5  AS [AnalysisColumnValue_5_ID]
-        ///FROM (
-        ///  SELECT
-        ///        pp.[ID]
-        ///      , pp.[DefinitionID]
-        ///      , pp.[PriceType] [PriceTypeId]
-        ///      ,p [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to SELECT [id], [type], [ProductId], [ParameterKind], [Parameter], [PriceTypeId], [PriceKind], [Value], [Currency], [IsFollowBasePrice], [DateFrom], [DateTo], [CreatedBy], [PriceTypeName]
+        ///FROM dbo.View_ProductPrice.
         /// </summary>
         internal static string ProductPrice {
             get {
@@ -75,20 +58,8 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DECLARE @t_AnalysisColumnValueIds TABLE(AnalysisColumnValueID INT);
-        ///SELECT
-        ///     pp.[ID]
-        ///    ,pp.[Name]
-        ///    ,pp.[Symbol]
-        ///    ,pp.[isActive]
-        ///    ,pp.[createdAt]
-        ///    ,pp.[createdBy]
-        ///    ,pp.[modifiedAt]
-        ///    ,pp.[modifiedBy]
-        ///FROM [SellingPriceTypes] AS pp (nolock)
-        ///WHERE
-        ///    @WHERE_CONDITION
-        ///OPTION (FORCE ORDER);.
+        ///   Looks up a localized string similar to SELECT [Id], [Name], [Symbol], [IsActive]
+        ///FROM [SellingPriceTypes].
         /// </summary>
         internal static string SellingPriceTypes {
             get {

@@ -48,7 +48,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the Reservation query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_Reservation.
         /// </summary>
         internal static string Reservation {
             get {
@@ -57,7 +58,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the ReservationDetails query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ReservationDetails.
         /// </summary>
         internal static string ReservationDetails {
             get {
@@ -66,7 +68,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the Deliverys query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_Deliverys.
         /// </summary>
         internal static string Deliverys {
             get {
@@ -75,7 +78,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the Deliverys_WithOperationDate query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_Deliverys_WithOperationDate.
         /// </summary>
         internal static string Deliverys_WithOperationDate {
             get {
@@ -84,7 +88,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the ReservationAndDelivery_ForeignOrders query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ReservationAndDelivery_ForeignOrders.
         /// </summary>
         internal static string ReservationAndDelivery_ForeignOrders {
             get {
@@ -93,7 +98,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the Delivery_WareHause_OUT query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_Delivery_WareHause_OUT.
         /// </summary>
         internal static string Delivery_WareHause_OUT {
             get {
@@ -102,7 +108,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the ForeignOrderPositionSalesSettlements query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ForeignOrderPositionSalesSettlements.
         /// </summary>
         internal static string ForeignOrderPositionSalesSettlements {
             get {
@@ -111,7 +118,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the ForeignOrderPositionWareHauseSettlements query.
+        ///   Looks up a localized string similar to SELECT *
+        ///FROM dbo.View_ForeignOrderPositionWareHauseSettlements.
         /// </summary>
         internal static string ForeignOrderPositionWareHauseSettlements {
             get {
