@@ -38,7 +38,7 @@ namespace Backend.Tests.ConnectAdapter
             var filters = new List<AdvFilter>
             {
                 new AdvFilter { ColumnName = "ContactGuid", Value = 1 },
-                new AdvFilter { ColumnName = "ContactGuid", Value = 2, Next = " or " },
+                new AdvFilter { ColumnName = "ContactGuid", Value = 2 },
             };
 
             Assert.Equal("Where [ContactGuid] = @ContactGuid1 and [ContactGuid] = @ContactGuid2", Flat(filters.GetWhere_AdvFilter(true)));

@@ -20,7 +20,7 @@ namespace Connect.Adapter.Extensions.SharedExtensions
         /// </summary>
         public static void MsSQLSetConnectionGlobal(this SqlConnection connection)
         {
-            if (connection == null || !GlobalSettings.Connection.Use || GlobalSettings.Connection.ConnectionNull) return;
+            if (connection == null || !GlobalSettings.Connection.Use || GlobalSettings.Connection.Get.AsSqlConnection() == null) return;
             if (connection.State != ConnectionState.Closed) return;
             connection.ConnectionString = GlobalSettings.Connection.Get.AsString();
         }
