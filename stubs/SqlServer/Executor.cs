@@ -25,7 +25,7 @@ namespace SqlServerStandIn
             var m = Regex.Match(e.Message, @"'(.*)'\.?$", RegexOptions.Singleline);
             string msg = m.Success ? m.Groups[1].Value : e.Message;
             if (msg.StartsWith("no such table: ")) return new SqlError($"Invalid object name '{msg.Substring(15)}'.", 208);
-            if (msg.StartsWith("no such column: ")) return new SqlError($"Invalid column name '{msg.Substring(16)}'.", 207);
+            if (msg.StartsWith("no such column: ")) return new SqlError($"Invalid column name '{msg.Substring(16).Split('.').Last()}'.", 207);
             if (msg.StartsWith("UNIQUE constraint failed")) return new SqlError("Violation of PRIMARY KEY or UNIQUE constraint: " + msg, 2627);
             if (msg.StartsWith("NOT NULL constraint failed: ")) return new SqlError($"Cannot insert the value NULL into column '{msg.Substring(28)}'; column does not allow nulls.", 515);
             if (msg.Contains("syntax error") || msg == "incomplete input") return new SqlError("Incorrect syntax: " + msg, 102);

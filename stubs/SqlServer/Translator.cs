@@ -205,7 +205,7 @@ namespace SqlServerStandIn
             return SqlType.Parse(t[a].Text, args);
         }
 
-        public static string Q(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
+        public static string Q(string name) => "`" + name.Replace("`", "``") + "`";   // never read as a string, as "name" may be
     }
 
     class Translator
