@@ -44,12 +44,14 @@ namespace Backend.Tests.ConnectAdapter
             Assert.Equal(new[] { "alpha", "gamma", "epsilon", "beta", "delta" }, ordered.Object.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
 
             var reader = new GetDataFor<CaItem>(new SqlConnection(cs));
-            string[] Page(int page) =>
-                reader.GetPage(new List<AdvFilter>(), "select Id, Name, Active from dbo.CaItem", new RowIndexSetting { PageSize = 2, CurrrentPage = page }, false, orderBy)
-                      .Object.Page.Select(i => i.Name).ToArray();
+            RowIndexPage<List<CaItem>> Read(int page) =>
+                reader.GetPage(new List<AdvFilter>(), "select Id, Name, Active from dbo.CaItem", new RowIndexSetting { PageSize = 2, CurrrentPage = page }, false, orderBy).Object;
+            string[] Page(int page) => Read(page).Page.Select(i => i.Name).ToArray();
             Assert.Equal(new[] { "alpha", "gamma" }, Page(1));
             Assert.Equal(new[] { "epsilon", "beta" }, Page(2));
             Assert.Equal(new[] { "delta" }, Page(3));
+            // 5 rows in pages of 2: the partly filled last page counts.
+            Assert.Equal(3L, Read(3).TotalPages);
 
             // The model-built SELECT pages too, and an unset page size is one row a page.
             var first = reader.GetPageDictionary(new List<AdvFilter> { new AdvFilter { ColumnName = "Active", Value = false, DataTypeTsql = SqlDbType.Bit } }, false,
@@ -189,6 +191,54 @@ namespace Backend.Tests.ConnectAdapter
                 GlobalSettings.Connection.Use = GlobalSettings.DateFormat.Use = GlobalSettings.TimeOut.UseTimeOut = false;
                 if (before != null) GlobalSettings.Connection.Set(before); else GlobalSettings.Connection.Clear();
             }
+        }
+
+        [Fact]
+        public void ConnectionHelpersOpenOnceAndSeeTheServersPort()
+        {
+            var extension = new ConnectionExtension();
+            IConnectionExtension helpers = extension.GetInterface();
+            var connection = new SqlConnection(cs);
+
+            Assert.True(helpers.CheckOpenedPort(int.Parse(connection.DataSource.Split(',')[1])));
+            Assert.True(helpers.TryOpenConnection(connection, out _));
+            // An open connection is not opened again; a closed port gives the error.
+            Assert.False(helpers.TryOpenConnection(connection, out _));
+            Assert.False(helpers.TryOpenConnection(new SqlConnection("Server=127.0.0.1,1;User ID=sa;Password=x;Connect Timeout=2"), out var error));
+            Assert.IsType<SqlException>(error);
+            Assert.True(extension.ValidateConnectionString(cs));
+            Assert.False(extension.ValidateConnectionString("Server=x;Bogus=1"));
+        }
+
+        [Fact]
+        public void DataTableHelpersChangeTheGivenColumnSwitchTheConnectionAndCopyTypedRows()
+        {
+            var column = new System.Data.DataColumn("Old", typeof(int));
+            column.Compile(typeof(string), "Code", 5);
+            Assert.Equal(("Code", typeof(string), 5), (column.ColumnName, column.DataType, column.MaxLength));
+
+            var other = new SqlConnection(cs);
+            var command = new SqlCommand("select count(*) from dbo.CaItem", new SqlConnection("Server=127.0.0.1,1")).SwithDataBase(other);
+            using (other)
+            {
+                other.Open();
+                Assert.Equal(5, (int)command.ExecuteScalar());
+            }
+
+            var source = new DataTable();
+            source.Columns.Add("Name", typeof(string));
+            source.Columns.Add("Price", typeof(decimal));
+            source.Columns.Add("Qty", typeof(double));
+            source.Columns.Add("Rate", typeof(float));
+            source.Rows.Add("a", 10.5m, 2d, 1.5f);
+            var wider = source.Clone();
+            wider.Columns.Add("Extra", typeof(int));
+            var narrower = source.Clone();
+            narrower.Columns.RemoveAt(3);
+
+            Assert.Equal(new object[] { "a", 10.5m, 2d, 1.5f }, eDataTableExtension.CopyRows(source, source.Clone()).Rows[0].ItemArray);
+            Assert.Equal(new object[] { "a", 10.5m, 2d, 1.5f, DBNull.Value }, eDataTableExtension.CopyRows(source, wider).Rows[0].ItemArray);
+            Assert.Equal(new object[] { "a", 10.5m, 2d }, eDataTableExtension.CopyRows(source, narrower).Rows[0].ItemArray);
         }
     }
 }

@@ -78,11 +78,16 @@ namespace Backend.Tests.OrdersPayments
         public void RegisterLookupsKeepARegisterWithoutBankAndReadTheBankTextOnlyForBankInfo()
         {
             RegisterWithBank(2, null, null, null);
+            RegisterWithBank(4, 20, DateTime.Today.AddYears(-2), DateTime.Today.AddYears(-1));
+            RegisterWithBank(4, 21, DateTime.Today.AddYears(1), null);
             fixture.Execute(cs, "INSERT INTO dbo.View_PaymentRegistries (Id, Code, Name, RegistryType, DefaultPaymentForm) VALUES (3, 'KASA', N'Kasa główna', 0, 1)");
             var dal = new PaymentRegistries(new SqlConnection(cs));
 
             var cash = dal.GetCurrentBankInfo(2).Object;
             Assert.Equal((2, 0, null), (cash.Id, cash.BankAccountId, cash.AccountNo));
+            // Accounts ended or not yet begun: the register still comes back, without an account.
+            var noCurrent = dal.GetCurrentBankInfo(4).Object;
+            Assert.Equal((4, "R4", 0, null), (noCurrent.Id, noCurrent.Code, noCurrent.BankAccountId, noCurrent.AccountNo));
 
             var plain = dal.Get_ById(3);
             Assert.Equal(("KASA", RegistryType.Kasa), (plain.Object.Code, plain.Object.RegistryTypeEnum));

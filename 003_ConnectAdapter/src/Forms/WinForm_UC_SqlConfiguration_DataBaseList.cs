@@ -197,8 +197,8 @@ namespace Connect.Adapter.Forms
         private void btn_Save_Click(object sender, EventArgs e)
         {
             // Gives the displayed name of the chosen row, or an empty string when nothing is
-            // selected.
-            SelectedName = comboBox1.GetItemText(comboBox1.SelectedItem);
+            // selected (Mono's GetItemText throws on a null item).
+            SelectedName = comboBox1.SelectedItem == null ? "" : comboBox1.GetItemText(comboBox1.SelectedItem);
             IsSaved = true;
         }
         private void Btn_Close_Click(object sender, EventArgs e)

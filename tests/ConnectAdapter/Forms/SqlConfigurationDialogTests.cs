@@ -117,6 +117,22 @@ namespace Backend.Tests.ConnectAdapter.Forms
         }
 
         [Fact]
+        public void ChoosingBeforeTheListLoadsKeepsTheDatabaseField()
+        {
+            string database = null;
+            OnStaThread(() =>
+            {
+                var window = new WinForm_W_SqlConfiguration(fixture.ConnectionString("FormsDbA")) { Selection_DataBase = true };
+                window.Show();
+                DriveDialog<WinForm_UC_SqlConfiguration_DataBaseList_W>(() => Find<Button>(window, "btn_DataBase").PerformClick(),
+                    list => Find<Button>(list, "btn_Save").PerformClick());
+                database = Find<TextBox>(window, "txt_DataBase").Text;
+            });
+
+            Assert.Equal("FormsDbA", database);
+        }
+
+        [Fact]
         public void CancelLeavesTheConnectionStringAndIsSavedAlone()
         {
             string given = fixture.ConnectionString("FormsDbA"), connectionString = null;

@@ -23,7 +23,8 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         }
         public static void Compile(this DataColumn DC, Type typeOf_, string Name_, int SizeOf)
         {
-            DC = new DataColumn(Name_, typeOf_);
+            DC.ColumnName = Name_;
+            DC.DataType = typeOf_;
             if (typeOf_ == typeof(string))
             {
                 if (SizeOf > 0)
@@ -728,6 +729,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             {
             }
 
+            command.Connection = Newconnection;
             return command;
 
         }
@@ -1062,7 +1064,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     }
                     else if (cm.DataType == typeof(double))
                     {
-                        var xe = (string)Dr.ItemArray[i];
+                        var xe = Dr.ItemArray[i].ToString();
                         nrow[i] = Convert.ToDouble(xe.Replace(".", ","));
                     }
                     else if (cm.DataType == typeof(float))
@@ -1078,7 +1080,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             }
             else
             {
-                while (i < RETURNTABLE.Columns.Count)
+                while (i < RemoveAbove)
                 {
                     var cm = RETURNTABLE.Columns[i];
                     if (cm.DataType == typeof(string))
@@ -1089,12 +1091,12 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                         }
                         else
                         {
-                            nrow[i] = (string)Dr.ItemArray[i];
+                            nrow[i] = Dr.ItemArray[i];
                         }
                     }
                     else if (cm.DataType == typeof(decimal))
                     {
-                        nrow[i] = Convert.ToDecimal((string)Dr.ItemArray[i]);
+                        nrow[i] = Convert.ToDecimal(Dr.ItemArray[i].ToString());
                         ;
                     }
                     else if (cm.DataType == typeof(double))
@@ -1104,7 +1106,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     }
                     else if (cm.DataType == typeof(float))
                     {
-                        nrow[i] = float.Parse((string)Dr.ItemArray[i]);
+                        nrow[i] = float.Parse(Dr.ItemArray[i].ToString());
                     }
                     else
                     {

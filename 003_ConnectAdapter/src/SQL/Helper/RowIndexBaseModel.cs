@@ -25,8 +25,8 @@ namespace Connect.Adapter.SQL.Helper
 
 
         /// <summary>
-        /// Truncated quotient, 0 when the size or count is not positive. For example, 25 rows with
-        /// a page size of 10 give 2.
+        /// Quotient rounded up, 0 when the size or count is not positive. For example, 25 rows with
+        /// a page size of 10 give 3.
         /// </summary>
         public long UniqRowIndexTotalPages
         {
@@ -35,7 +35,7 @@ namespace Connect.Adapter.SQL.Helper
                 if (this.UniqRowIndexPageSize > 0 && this.UniqRowIndexCount > 0)
                 {
                     long xMaxPageLocal;
-                  return  Convert.ToInt64(Math.DivRem(this.UniqRowIndexCount, this.UniqRowIndexPageSize, out xMaxPageLocal));
+                  return  Convert.ToInt64(Math.DivRem(this.UniqRowIndexCount, this.UniqRowIndexPageSize, out xMaxPageLocal)) + (xMaxPageLocal > 0 ? 1 : 0);
                 }
                 return 0;
             }

@@ -5,7 +5,7 @@ using System;
 namespace Connect.Adapter.SQL.Helper
 {
     /// <summary>
-    /// Position of one row within paged results. TotalPages is derived by integer division.
+    /// Position of one row within paged results. TotalPages is the row count divided by the page size, rounded up.
     /// </summary>
     public class RowIndexInPage
     {
@@ -21,9 +21,9 @@ namespace Connect.Adapter.SQL.Helper
             {
                 long xMaxPageLocal;
 
-                // DivRem drops the remainder. For example, 25 rows with a page size of 10 give 2,
-                // not 3.
-                this.TotalPages = Convert.ToInt64(Math.DivRem(this.TotalRows, this.PageSize, out xMaxPageLocal));
+                // A remainder adds a last, partly filled page. For example, 25 rows with a page size
+                // of 10 give 3.
+                this.TotalPages = Convert.ToInt64(Math.DivRem(this.TotalRows, this.PageSize, out xMaxPageLocal)) + (xMaxPageLocal > 0 ? 1 : 0);
             }
         }
         public RowIndexInPage(long RowIndex, long PageIndex, long PageSize, long TotalRows)
@@ -35,7 +35,7 @@ namespace Connect.Adapter.SQL.Helper
             long xMaxPageLocal;
 
             // There is no guard here, so a PageSize of 0 throws DivideByZeroException.
-            this.TotalPages = Convert.ToInt64(Math.DivRem(TotalRows, PageSize, out xMaxPageLocal));
+            this.TotalPages = Convert.ToInt64(Math.DivRem(TotalRows, PageSize, out xMaxPageLocal)) + (xMaxPageLocal > 0 ? 1 : 0);
         }
 
 
