@@ -176,177 +176,177 @@ namespace Connect.Adapter.Forms
         /// </summary>
         private void InitializeComponent()
         {
-            this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.lbl_Server = new System.Windows.Forms.Label();
-            this.txt_Server = new System.Windows.Forms.TextBox();
-            this.lbl_User = new System.Windows.Forms.Label();
-            this.txt_User = new System.Windows.Forms.TextBox();
-            this.lbl_Password = new System.Windows.Forms.Label();
-            this.txt_Password = new System.Windows.Forms.TextBox();
-            this.lbl_DataBase = new System.Windows.Forms.Label();
-            this.txt_DataBase = new System.Windows.Forms.TextBox();
-            this.btn_DataBase = new System.Windows.Forms.Button();
-            this.lbl_Status = new System.Windows.Forms.Label();
-            this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
-            this.btn_Save = new System.Windows.Forms.Button();
-            this.Btn_Close = new System.Windows.Forms.Button();
-            this.btn_Test = new System.Windows.Forms.Button();
-            this.tableLayoutPanel1.SuspendLayout();
-            this.flowLayoutPanel1.SuspendLayout();
-            this.SuspendLayout();
+            tableLayoutPanel1 = new TableLayoutPanel();
+            lbl_Server = new Label();
+            txt_Server = new TextBox();
+            lbl_User = new Label();
+            txt_User = new TextBox();
+            lbl_Password = new Label();
+            txt_Password = new TextBox();
+            lbl_DataBase = new Label();
+            txt_DataBase = new TextBox();
+            btn_DataBase = new Button();
+            lbl_Status = new Label();
+            flowLayoutPanel1 = new FlowLayoutPanel();
+            btn_Save = new Button();
+            Btn_Close = new Button();
+            btn_Test = new Button();
+            tableLayoutPanel1.SuspendLayout();
+            flowLayoutPanel1.SuspendLayout();
+            SuspendLayout();
             // 
             // tableLayoutPanel1
             // 
-            this.tableLayoutPanel1.ColumnCount = 3;
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 110F));
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 130F));
-            this.tableLayoutPanel1.Controls.Add(this.lbl_Server, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.txt_Server, 1, 0);
-            this.tableLayoutPanel1.Controls.Add(this.lbl_User, 0, 1);
-            this.tableLayoutPanel1.Controls.Add(this.txt_User, 1, 1);
-            this.tableLayoutPanel1.Controls.Add(this.lbl_Password, 0, 2);
-            this.tableLayoutPanel1.Controls.Add(this.txt_Password, 1, 2);
-            this.tableLayoutPanel1.Controls.Add(this.lbl_DataBase, 0, 3);
-            this.tableLayoutPanel1.Controls.Add(this.txt_DataBase, 1, 3);
-            this.tableLayoutPanel1.Controls.Add(this.btn_DataBase, 2, 3);
-            this.tableLayoutPanel1.Controls.Add(this.lbl_Status, 1, 4);
-            this.tableLayoutPanel1.Controls.Add(this.flowLayoutPanel1, 0, 5);
-            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tableLayoutPanel1.Name = "tableLayoutPanel1";
-            this.tableLayoutPanel1.Padding = new System.Windows.Forms.Padding(20);
-            this.tableLayoutPanel1.RowCount = 6;
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 32F));
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 32F));
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 32F));
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 32F));
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 36F));
-            this.tableLayoutPanel1.TabIndex = 0;
+            tableLayoutPanel1.ColumnCount = 3;
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110F));
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 130F));
+            tableLayoutPanel1.Controls.Add(lbl_Server, 0, 0);
+            tableLayoutPanel1.Controls.Add(txt_Server, 1, 0);
+            tableLayoutPanel1.Controls.Add(lbl_User, 0, 1);
+            tableLayoutPanel1.Controls.Add(txt_User, 1, 1);
+            tableLayoutPanel1.Controls.Add(lbl_Password, 0, 2);
+            tableLayoutPanel1.Controls.Add(txt_Password, 1, 2);
+            tableLayoutPanel1.Controls.Add(lbl_DataBase, 0, 3);
+            tableLayoutPanel1.Controls.Add(txt_DataBase, 1, 3);
+            tableLayoutPanel1.Controls.Add(btn_DataBase, 2, 3);
+            tableLayoutPanel1.Controls.Add(lbl_Status, 1, 4);
+            tableLayoutPanel1.Controls.Add(flowLayoutPanel1, 0, 5);
+            tableLayoutPanel1.Dock = DockStyle.Fill;
+            tableLayoutPanel1.Name = "tableLayoutPanel1";
+            tableLayoutPanel1.Padding = new Padding(20);
+            tableLayoutPanel1.RowCount = 6;
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 32F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 32F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 32F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 32F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 36F));
+            tableLayoutPanel1.TabIndex = 0;
             // 
             // lbl_Server
             // 
-            this.lbl_Server.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.lbl_Server.AutoSize = true;
-            this.lbl_Server.Name = "lbl_Server";
-            this.lbl_Server.TabIndex = 0;
-            this.lbl_Server.Text = "Serwer";
+            lbl_Server.Anchor = AnchorStyles.Left;
+            lbl_Server.AutoSize = true;
+            lbl_Server.Name = "lbl_Server";
+            lbl_Server.TabIndex = 0;
+            lbl_Server.Text = "Serwer";
             // 
             // txt_Server
             // 
-            this.txt_Server.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.txt_Server.Name = "txt_Server";
-            this.txt_Server.TabIndex = 1;
+            txt_Server.Dock = DockStyle.Fill;
+            txt_Server.Name = "txt_Server";
+            txt_Server.TabIndex = 1;
             // 
             // lbl_User
             // 
-            this.lbl_User.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.lbl_User.AutoSize = true;
-            this.lbl_User.Name = "lbl_User";
-            this.lbl_User.TabIndex = 2;
-            this.lbl_User.Text = "Użytkownik";
+            lbl_User.Anchor = AnchorStyles.Left;
+            lbl_User.AutoSize = true;
+            lbl_User.Name = "lbl_User";
+            lbl_User.TabIndex = 2;
+            lbl_User.Text = "Użytkownik";
             // 
             // txt_User
             // 
-            this.txt_User.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.txt_User.Name = "txt_User";
-            this.txt_User.TabIndex = 3;
+            txt_User.Dock = DockStyle.Fill;
+            txt_User.Name = "txt_User";
+            txt_User.TabIndex = 3;
             // 
             // lbl_Password
             // 
-            this.lbl_Password.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.lbl_Password.AutoSize = true;
-            this.lbl_Password.Name = "lbl_Password";
-            this.lbl_Password.TabIndex = 4;
-            this.lbl_Password.Text = "Hasło";
+            lbl_Password.Anchor = AnchorStyles.Left;
+            lbl_Password.AutoSize = true;
+            lbl_Password.Name = "lbl_Password";
+            lbl_Password.TabIndex = 4;
+            lbl_Password.Text = "Hasło";
             // 
             // txt_Password
             // 
-            this.txt_Password.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.txt_Password.Name = "txt_Password";
-            this.txt_Password.TabIndex = 5;
-            this.txt_Password.UseSystemPasswordChar = true;
+            txt_Password.Dock = DockStyle.Fill;
+            txt_Password.Name = "txt_Password";
+            txt_Password.TabIndex = 5;
+            txt_Password.UseSystemPasswordChar = true;
             // 
             // lbl_DataBase
             // 
-            this.lbl_DataBase.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.lbl_DataBase.AutoSize = true;
-            this.lbl_DataBase.Name = "lbl_DataBase";
-            this.lbl_DataBase.TabIndex = 6;
-            this.lbl_DataBase.Text = "Baza danych";
+            lbl_DataBase.Anchor = AnchorStyles.Left;
+            lbl_DataBase.AutoSize = true;
+            lbl_DataBase.Name = "lbl_DataBase";
+            lbl_DataBase.TabIndex = 6;
+            lbl_DataBase.Text = "Baza danych";
             // 
             // txt_DataBase
             // 
-            this.txt_DataBase.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.txt_DataBase.Name = "txt_DataBase";
-            this.txt_DataBase.TabIndex = 7;
+            txt_DataBase.Dock = DockStyle.Fill;
+            txt_DataBase.Name = "txt_DataBase";
+            txt_DataBase.TabIndex = 7;
             // 
             // btn_DataBase
             // 
-            this.btn_DataBase.AutoSize = true;
-            this.btn_DataBase.Name = "btn_DataBase";
-            this.btn_DataBase.TabIndex = 8;
-            this.btn_DataBase.Text = "Wybierz bazę";
-            this.btn_DataBase.UseVisualStyleBackColor = true;
-            this.btn_DataBase.Click += new System.EventHandler(this.btn_DataBase_Click);
+            btn_DataBase.AutoSize = true;
+            btn_DataBase.Name = "btn_DataBase";
+            btn_DataBase.TabIndex = 8;
+            btn_DataBase.Text = "Wybierz bazę";
+            btn_DataBase.UseVisualStyleBackColor = true;
+            btn_DataBase.Click += btn_DataBase_Click;
             // 
             // lbl_Status
             // 
-            this.tableLayoutPanel1.SetColumnSpan(this.lbl_Status, 2);
-            this.lbl_Status.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_Status.Name = "lbl_Status";
-            this.lbl_Status.TabIndex = 9;
+            tableLayoutPanel1.SetColumnSpan(lbl_Status, 2);
+            lbl_Status.Dock = DockStyle.Fill;
+            lbl_Status.Name = "lbl_Status";
+            lbl_Status.TabIndex = 9;
             // 
             // flowLayoutPanel1
             // 
-            this.tableLayoutPanel1.SetColumnSpan(this.flowLayoutPanel1, 3);
-            this.flowLayoutPanel1.Controls.Add(this.btn_Save);
-            this.flowLayoutPanel1.Controls.Add(this.Btn_Close);
-            this.flowLayoutPanel1.Controls.Add(this.btn_Test);
-            this.flowLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.flowLayoutPanel1.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
-            this.flowLayoutPanel1.Name = "flowLayoutPanel1";
-            this.flowLayoutPanel1.TabIndex = 10;
+            tableLayoutPanel1.SetColumnSpan(flowLayoutPanel1, 3);
+            flowLayoutPanel1.Controls.Add(btn_Save);
+            flowLayoutPanel1.Controls.Add(Btn_Close);
+            flowLayoutPanel1.Controls.Add(btn_Test);
+            flowLayoutPanel1.Dock = DockStyle.Fill;
+            flowLayoutPanel1.FlowDirection = FlowDirection.RightToLeft;
+            flowLayoutPanel1.Name = "flowLayoutPanel1";
+            flowLayoutPanel1.TabIndex = 10;
             // 
             // btn_Save
             // 
-            this.btn_Save.AutoSize = true;
-            this.btn_Save.Name = "btn_Save";
-            this.btn_Save.TabIndex = 2;
-            this.btn_Save.Text = "Zapisz";
-            this.btn_Save.UseVisualStyleBackColor = true;
-            this.btn_Save.Click += new System.EventHandler(this.btn_Save_Click);
+            btn_Save.AutoSize = true;
+            btn_Save.Name = "btn_Save";
+            btn_Save.TabIndex = 2;
+            btn_Save.Text = "Zapisz";
+            btn_Save.UseVisualStyleBackColor = true;
+            btn_Save.Click += btn_Save_Click;
             // 
             // Btn_Close
             // 
-            this.Btn_Close.AutoSize = true;
-            this.Btn_Close.Name = "Btn_Close";
-            this.Btn_Close.TabIndex = 1;
-            this.Btn_Close.Text = "Anuluj";
-            this.Btn_Close.UseVisualStyleBackColor = true;
-            this.Btn_Close.Click += new System.EventHandler(this.Btn_Close_Click);
+            Btn_Close.AutoSize = true;
+            Btn_Close.Name = "Btn_Close";
+            Btn_Close.TabIndex = 1;
+            Btn_Close.Text = "Anuluj";
+            Btn_Close.UseVisualStyleBackColor = true;
+            Btn_Close.Click += Btn_Close_Click;
             // 
             // btn_Test
             // 
-            this.btn_Test.AutoSize = true;
-            this.btn_Test.Name = "btn_Test";
-            this.btn_Test.TabIndex = 0;
-            this.btn_Test.Text = "Testuj połączenie";
-            this.btn_Test.UseVisualStyleBackColor = true;
-            this.btn_Test.Click += new System.EventHandler(this.btn_Test_Click);
+            btn_Test.AutoSize = true;
+            btn_Test.Name = "btn_Test";
+            btn_Test.TabIndex = 0;
+            btn_Test.Text = "Testuj połączenie";
+            btn_Test.UseVisualStyleBackColor = true;
+            btn_Test.Click += btn_Test_Click;
             // 
             // WinForm_UC_SqlConfiguration
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.tableLayoutPanel1);
-            this.Name = "WinForm_UC_SqlConfiguration";
-            this.Size = new System.Drawing.Size(729, 392);
-            this.tableLayoutPanel1.ResumeLayout(false);
-            this.tableLayoutPanel1.PerformLayout();
-            this.flowLayoutPanel1.ResumeLayout(false);
-            this.flowLayoutPanel1.PerformLayout();
-            this.ResumeLayout(false);
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
+            Controls.Add(tableLayoutPanel1);
+            Name = "WinForm_UC_SqlConfiguration";
+            Size = new Size(729, 392);
+            tableLayoutPanel1.ResumeLayout(false);
+            tableLayoutPanel1.PerformLayout();
+            flowLayoutPanel1.ResumeLayout(false);
+            flowLayoutPanel1.PerformLayout();
+            ResumeLayout(false);
 
         }
 
