@@ -151,20 +151,6 @@ CREATE TABLE Lorvomex.Products.Products (
     [DictionaryElementId] int,
     [ElementId] int
 );
-CREATE TABLE Lorvomex.Products.ShortProduct (
-    [Id] int,
-    [IsActive] bit,
-    [KindId] int,
-    [CatalogId] int,
-    [Shortcut] nvarchar(40),
-    [Name] nvarchar(255),
-    [Barcode] nvarchar(40),
-    [SaleMethod] smallint,
-    [PriceRecalculationMethod] smallint,
-    [VatRateId] int,
-    [PKWiU] nvarchar(40),
-    [PCN] nvarchar(40)
-);
 CREATE TABLE Lorvomex.Products.ProductAssemblys (
     [Id] int,
     [ProductId] int,
@@ -380,5 +366,3 @@ CREATE TABLE dbo.View_WareHause_ProductDetails (WareHauseId int, WareHause_Code 
 CREATE TABLE dbo.View_WareHause_StockByDate (WareHauseId int, WareHause_Code nvarchar(20), WareHause_Name nvarchar(100), WareHause_IsDisabled bit, ProductId int, ProductCode nvarchar(50), ProductName nvarchar(200), ProductBarCode nvarchar(50), OperationDate datetime, WareHauseInStock decimal(18,4), WareHauseToSale decimal(18,4), ReservationAmount decimal(18,4), ReservationRepossessedAmount decimal(18,4), WareHauseInStockStockValue decimal(18,2), WareHauseToSaleStockValue decimal(18,2));
 CREATE TABLE dbo.View_WareHauseDocumentHeader (Id int, WareHauseDocumentGuid uniqueidentifier, Active bit, Type smallint, Code nvarchar(50), TagSymbol nvarchar(20), TagId smallint, DocumentName nvarchar(100), Series nvarchar(20), DocumentType nvarchar(20), ContractorId int, Inventory int, Description nvarchar(500), IssueUserId int, ContractorAddressId int, DocumentFlag smallint, StatusFK smallint, Flag smallint, CorrectedDocumentId int, ManualSettlement smallint, DocumentSubtype smallint, Canceled smallint, Scheme nvarchar(50), StatusRDF smallint, Netto float, DepartmentId int, KindJPK smallint, IssueDate datetime, OperationDate datetime, DocumentSettlementDate datetime, DocumentSettlementTag smallint, CatalogPath nvarchar(200), KindId int, KindName nvarchar(100), IssueBy nvarchar(100), IssueById int, InventoryCode nvarchar(20), ContractorNameAdressPoint nvarchar(200), ContractorName nvarchar(200), ContractorCode nvarchar(50), ContractorCodeAdressPoint nvarchar(50), DueDate datetime, IsExportedFkDescription nvarchar(50), IsExportedFk bit, HasCorrected bit, IsBuffer bit, SettlementStateDescription nvarchar(50), SettlementState bit, IsCanceled bit, IsActive bit, ContractorTaxId nvarchar(20), ContractorTaxIdAdressPoint nvarchar(20), Guid uniqueidentifier, ElementId int, IO_CreateDate datetime, IO_UpdateDate datetime, IO_Createby int, IO_Updateby int);
 CREATE TABLE dbo.WareHausePostion (Id int, WareHauseDocumentId int, WareHauseDocumentGuid uniqueidentifier, WareHausePostionGuid uniqueidentifier, isCorrection bit, CorrectionPosition int, IssueDate datetime, lp int, Quantity float, CorrectingQuantity float, InputQuantity float, CorrectingInputQuantity float, jm nvarchar(10), jmwp nvarchar(10), ProductCode nvarchar(50), Productid int, ProductType nvarchar(20), ProductDescription nvarchar(200), GTU nvarchar(10), NetValue float, CorrectingNetValue float, IsBuffer bit, Canceled bit, IsActive bit, InventoryCode nvarchar(20), PriceJm float, CorrectingPriceJm float, ContractorCode nvarchar(50), ContractorName nvarchar(200), ContractorTaxId nvarchar(20), Guid uniqueidentifier, ElementId int);
-
--- == connect-adapter ==

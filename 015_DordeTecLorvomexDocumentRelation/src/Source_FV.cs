@@ -42,8 +42,8 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         }
 
         /// <summary>
-        /// Builds the parameterized WHERE clause from filters, without NOLOCK hints, and wraps the
-        /// table and status info in a new result.
+        /// Binds filters as SQL parameters, named without iteration numbers, to Query, which holds
+        /// its own WHERE, and wraps the table and status info in a new result.
         /// </summary>
         internal ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {

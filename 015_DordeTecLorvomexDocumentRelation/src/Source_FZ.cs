@@ -46,8 +46,8 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         }
 
         /// <summary>
-        /// Runs Query with a WHERE clause built from filters as SQL parameters, without NOLOCK
-        /// hints, and copies the table and status info into a new result.
+        /// Runs Query, which holds its own WHERE, with filters bound as SQL parameters named without
+        /// iteration numbers, and copies the table and status info into a new result.
         /// </summary>
         internal ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {

@@ -40,17 +40,3 @@ CREATE TABLE SSCommon.STContactsBankAccounts (Id int, Guid uniqueidentifier, Con
 CREATE TABLE SSCommon.STE1AdditionalInfo (ParentGuid uniqueidentifier, AddressName nvarchar(100), City nvarchar(100), IdentificationNumber nvarchar(50), ShortName nvarchar(100));
 CREATE TABLE CM.Contacts (ContactId int, FirstName nvarchar(100), LastName nvarchar(100), OwnerId int, Position nvarchar(100), Contractor nvarchar(200), ContractorId int, Address_Street nvarchar(100), Address_BuildingNumber nvarchar(20), Address_FlatNumber nvarchar(20), Address_Town nvarchar(100), Address_PostalCode nvarchar(20), Address_Post nvarchar(100), WwwAddress nvarchar(200), Tags nvarchar(200), IsActive bit, Nip nvarchar(20), Address_Country nvarchar(100), Address_Province nvarchar(100), IsAnonymous bit);
 CREATE TABLE HM.AD (id int, flag smallint, typkh smallint, idkh int, nip nvarchar(20), nazwa nvarchar(200), miejscowosc nvarchar(100), kodpocz nvarchar(20), ulica nvarchar(100), dom nvarchar(20), lokal nvarchar(20), idKraju int, nazwaAdr nvarchar(100));
-
--- == relations-repository ==
-
--- == orders-payments ==
-
--- == prices-products ==
-
--- == reservations ==
-
--- == sales-documents ==
-
--- == warehouses ==
-
--- == connect-adapter ==

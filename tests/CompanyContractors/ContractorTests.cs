@@ -77,31 +77,14 @@ namespace Backend.Tests.CompanyContractors
         static CurrentContractor Loader() => new CurrentContractor(new SqlConnection(cs), null);
 
         [Fact]
-        public void LoadDataFillsEverySectionAsked()
-        {
-            var loader = Loader();
-
-            loader.LoadData(1, true, true, true, true, true, true);
-
-            var m = loader.Model_CurrentContractor;
-            Assert.Equal(1, loader.ContractorId);
-            Assert.Equal("Acme", m.Header.Name);
-            Assert.Equal("Krótka 1", m.PostOffice.Street);
-            Assert.Equal("Długa 2", m.MainPostOffice.Street);
-            Assert.Equal("Nowak", m.AdditionalContacts.Single().LastName);
-            Assert.Equal("Acme magazyn", m.AdressDeliverys.Single().nazwa);
-            Assert.Equal("+48 1", m.Contacts.Phone);
-            Assert.Equal(101, m.contactMain.Id);
-            Assert.Equal(new[] { 801, 802 }, m.BankAccounts.Select(b => b.AccountId).OrderBy(id => id));
-        }
-
-        [Fact]
         public void LoadDataFillsEachSectionOnlyWhenAsked()
         {
-            for (int asked = -1; asked < 6; asked++)
+            CurrentContractor loader = null;
+            // -1 asks for no section, 0 to 5 for one each, 6 for all of them.
+            for (int asked = -1; asked < 7; asked++)
             {
-                var flags = Enumerable.Range(0, 6).Select(i => i == asked).ToArray();
-                var loader = Loader();
+                var flags = Enumerable.Range(0, 6).Select(i => i == asked || asked == 6).ToArray();
+                loader = Loader();
 
                 loader.LoadData(1, flags[0], flags[1], flags[2], flags[3], flags[4], flags[5]);
 
@@ -110,6 +93,14 @@ namespace Backend.Tests.CompanyContractors
                 var filled = new[] { m.PostOffice.Street != null, m.AdditionalContacts.Count > 0, m.AdressDeliverys.Count > 0, m.Contacts.Name != null, m.contactMain != null, m.BankAccounts != null };
                 Assert.Equal(flags, filled);
             }
+
+            var all = loader.Model_CurrentContractor;
+            Assert.Equal((1, "Acme"), (loader.ContractorId, all.Header.Name));
+            Assert.Equal(("Krótka 1", "Długa 2"), (all.PostOffice.Street, all.MainPostOffice.Street));
+            Assert.Equal("Nowak", all.AdditionalContacts.Single().LastName);
+            Assert.Equal("Acme magazyn", all.AdressDeliverys.Single().nazwa);
+            Assert.Equal(("+48 1", 101), (all.Contacts.Phone, all.contactMain.Id));
+            Assert.Equal(new[] { 801, 802 }, all.BankAccounts.Select(b => b.AccountId).OrderBy(id => id));
         }
 
         [Fact]

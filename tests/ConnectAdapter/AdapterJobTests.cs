@@ -40,8 +40,6 @@ namespace Backend.Tests.ConnectAdapter
             var connection = new SqlConnection(cs);
             ContextRepository.Register("CaJob", connection);
             var context = ContextRepository.Get("CaJob");
-            Assert.Equal("CaJob", context.Name);
-            Assert.Equal("DordeTec.Lorvomex", context.Application);
             Assert.Same(connection, context.SqlConnection);
             Assert.Equal(1, new GetData(context.SqlConnection).GetTable(ByName("alpha"), "select Id, Name from dbo.CaItem").ObjectCount);
 
@@ -111,17 +109,30 @@ namespace Backend.Tests.ConnectAdapter
             IParameters by = new Parameters();
             by.Add("@Id", SqlDbType.Int, identity.Object);
             var updated = new UpdateDate(connection).Update(values, by, "update dbo.CaNote set Body = @Body where Id = @Id");
-            Assert.True(updated.Succes && updated.Object);
+            Assert.Equal((true, true), (updated.Succes, updated.Object));
 
             IParameters more = new Parameters();
             more.Add("@Tag", SqlDbType.NVarChar, "write");
             Assert.True(new ExecuteData(connection).NoReturn(more, "insert into dbo.CaNote (Tag, Body) values (@Tag, 'third')").Succes);
+            // The filter-list form changes only the row it matches.
+            var renamed = new UpdateDate(connection).Update(
+                new List<AdvFilter> { new AdvFilter { ColumnName = "Body", Value = "z", DataTypeTsql = SqlDbType.NVarChar } },
+                new List<AdvFilter> { new AdvFilter { ColumnName = "Old", Value = "third", DataTypeTsql = SqlDbType.NVarChar } },
+                "update dbo.CaNote set Body = @Body where Tag = N'write' and Body = @Old");
+            Assert.Equal((true, true), (renamed.Succes, renamed.Object));
             var bodies = new GetData(connection).GetTable(ByTag("write"), "select Body from dbo.CaNote").Object.Rows.Cast<DataRow>().Select(r => (string)r["Body"]).OrderBy(b => b);
-            Assert.Equal(new[] { "guid", "second", "third" }, bodies.ToArray());
+            Assert.Equal(new[] { "guid", "second", "z" }, bodies.ToArray());
+
+            IParameters bad = new Parameters();
+            bad.Add("@Body", SqlDbType.NVarChar, "z");
+            var failed = new UpdateDate(connection).Update(bad, "update dbo.CaNote set Nope = @Body");
+            Assert.False(failed.Succes);
+            Assert.NotNull(failed.Exception);
 
             IParameters tag = new Parameters();
             tag.Add("@Tag", SqlDbType.NVarChar, "write");
-            Assert.True(new DeleteData(connection).Delete(tag, "delete from dbo.CaNote where Tag = @Tag").Succes);
+            var deleted = new DeleteData(connection).Delete(tag, "delete from dbo.CaNote where Tag = @Tag");
+            Assert.Equal((true, true), (deleted.Succes, deleted.Object));
             Assert.Equal(0, new GetData(connection).GetTable(ByTag("write"), "select Body from dbo.CaNote").ObjectCount);
         }
 

@@ -14,7 +14,8 @@ namespace Backend.Tests.ConnectAdapter
 {
     /// <summary>
     /// The rules the adapter's jobs rest on: ORDER BY and paging text, parameter numbering, the
-    /// row-to-model conversions, failure results, the write results and the process-wide settings.
+    /// row-to-model conversions, failure results, the process-wide settings and the connection and
+    /// DataTable helpers.
     /// </summary>
     [Collection("SqlServer")]
     public class AdapterRuleTests
@@ -71,6 +72,8 @@ namespace Backend.Tests.ConnectAdapter
                 new AdvFilter { ColumnName = "Name", ColumnNameSchema = "t", Value = "gamma", DataTypeTsql = SqlDbType.NVarChar, GroupId = 1 },
                 new AdvFilter { ColumnName = "Active", ColumnNameSchema = "t", Value = true, DataTypeTsql = SqlDbType.Bit },
             };
+            // The parameter-value filter is bound but stays out of the text.
+            Assert.Equal("Where ( t.[Name] = @Name1 or t.[Name] = @Name2 ) and t.[Active] = @Active3", string.Join(" ", filters.GetWhere_AdvFilter(true).Split((char[])null, StringSplitOptions.RemoveEmptyEntries)));
             Assert.Equal(new[] { "@Name1", "@MinQty", "@Name2", "@Active3" }, filters.GetWhere_AdvFilterASParameter(true).Get().Select(p => p.ParameterName).ToArray());
             IParameters added = new Parameters();
             added.Add(filters, true);
@@ -135,34 +138,6 @@ namespace Backend.Tests.ConnectAdapter
             var procedure = new ExecuteData(connection).ProcedureReturn<CaItem>(new Parameters(), "dbo.CaMissing");
             Assert.False(procedure.Succes);
             Assert.Empty(procedure.Object);
-        }
-
-        [Fact]
-        public void UpdateAndDeleteChangeTheMatchedRowsAndReportIt()
-        {
-            var connection = new SqlConnection(cs);
-            fixture.Execute(cs, "INSERT INTO dbo.CaNote (Tag, Body) VALUES (N'rule', N'a'), (N'rule', N'a'), (N'rule', N'b')");
-            string[] Bodies() => new GetData(connection).GetTable(new List<AdvFilter> { new AdvFilter { ColumnName = "Tag", Value = "rule", DataTypeTsql = SqlDbType.NVarChar } },
-                "select Body from dbo.CaNote").Object.Rows.Cast<DataRow>().Select(r => (string)r["Body"]).OrderBy(b => b).ToArray();
-
-            var updated = new UpdateDate(connection).Update(
-                new List<AdvFilter> { new AdvFilter { ColumnName = "Body", Value = "z", DataTypeTsql = SqlDbType.NVarChar } },
-                new List<AdvFilter> { new AdvFilter { ColumnName = "Old", Value = "a", DataTypeTsql = SqlDbType.NVarChar } },
-                "update dbo.CaNote set Body = @Body where Tag = N'rule' and Body = @Old");
-            Assert.Equal((true, true), (updated.Succes, updated.Object));
-            Assert.Equal(new[] { "b", "z", "z" }, Bodies());
-
-            IParameters old = new Parameters();
-            old.Add("@Body", SqlDbType.NVarChar, "z");
-            var deleted = new DeleteData(connection).Delete(old, "delete from dbo.CaNote where Tag = N'rule' and Body = @Body");
-            Assert.Equal((true, true), (deleted.Succes, deleted.Object));
-            Assert.Equal(new[] { "b" }, Bodies());
-
-            IParameters bad = new Parameters();
-            bad.Add("@Body", SqlDbType.NVarChar, "z");
-            var failed = new UpdateDate(connection).Update(bad, "update dbo.CaNote set Nope = @Body");
-            Assert.False(failed.Succes);
-            Assert.NotNull(failed.Exception);
         }
 
         [Fact]

@@ -33,19 +33,6 @@ namespace Backend.Tests.ConnectAdapter
         }
 
         [Fact]
-        public void IterationNumbersTextAndParametersAlike()
-        {
-            var filters = new List<AdvFilter>
-            {
-                new AdvFilter { ColumnName = "ContactGuid", Value = 1 },
-                new AdvFilter { ColumnName = "ContactGuid", Value = 2 },
-            };
-
-            Assert.Equal("Where [ContactGuid] = @ContactGuid1 and [ContactGuid] = @ContactGuid2", Flat(filters.GetWhere_AdvFilter(true)));
-            Assert.Equal(new[] { "@ContactGuid1", "@ContactGuid2" }, filters.GetWhere_AdvFilterASParameter(true).Get().Select(p => p.ParameterName).ToArray());
-        }
-
-        [Fact]
         public void CustomValuesAreWrittenIntoTheTextAndNotBound()
         {
             var filters = new List<AdvFilter>
@@ -56,19 +43,6 @@ namespace Backend.Tests.ConnectAdapter
 
             Assert.Equal("Where [Name] like 'O''Neil' and [DateTo] is null", Flat(filters.GetWhere_AdvFilter()));
             Assert.Equal(0, filters.GetWhere_AdvFilterASParameter().Count());
-        }
-
-        [Fact]
-        public void ParameterValueFiltersAreBoundButLeftOutOfTheText()
-        {
-            var filters = new List<AdvFilter>
-            {
-                new AdvFilter { ColumnName = "WareHauseId", Value = 3, DataTypeTsql = SqlDbType.Int },
-                new AdvFilter { ColumnName = "OnDate", Value = System.DateTime.Today, DataTypeTsql = SqlDbType.DateTime, IsParameterValue = true },
-            };
-
-            Assert.Equal("Where [WareHauseId] = @WareHauseId", Flat(filters.GetWhere_AdvFilter()));
-            Assert.Equal(new[] { "@WareHauseId", "@OnDate" }, filters.GetWhere_AdvFilterASParameter().Get().Select(p => p.ParameterName).ToArray());
         }
     }
 }

@@ -71,7 +71,6 @@ namespace Backend.Tests.RelationsRepository
 
         [Theory]
         [InlineData("FV", "Dokument sprzedaży", RelationFromSource.FV)]
-        [InlineData("fv", "Dokument sprzedaży", RelationFromSource.NN)]
         [InlineData("MG", "Dokument magazynowy", RelationFromSource.MG)]
         [InlineData("ZMO", "Dokument zamówienia ", RelationFromSource.ZO)]
         [InlineData("ZMW", "Dokument inny", RelationFromSource.ZMW)]

@@ -84,33 +84,16 @@ namespace Backend.Tests.Warehouses
         }
 
         [Fact]
-        public void StockOnADateIsReadForAWarehouseAndProduct()
-        {
-            fixture.Execute(cs, "insert into dbo.View_WareHause_StockByDate values" +
-                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-01', 10, 10, 0, 0, 100, 100)," +
-                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-05 10:00', -4, -6, 2, 0, -40, -60)");
-            var onDate = new DateTime(2024, 3, 10, 15, 30, 0);
-
-            var stock = new WareHause_StockByDate(context).GetData_ByWarehauseIdAndProductId(1, 10, onDate);
-
-            Assert.True(stock.Succes, stock.Message);
-            var s = stock.Object;
-            Assert.Equal(("MAG", "P-10", "Bolt"), (s.WareHause_Code, s.ProductCode, s.ProductName));
-            Assert.Equal(new[] { 6m, 4m, 2m, 0m, 60m, 40m }, new[] { s.WareHauseInStock, s.WareHauseToSale, s.ReservationAmount, s.ReservationRepossessedAmount, s.WareHauseInStockStockValue, s.WareHauseToSaleStockValue });
-            Assert.Equal((onDate, onDate.Date), (s.OnDate, s.OnSimpleDate));
-        }
-
-        [Fact]
         public void StockOnADateCountsOnlyOperationsUpToThatDate()
         {
             // The text sums each warehouse's and product's operations dated up to and including @OnDate.
             fixture.Execute(cs, "insert into dbo.View_WareHause_StockByDate values" +
-                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-01', 10, 10, 0, 0, 0, 0)," +
-                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-05', -4, -4, 0, 0, 0, 0)," +
+                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-01', 10, 10, 0, 0, 100, 100)," +
+                " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-05', -4, -6, 2, 0, -40, -60)," +
                 " (1, N'MAG', N'Main', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-05 00:00:01', -1, -1, 0, 0, 0, 0)," +
                 " (2, N'SEC', N'Second', 0, 10, N'P-10', N'Bolt', N'59010', '2024-03-02', 7, 7, 0, 0, 0, 0)," +
                 " (1, N'MAG', N'Main', 0, 11, N'P-11', N'Nut', N'59011', '2024-04-01', 3, 3, 0, 0, 0, 0)");
-            var dal = new WareHause_StockByDate(new SqlConnection(cs));
+            var dal = new WareHause_StockByDate(context);
 
             var onFifth = dal.GetData(new DateTime(2024, 3, 5));
             Assert.True(onFifth.Succes, onFifth.Message);
@@ -119,6 +102,12 @@ namespace Backend.Tests.Warehouses
             Assert.Equal(new[] { 5m }, dal.GetData_ByWarehauseId(1, new DateTime(2024, 3, 31)).Object.Select(s => s.WareHauseInStock).ToArray());
             Assert.Equal(new[] { 10m }, dal.GetData_ByProduct(10, new DateTime(2024, 3, 1)).Object.Select(s => s.WareHauseInStock).ToArray());
             Assert.Equal(0m, dal.GetData_ByWarehauseIdAndProductId(1, 11, new DateTime(2024, 3, 31)).Object.WareHauseInStock);
+
+            var onDate = new DateTime(2024, 3, 10, 15, 30, 0);
+            var s = dal.GetData_ByWarehauseIdAndProductId(1, 10, onDate).Object;
+            Assert.Equal(("MAG", "P-10", "Bolt"), (s.WareHause_Code, s.ProductCode, s.ProductName));
+            Assert.Equal(new[] { 5m, 3m, 2m, 0m, 60m, 40m }, new[] { s.WareHauseInStock, s.WareHauseToSale, s.ReservationAmount, s.ReservationRepossessedAmount, s.WareHauseInStockStockValue, s.WareHauseToSaleStockValue });
+            Assert.Equal((onDate, onDate.Date), (s.OnDate, s.OnSimpleDate));
         }
     }
 }

@@ -51,7 +51,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to select * from SSCommon.STContactsBankAccounts.
+        ///   Looks up a localized string similar to select * from (
+        ///select ba.[Id] [AccountId], ba.[Guid] [AccountGuid], ba.[Default] [IsDeafult], ba.[Default] [isDefault], ba.[Active], ba.[SWIFTBIC] [SWIFT_BIC], ba.[AccountNumber] [BankAccountNumber], ba.[Bank] [BankName], ba.[WhiteList], ba.[WhiteListDate], ba.[Position], ba.[AccountNo], ba.[Description],
+        /// h.[ContractorId], h.[ContractorGuid], h.[ContractorAccountNo], h.[ContractorPosition], h.[BankingInfoGuid] [BankingInfosGuid]
+        /// from SSCommon.STContactsBankAccounts ba
+        /// inner join dbo.View_ContractorHeade [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string ContractorBankAccount_select {
             get {
@@ -60,12 +64,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SELECT [Id]
-        ///,[Name] 
-        ///,[Guid]
-        ///,[MainPostOfficeAddress]
-        ///,[MainTeleITContact]
-        ///FROM [SSCommon].[STContacts] WHERE [EntityType] = 2 ORDER BY [Name].
+        ///   Looks up a localized string similar to select * from (
+        ///select h.*, c.[Name]
+        /// from dbo.View_ContractorHeader h
+        /// left join ([@ReplaceNested@]) c on c.[Guid] = h.[ContactGuid]
+        ///) ContractorHeader.
         /// </summary>
         internal static string ContractorHeader {
             get {
@@ -74,21 +77,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Select C.[Id],C.[Name] ,C.[Guid] 
-        ///   ,c.MainPostOfficeAddress
-        ///   ,c.MainTeleITContact
-        ///   from SSCommon.STContacts c 
-        ///	inner join SSCommon.STE1AdditionalInfo e1 on e1.ParentGuid=c.Guid and e1.AddressName=@AddressName
-        ///	where
-        ///	-- adress
-        ///	(e1.City like @eCity)and
-        ///	(e1.IdentificationNumber like @eIdentificationNumber)and
-        ///	(e1.ShortName=@eShortName)and
-        ///
-        ///	--bank
-        ///	((select ba.AccountNumber   from SSCommon.STContactsBankAccounts ba where ba.ContactGuid=c.Guid and ba.Default =1) like @AccountNumber) and
-        ///	((select ba.Bank   from SSCommon.STContactsBankAccounts ba where ba.ContactGuid=c.Guid and ba.Default =1)  like @Bank) and
-        ///	((select ba.SWIFTBI [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to select * from (
+        ///select h.[ContractorId], h.[ContractorGuid], h.[MainElement], h.[MainPerson], h.[ContactGuid], h.[Shortcut], h.[NIP], c.[Name],
+        /// e1.[AddressName], e1.[City], e1.[IdentificationNumber], e1.[ShortName], ba.[AccountNumber], ba.[Bank]
+        /// from dbo.View_ContractorHeader h
+        /// left join ([@ReplaceNested@]) c on c.[Guid] = h.[ContactGuid]
+        /// left join SSCommon.STE1AdditionalInfo e1 on e1.[ParentGuid] = h.[ContactGuid]
+        /// left join SSCommon.STContactsBankAccounts ba on ba.[ContactGuid] = h.[ContactGuid] and b [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string COntractorHeader_NeastedSearch {
             get {

@@ -48,27 +48,8 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Declare @guid nvarchar(50) = &apos;&apos;
-        ///declare AccNoSql nvarchar(max) = &apos;&apos;
-        ///
-        ///if @AccountNo like &apos;&apos;
-        ///Begin
-        ///	Begin
-        ///	SET @AccNoSql =&apos;ST_T301.[AccountNo] = &apos;; 
-        ///    End
-        ///end
-        ///else 
-        ///Begin
-        ///	Begin
-        ///	SET @AccNoSql =&apos;ST_T301.[AccountNo] in (select AccountNo from st_t301 where guid = @AccountNo)&apos;; 
-        ///    End
-        ///End
-        ///
-        ///
-        ///
-        ///Set   @SqlCommand = &apos;SELECT ISNULL(STelements.[ElementId],0) as [ElementId]],
-        ///      ISNULL(STelements.[ElementKindId],0) as [ElementKindId],
-        ///      ISNULL(STelements.[AccountN [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to SELECT ElementId, ElementKindId, Guid, Title, Active, AccountNo, Description, Shortcut, Position
+        ///FROM SSCommon.STElements.
         /// </summary>
         internal static string STElements {
             get {
