@@ -1091,7 +1091,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                         }
                         else
                         {
-                            nrow[i] = Dr.ItemArray[i];
+                            nrow[i] = (string)Dr.ItemArray[i];
                         }
                     }
                     else if (cm.DataType == typeof(decimal))
