@@ -143,9 +143,12 @@ namespace DordeTec.Lorvomex.Common.DAL
         {
             ResultSet<Model.ClasificationsComposed> result = new ResultSet<Model.ClasificationsComposed>();
             var res = GetClasifications(clasificationsElements.Guid);
-            // The composed object is built even when the lookup found nothing, so res.Object may
-            // be null here, and the lookup's Exception and Succes are not copied into the result.
-            result.Object = new Model.ClasificationsComposed(res.Object);
+            result.Exception = res.Exception;
+            result.ObjectCount = res.ObjectCount;
+            result.Succes = res.Succes;
+            // Object stays null when the lookup found nothing or failed.
+            if (res.Object != null)
+                result.Object = new Model.ClasificationsComposed(res.Object);
             return result;
         }
 

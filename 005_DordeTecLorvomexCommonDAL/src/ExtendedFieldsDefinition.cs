@@ -119,8 +119,8 @@ namespace DordeTec.Lorvomex.Common.DAL
 
             adapter.SQL_GetFrom(command.GetText(connection, parameters, sqlU),
                                 out success, out ex, out isreview, out count);
-            // Only the returned row count decides existence; success and ex are not looked at, so
-            // a failed query reads as "no row".
+            // A failed query is thrown, so it does not read as "no row".
+            if (!success) throw ex;
             if (count > 0)
                 return true;
             else
@@ -145,6 +145,7 @@ namespace DordeTec.Lorvomex.Common.DAL
 
             adapter.SQL_GetFrom(command.GetText(connection, parameters, sqlU),
                                 out success, out ex, out isreview, out count);
+            if (!success) throw ex;
             if (count > 0)
                 return true;
             else
@@ -153,6 +154,7 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// <summary>
         /// Inserts a row with a fresh server-side GUID and only ElementId set; other columns get
         /// their defaults. It does not check for an existing row, so call it after CheckExists.
+        /// A failed insert is thrown.
         /// </summary>
         public void CreateNewRow(Model.ExtendedField extendedField, Int32 ElementId)
         {
@@ -168,8 +170,8 @@ namespace DordeTec.Lorvomex.Common.DAL
             var adapter = new Connect.Adapter.SQL.Readers.Adapter();
           
             Exception ex;
-            adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
-                                out ex);
+            if (!adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
+                                out ex)) throw ex;
         }
         public void CreateNewRow(Model.DimClasifications dimClasifications, Int32 ElementId)
         {
@@ -185,8 +187,8 @@ namespace DordeTec.Lorvomex.Common.DAL
             var adapter = new Connect.Adapter.SQL.Readers.Adapter();
 
             Exception ex;
-            adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
-                                out ex);
+            if (!adapter.SQL_Noreturn(command.GetText(connection, parameters, sqlU),
+                                out ex)) throw ex;
         }
         public ResultSet<bool> Update(Model.ExtendedField extendedField, Int32 ElementId)
         {
@@ -195,15 +197,17 @@ namespace DordeTec.Lorvomex.Common.DAL
             try
             {
                 // Ensures a row exists before the UPDATE, which otherwise would touch zero rows.
-                // Any exception from the check or insert is swallowed and the UPDATE still runs.
+                // An exception from the check or insert is returned and the UPDATE does not run.
                 if (!CheckExists(extendedField, ElementId))
                 {
                     CreateNewRow(extendedField, ElementId);
 
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                rs.Exception = e;
+                return rs;
             }
             IParameters parameters = new Parameters();
                  string sqlU = @"Update [SSCOMMON].[" + 
@@ -245,12 +249,20 @@ namespace DordeTec.Lorvomex.Common.DAL
         public ResultSet<bool> Update(List<Model.ExtendedField> extendedField, Int32 ElementId, Model.DimClasifications dimClasifications)
         {
             var rs = new ResultSet<bool>();
-            // Unlike the single-field overload, errors from the existence check or insert are not
-            // caught here.
-            if (!CheckExists(dimClasifications, ElementId))
+            // As in the single-field overload, an error from the existence check or insert is
+            // returned and the UPDATE does not run.
+            try
             {
-                CreateNewRow(dimClasifications, ElementId);
+                if (!CheckExists(dimClasifications, ElementId))
+                {
+                    CreateNewRow(dimClasifications, ElementId);
 
+                }
+            }
+            catch (Exception e)
+            {
+                rs.Exception = e;
+                return rs;
             }
             IParameters parameters = new Parameters();
             string sqlU = @"Update [SSCOMMON].[" +

@@ -57,19 +57,24 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
             Model.CompanyCurrent ret = new Model.CompanyCurrent();
             try
             {
-                // GetLastData returns null Object when the table is empty; the next line then
-                // throws and ends up in the catch.
-                ret.Data = DAL_CompanyData.GetLastData().Object;
-                ret.PostOffice = DAL_CompanyPostOffice.GetList_ByContactGuid(ret.Data.ContactGuid).Object.FirstOrDefault();
-                ret.Contact = DAL_CompanyContact.GetData_ByContactGuid(ret.Data.ContactGuid).Object.FirstOrDefault();
+                // GetLastData returns null Object when the table is empty or its query failed; the
+                // next line then throws and ends up in the catch.
+                ret.Data = Recorded(DAL_CompanyData.GetLastData()).Object;
+                ret.PostOffice = Recorded(DAL_CompanyPostOffice.GetList_ByContactGuid(ret.Data.ContactGuid)).Object.FirstOrDefault();
+                ret.Contact = Recorded(DAL_CompanyContact.GetData_ByContactGuid(ret.Data.ContactGuid)).Object.FirstOrDefault();
             }
             catch(Exception ex)
             {
-                // Errors are recorded in ResultInfo rather than thrown, so a partly filled
-                // CompanyCurrent may be returned.
+                // Errors and failed queries are recorded in ResultInfo rather than thrown, so a
+                // partly filled CompanyCurrent may be returned.
                 ResultInfo.Add(new Connect.Adapter.SQL.Helper.ResultSetInfo(ex));
             }
             return ret;
+        }
+        private Connect.Adapter.SQL.Helper.ResultSet<T> Recorded<T>(Connect.Adapter.SQL.Helper.ResultSet<T> result)
+        {
+            if (!result.Succes) ResultInfo.Add(result.Info);
+            return result;
         }
     }
 }

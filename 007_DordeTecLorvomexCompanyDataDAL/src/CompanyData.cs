@@ -100,12 +100,11 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
             {
                 new AdvFilter() { ColumnName="Id", ColumnNameParameter="@Id", DataTypeC=typeof(int),  DataTypeTsql=System.Data.SqlDbType.Int, Expression="=", Value=id}
             };
-            // First throws when no row has this Id, so an unknown id raises an exception rather
-            // than returning an empty result.
+            // Object is null when no row has this Id or the query failed; the info says which.
             ResultSet<List<Model.CompanyData>> r = GetData(filters);
             ret.SetInfo(r.Info);
             ResultInfo.Add(ret.Info);
-            ret.Object = r.Object.First();
+            ret.Object = r.Object.FirstOrDefault();
             return ret;
         }
         

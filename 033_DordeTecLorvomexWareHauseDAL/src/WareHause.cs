@@ -103,10 +103,9 @@ namespace DordeTec.Lorvomex.WareHause.DAL
             var data = GetData(filters);
             response.Exception = data.Exception;
             response.Message = data.Message;
-            // First throws InvalidOperationException when the list is empty. That happens when no
-            // warehouse has this id, and also when the query failed, since the list is then empty
-            // too.
-            response.Object = data.Object.First();
+            // Object is null when no warehouse has this id, and also when the query failed, since
+            // the list is then empty too; Succes and Exception tell the two apart.
+            response.Object = data.Object.FirstOrDefault();
             response.Succes = data.Succes;
             return response;
         }
@@ -123,9 +122,9 @@ namespace DordeTec.Lorvomex.WareHause.DAL
             var data = GetData(filters);
             response.Exception = data.Exception;
             response.Message = data.Message;
-            // First throws when no warehouse has this code or when the query failed. When codes
+            // Object is null when no warehouse has this code or when the query failed. When codes
             // repeat, the earliest row in query order is returned.
-            response.Object = data.Object.First();
+            response.Object = data.Object.FirstOrDefault();
             response.Succes = data.Succes;
             return response;
         }

@@ -136,9 +136,9 @@ namespace DordeTec.Lorvomex.WareHause.DAL
             var data = GetData(filters);
             response.Exception = data.Exception;
             response.Message = data.Message;
-            // Only the first matching row in query order is returned. First throws when the
+            // Only the first matching row in query order is returned. Object is null when the
             // warehouse has no rows or the query failed.
-            response.Object = data.Object.First();
+            response.Object = data.Object.FirstOrDefault();
             response.Succes = data.Succes;
             return response;
         }
@@ -187,8 +187,8 @@ namespace DordeTec.Lorvomex.WareHause.DAL
             var data = GetData(filters);
             response.Exception = data.Exception;
             response.Message = data.Message;
-            // First throws when the product has no stock rows or when the query failed.
-            response.Object = data.Object.First();
+            // Object is null when the product has no stock rows or when the query failed.
+            response.Object = data.Object.FirstOrDefault();
             response.Succes = data.Succes;
             return response;
         }

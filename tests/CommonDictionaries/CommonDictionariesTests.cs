@@ -247,6 +247,9 @@ INSERT INTO SSCommon.CL_DokumentySprzedazy (Guid, ElementId, CDim_IsElectronic, 
 
             Assert.True(clasification.Succes);
             Assert.Null(clasification.Object);
+            var composed = new Clasifications(new SqlConnection(cs)).GetComposed(Model.ClasificationsTables.ClasificationsStatic.Dokumenty_Sprzedazy);
+            Assert.True(composed.Succes);
+            Assert.Null(composed.Object);
             Assert.Null(blank.ClasTableName);
             Assert.False(write.Succes || write.Object);
             Assert.NotNull(write.Exception);

@@ -70,6 +70,9 @@ namespace Backend.Tests.CompanyContractors
             var data = new CompanyData(connection).GetData_ById(1);
             Assert.True(data.Succes);
             Assert.Equal("Lorvo 2020", data.Object.Name);
+            var noData = new CompanyData(connection).GetData_ById(99);
+            Assert.True(noData.Succes);
+            Assert.Null(noData.Object);
 
             Assert.Equal(Main, new CompanyMain(connection).GetList_ById(1).Object.Single().Guid);
             Assert.Equal("+48 12 000", new CompanyContact(connection).GetData_ByGuid(Phone).Object.Phone);
@@ -87,6 +90,17 @@ namespace Backend.Tests.CompanyContractors
 
             Assert.Null(current.Data);
             Assert.IsType<NullReferenceException>(company.ResultInfo.Single().Exception);
+
+            // A query that fails is recorded too, not only an exception.
+            var db = fixture.NewDatabase();
+            fixture.Execute(db, "insert into SSCommon.STCompanyData (Id, Name, ContactGuid, EndDate) values (1, 'Lorvo', '" + Contact + "', '2099-12-31'); drop table SSCommon.STPostOfficeAddresses");
+            var noAddresses = new Company(new SqlConnection(db));
+            var partial = noAddresses.GetCurrent();
+            Assert.Equal("Lorvo", partial.Data.Name);
+            Assert.Null(partial.PostOffice);
+            var failed = noAddresses.ResultInfo.Single();
+            Assert.False(failed.Succes);
+            Assert.NotNull(failed.Exception);
         }
     }
 }

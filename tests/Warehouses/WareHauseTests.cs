@@ -41,6 +41,16 @@ namespace Backend.Tests.Warehouses
             var byId = dal.GetData_ByWarehauseId(2).Object;
             Assert.Equal(("OLD", "Old store", true), (byId.WareHause_Code, byId.WareHause_Name, byId.WareHause_IsDisabled));
             Assert.Equal(1, dal.GetData_ByWarehauseCode("MAG").Object.WareHauseId);
+
+            // An unknown id or code gives no object; a failed query gives its error.
+            var noId = dal.GetData_ByWarehauseId(9);
+            Assert.True(noId.Succes);
+            Assert.Null(noId.Object);
+            Assert.Null(dal.GetData_ByWarehauseCode("NONE").Object);
+            fixture.Execute(cs, "drop table dbo.View_WareHause_List");
+            var failed = dal.GetData_ByWarehauseCode("MAG");
+            Assert.False(failed.Succes);
+            Assert.NotNull(failed.Exception);
         }
 
         [Fact]
@@ -77,6 +87,11 @@ namespace Backend.Tests.Warehouses
 
             var nut = new WareHause_ProductsWithDeliverys(context).GetData_ByProduct(11).Object;
             Assert.Equal(("MAG", "Nut", 4m), (nut.WareHause_Code, nut.ProductName, nut.WareHauseToSale));
+            var withDeliverys = new WareHause_ProductsWithDeliverys(context);
+            var noStock = withDeliverys.GetData_ByWarehauseId(9);
+            Assert.True(noStock.Succes);
+            Assert.Null(noStock.Object);
+            Assert.Null(withDeliverys.GetData_ByProduct(99).Object);
 
             var shelf = new ExtendedFieldsDefinition { ColumnName = "Shelf", ColumnNameValue = "Shelf", ExtendedName = "Shelf" };
             var withFields = new WareHause_Products(new SqlConnection(cs), new List<ExtendedFieldsDefinition> { shelf }).GetData_ByProductId(10).Object;
