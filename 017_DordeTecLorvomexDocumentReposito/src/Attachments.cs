@@ -108,11 +108,13 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             SqlCommand RemoteMysqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
 
             System.Exception Remoteex = null;
-            // Any SQL error is caught into Remoteex and is not rethrown here.
+            // A failed insert is rethrown with its own SQL error, so the read-back below never
+            // stands in for it.
             bool resultXMLResult = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
-           
-            // The row is read again with content just to get its identity id; if the insert
-            // failed, id is missing and Value throws.
+            if (!resultXMLResult)
+                throw Remoteex;
+
+            // The row is read again with content just to get its identity id.
             var res = Get_ByGuid(Guid.Value);
 
             return res.Object.id.Value;
@@ -125,13 +127,23 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         }
 
         /// <summary>
-        /// Inserts the model and writes the new database id back into the same instance.
+        /// Inserts the model and writes the new database id back into the same instance; a failed
+        /// insert comes back as Succes false with its exception.
         /// </summary>
         public ResultSet<DocumentRepository.Model.Attachments> AddModel(DocumentRepository.Model.Attachments attachments)
         {
             Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.Attachments> result = new Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.Attachments>();
            var m = attachments;
-            var id =  Add(m.guid, m.Version, m.type, m.name, m.ContentFormatId, m.ContentTypeId, m.Content, m.Size, m.CRC, m.Comments);
+            int id;
+            try
+            {
+                id = Add(m.guid, m.Version, m.type, m.name, m.ContentFormatId, m.ContentTypeId, m.Content, m.Size, m.CRC, m.Comments);
+            }
+            catch (Exception ex)
+            {
+                result.Exception = ex;
+                return result;
+            }
 
             attachments.id = id;
             result.Message = "";
@@ -205,7 +217,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             System.Exception Remoteex = null;
            var result = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
-          var resultOut = new ResultSet<bool> { Message = Remoteex.Message,Succes = result, Object = result }; 
+          var resultOut = new ResultSet<bool> { Message = result ? "" : Remoteex.Message,Succes = result, Object = result }; 
 
 
 

@@ -159,8 +159,8 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                 visPdf.Object.CRC = visPdf.Object.CRC_Calc;
                 visPdf.Object.Size = visPdf.Object.Size_Calc;
 
-                // The result of the update is not copied into the returned result.
-                UpdateAttachment(visPdf.Object);
+                result.SetInfo(UpdateAttachment(visPdf.Object).Info);
+                result.Object = visPdf.Object;
 
             }
             else
@@ -176,7 +176,8 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                 newAttachment.DocumentGuid = DocumentGuid;
                 newAttachment.ContentTypeId = 1;
                 newAttachment.AttachmentGuid = Guid.NewGuid();
-                AddAttachment(newAttachment);
+                result.SetInfo(AddAttachment(newAttachment).Info);
+                result.Object = newAttachment;
 
             }
 
@@ -265,9 +266,13 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                 result.SetInfo(resultIn.Info);
 
 
-                var resultDocumentAttachment = new DocumentsAttachemnts(connection).Add(attachment.DocumentGuid, attachment.AttachmentGuid);
-                // SetInfo is applied twice, so the link step's status is the last one applied.
-                result.SetInfo(resultDocumentAttachment.Info);
+                // The link is written only after a stored attachment, and then its status is the
+                // last one applied.
+                if (resultIn.Succes)
+                {
+                    var resultDocumentAttachment = new DocumentsAttachemnts(connection).Add(attachment.DocumentGuid, attachment.AttachmentGuid);
+                    result.SetInfo(resultDocumentAttachment.Info);
+                }
 
             }
             else

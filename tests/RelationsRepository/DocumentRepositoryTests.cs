@@ -89,15 +89,17 @@ INSERT INTO dr.DocumentsAttachments (Guid, DocumentId, AttachmentId) SELECT NEWI
         {
             var dwa = new DocumentWithAttachment(Con());
 
-            dwa.AddUpdate_AttachmentVisual_PDF(D(2), "v1.pdf", new byte[] { 1, 2, 3 }, "first");
+            var first = dwa.AddUpdate_AttachmentVisual_PDF(D(2), "v1.pdf", new byte[] { 1, 2, 3 }, "first");
+            Assert.True(first.Succes);
             var added = dwa.Get_AttachmentVisual_PDF(D(2)).Object;
+            Assert.Equal(added.AttachmentGuid, first.Object.AttachmentGuid);
             Assert.NotEqual(Guid.Empty, added.AttachmentGuid);
             Assert.Equal("v1.pdf", added.Name);
             Assert.Equal(new byte[] { 1, 2, 3 }, added.Content);
             Assert.Equal(3, added.Size);
             Assert.Equal(1, added.type);
 
-            dwa.AddUpdate_AttachmentVisual_PDF(D(2), "v2.pdf", new byte[] { 4, 5 }, "second");
+            Assert.True(dwa.AddUpdate_AttachmentVisual_PDF(D(2), "v2.pdf", new byte[] { 4, 5 }, "second").Succes);
             var replaced = Assert.Single(dwa.GetList_ByDocumentGuid(D(2)).Object);
             Assert.Equal(added.AttachmentGuid, replaced.AttachmentGuid);
             Assert.Equal("v2.pdf", replaced.Name);
@@ -106,6 +108,11 @@ INSERT INTO dr.DocumentsAttachments (Guid, DocumentId, AttachmentId) SELECT NEWI
             Assert.Equal("second", replaced.Comments);
             Assert.Equal(Model.AttachemntsContentTypeStatic.TradeDocument_PDF_Visualisation, replaced.ContentTypeGuid);
             Assert.Equal(1, new Attachments(Con()).Get_ByGuid(added.AttachmentGuid).Object.Version);
+
+            // No document has this Guid, so the link row can't be written.
+            var unlinked = dwa.AddUpdate_AttachmentVisual_PDF(Guid.NewGuid(), "v.pdf", new byte[] { 1 }, null);
+            Assert.False(unlinked.Succes);
+            Assert.NotNull(unlinked.Exception);
         }
 
         [Fact]
@@ -131,7 +138,9 @@ INSERT INTO dr.DocumentsAttachments (Guid, DocumentId, AttachmentId) SELECT NEWI
 
             model.Name = "m.txt";
             model.Content = new byte[] { 8, 8 };
-            Assert.True(dwa.UpdateAttachment(model).Succes);
+            var updated = dwa.UpdateAttachment(model);
+            Assert.True(updated.Succes);
+            Assert.Equal("", updated.Message);
             stored = new Attachments(Con()).Get_ByGuid(g).Object;
             Assert.Equal("m.txt", stored.name);
             Assert.Equal(new byte[] { 8, 8 }, stored.Content);
@@ -160,6 +169,10 @@ INSERT INTO dr.DocumentsAttachments (Guid, DocumentId, AttachmentId) SELECT NEWI
             Assert.Equal(added.Object.id, row.id);
             Assert.Equal(10, row.Size);
             Assert.Equal("given", row.CRC);
+
+            var taken = attachments.AddModel(new Model.Attachments { guid = A(1), name = "dup", Content = new byte[] { 1 } });
+            Assert.False(taken.Succes);
+            Assert.IsType<SqlException>(taken.Exception);
         }
 
         [Fact]
