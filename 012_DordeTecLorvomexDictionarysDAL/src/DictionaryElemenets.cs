@@ -114,10 +114,13 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 {
                     // Any failed lookup marks the whole result as failed, and its elements are
                     // left out. When several lookups fail, the Exception and Message kept come
-                    // from whichever one writes last.
-                    result.Exception = tmpRes.Exception;
-                    result.Message = tmpRes.Message;
-                    result.Succes = tmpRes.Succes;
+                    // from whichever one writes last; the lock keeps them from the same one.
+                    lock (result)
+                    {
+                        result.Exception = tmpRes.Exception;
+                        result.Message = tmpRes.Message;
+                        result.Succes = tmpRes.Succes;
+                    }
                 }
             });
             result.Object = tmpDic.ToListSorted();

@@ -83,14 +83,15 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
             return n;
         }
         /// <summary>
-        /// Despite the variable names, MG holds the order rows and ZO the warehouse rows; only the
-        /// first result's Info is returned, so a failure in the second query is not reported.
+        /// Despite the variable names, MG holds the order rows and ZO the warehouse rows; the first
+        /// result's Info is returned unless the second query failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
             var MG = Get_ZO(DocumentId);
 
             var ZO = Get_MG(DocumentId);
+            if (!ZO.Succes) MG.SetInfo(ZO.Info);
 
             // MergeAndSort appends to the first list in place, then orders the combined list by
             // Type and DocumentNumber.

@@ -85,13 +85,12 @@ namespace DordeTec.Lorvomex.Payments.DAL
                 });
             }
 
-            // ObjectCount is not copied here, so callers reading it from this result get the
-            // default value.
             return new ResultSet<List<Register>>()
             {
                 Exception=result.Exception,
                 Message=result.Message,
                 Succes=result.Succes,
+                ObjectCount=result.ObjectCount,
                 Object = tmpDic.ToListSorted()
             };
         }

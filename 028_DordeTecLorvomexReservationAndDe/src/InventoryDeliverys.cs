@@ -104,8 +104,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             List<AdvFilter> filters = new List<AdvFilter>();
             filters.Add(new AdvFilter() { ColumnName = nameof(InventoryDeliverys.Delivery_InventoryId), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_InventoryId), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = Delivery_InventoryId });
             // The ids are written straight into the SQL text as an IN list instead of a parameter;
-            // ints cannot carry quotes. An empty list yields "(  )".
-            filters.Add(new AdvFilter(){ColumnName = nameof(InventoryDeliverys.Delivery_ProductId),ColumnNameParameter = "@"+nameof(InventoryDeliverys.Delivery_ProductId),DataTypeTsql= SqlDbType.NVarChar,Expression = " in ", hasCustomOnName = true,HasNullCustomOnValue=true,HasCustomOnValue=true,Value = "( "+ string.Join(",", Delivery_ProductId.Select(x => x.ToString()).ToArray()) + " ) " });
+            // ints cannot carry quotes. An empty list yields "( NULL )", which matches no row.
+            filters.Add(new AdvFilter(){ColumnName = nameof(InventoryDeliverys.Delivery_ProductId),ColumnNameParameter = "@"+nameof(InventoryDeliverys.Delivery_ProductId),DataTypeTsql= SqlDbType.NVarChar,Expression = " in ", hasCustomOnName = true,HasNullCustomOnValue=true,HasCustomOnValue=true,Value = "( "+ string.Join(",", Delivery_ProductId.Select(x => x.ToString()).DefaultIfEmpty("NULL").ToArray()) + " ) " });
             if (Delivery_IsIssued.HasValue)
                 filters.Add(new AdvFilter { ColumnName = nameof(InventoryDeliverys.Delivery_IsIssued), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_IsIssued), DataTypeTsql = SqlDbType.Bit, Expression = "=", Value = Delivery_IsIssued });
             if (Delivery_IsExhausted.HasValue)
@@ -130,8 +130,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             List<AdvFilter> filters = new List<AdvFilter>();
             filters.Add(new AdvFilter() { ColumnName = nameof(InventoryDeliverys.Delivery_InventoryCode), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_InventoryCode), DataTypeTsql = SqlDbType.NVarChar, Expression = "=", Value = Delivery_InventoryCode });
             // Codes are put into the IN list as literals, with embedded single quotes doubled so
-            // each stays one T-SQL string. An empty list yields "(  )".
-            filters.Add(new AdvFilter() { ColumnName = nameof(InventoryDeliverys.Delivery_ProductCode), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_ProductCode), DataTypeTsql = SqlDbType.NVarChar, Expression = " in ", hasCustomOnName = true, HasNullCustomOnValue = true, HasCustomOnValue = true, Value = "( " + string.Join(",", Delivery_ProductCode.Select(x => "'" + x.ToString().Replace("'", "''") + "'").ToArray()) + " ) " });
+            // each stays one T-SQL string. An empty list yields "( NULL )", which matches no row.
+            filters.Add(new AdvFilter() { ColumnName = nameof(InventoryDeliverys.Delivery_ProductCode), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_ProductCode), DataTypeTsql = SqlDbType.NVarChar, Expression = " in ", hasCustomOnName = true, HasNullCustomOnValue = true, HasCustomOnValue = true, Value = "( " + string.Join(",", Delivery_ProductCode.Select(x => "'" + x.ToString().Replace("'", "''") + "'").DefaultIfEmpty("NULL").ToArray()) + " ) " });
             if (Delivery_IsIssued.HasValue)
                 filters.Add(new AdvFilter { ColumnName = nameof(InventoryDeliverys.Delivery_IsIssued), ColumnNameParameter = "@" + nameof(InventoryDeliverys.Delivery_IsIssued), DataTypeTsql = SqlDbType.Bit, Expression = "=", Value = Delivery_IsIssued });
             if (Delivery_IsExhausted.HasValue)
@@ -253,9 +253,9 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             }
 
 
-            // The result carries only the object; the info from the underlying query is not copied
-            // here.
+            // The result carries the info of the underlying query, so a failed query is reported.
             ResultSet<ProductDeliverysOnDemandQuantity> result = new ResultSet<ProductDeliverysOnDemandQuantity> { Object = _outPuted };
+            result.SetInfo(brutDeliverys.Info);
             return result;
         }
     }

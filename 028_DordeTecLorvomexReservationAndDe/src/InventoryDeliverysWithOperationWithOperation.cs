@@ -150,8 +150,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<InventoryDeliverysWithOperation>> Get_ByWareHauseIdAndProductId(int Delivery_InventoryId, List<int> Delivery_ProductId, bool? Delivery_IsIssued = null, bool? Delivery_IsExhausted = null)
         {
             // The ids are joined into a literal IN list, for example 3, 7 and 9 give "( 3,7,9 ) ".
-            // An empty list gives "(  ) ".
-            var In_Delivery_ProductId = "( " + String.Join(",", Delivery_ProductId.Select(x => x.ToString()).ToArray()) + " ) ";
+            // An empty list gives "( NULL ) ", which matches no row.
+            var In_Delivery_ProductId = "( " + String.Join(",", Delivery_ProductId.Select(x => x.ToString()).DefaultIfEmpty("NULL").ToArray()) + " ) ";
 
             var ListFilter = new List<AdvFilter>
             {
@@ -338,8 +338,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 QuantityDemand = QuantityDemand,
                 OnDateState = OnDate
             };
-            // A failed query is not checked here; the loop then runs over an empty list and no
-            // deliveries are added.
+            // A failed query leaves an empty list, so no deliveries are added; its info is passed
+            // on below.
             var Deliverys = Get_ByProductIdWarehauseIdOnDate(ProductId, WareHauseId, OnDate);
             //conditions for stoping running foreach
             bool hasZero = false;
@@ -391,12 +391,12 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                     }
                 }
             }
-            // Succes and Info are left at their defaults here, whatever the delivery query
-            // returned.
+            // Succes and Info come from the delivery query.
             var result = new ResultSet<ProductDeliverysOnDemandQuantity>
             {
                 Object = DemandQuantity
             };
+            result.SetInfo(Deliverys.Info);
 
             return result;
         }

@@ -108,8 +108,8 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
         }
 
         /// <summary>
-        /// Throws InvalidOperationException from First() when no row has this Id, and also when the
-        /// query failed, because the list is then empty.
+        /// Object is null when no row has this Id or when the query failed; the failure comes back
+        /// in Succes, Message and Exception.
         /// </summary>
         public helper.ResultSet<SalesDocumentHeaderModel> GetData_ById(int value)
         {
@@ -128,13 +128,13 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
             var rsTemp = GetData(filters);
             rs.Exception = rsTemp.Exception;
             rs.Message = rsTemp.Message;
-            rs.Object = rsTemp.Object.First();
+            rs.Object = rsTemp.Object.FirstOrDefault();
             rs.Succes = rsTemp.Succes;
             return rs;
         }
 
         /// <summary>
-        /// Same as the Id lookup: First() throws when no document has this SalesGuid.
+        /// Same as the Id lookup: Object is null when no document has this SalesGuid.
         /// </summary>
         public helper.ResultSet<SalesDocumentHeaderModel> GetData_ByGuid(System.Guid value)
         {
@@ -153,7 +153,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
             var rsTemp = GetData(filters);
             rs.Exception = rsTemp.Exception;
             rs.Message = rsTemp.Message;
-            rs.Object = rsTemp.Object.First();
+            rs.Object = rsTemp.Object.FirstOrDefault();
             rs.Succes = rsTemp.Succes;
             return rs;
         }
@@ -212,9 +212,11 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
             foreach (var chunk in value.Distinct().ToList().ChunkBy(100))
             {
                 var rsTemp = GetData_ById_chunk(chunk);
-                // Each batch overwrites the result info, so only the last batch's status is
-                // returned; an empty input list makes no query and leaves the info unset.
+                // Each batch's info replaces the last one's, and a failed batch ends the loop, so
+                // its failure is returned; an empty input list makes no query and leaves the info
+                // unset.
                 rs.SetInfo(rsTemp.Info);
+                if (!rsTemp.Succes) break;
                 if (rsTemp.Object != null)
                 {
                     if (rsTemp.Object.Count() > 0)
@@ -237,6 +239,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
 
                 var rsTemp = GetData_ByGuid_chunk(chunk);
                 rs.SetInfo(rsTemp.Info);
+                if (!rsTemp.Succes) break;
                 if (rsTemp.Object != null)
                 {
                     if (rsTemp.Object.Count() > 0)

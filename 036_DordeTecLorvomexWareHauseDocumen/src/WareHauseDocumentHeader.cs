@@ -252,9 +252,10 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
             foreach (List<int> chunk in value.Distinct().ToList().ChunkBy(100))
             {
                 ResultSet<List<Model.WareHauseDocumentHeader>> Data = GetData_ById_chunk(chunk);
-                // Info is overwritten on every batch, so the result reports the status of the last
-                // batch only.
+                // Each batch's info replaces the last one's; a failed batch ends the loop, so its
+                // failure is what the result reports.
                 Result.SetInfo(Data.Info);
+                if (!Data.Succes) break;
                 if (Data.Object != null)
                 {
                     if (Data.Object.Count() > 0) Result.Object.AddRange(Data.Object);
@@ -274,6 +275,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 ResultSet<List<Model.WareHauseDocumentHeader>> Data = GetData_ByGuid_chunk(chunk);
 
                 Result.SetInfo(Data.Info);
+                if (!Data.Succes) break;
                 if (Data.Object != null)
                 {
                     if (Data.Object.Count() > 0) Result.Object.AddRange(Data.Object.ToArray());

@@ -270,9 +270,10 @@ Res.Object = new List<Model.WareHauseDocumentPosition>();
 foreach (var _item in value.Distinct().ToList().ChunkBy(100))
 {
 var rs = GetData_ById_chunk(_item);
-// SetInfo runs once per chunk, so the returned info reflects whatever each call leaves behind.
-// Rows from chunks that did return objects are still appended.
+// SetInfo runs once per chunk; a failed chunk ends the loop, so its failure is the info returned.
+// Rows from the chunks before it are kept.
 Res.SetInfo(rs.Info);
+if (!rs.Succes) break;
 if (rs.Object != null)
 {
 if (rs.Object.Count() > 0)
@@ -290,6 +291,7 @@ foreach (var _item in value.Distinct().ToList().ChunkBy(100))
 {
 var rs = GetData_ByGuid_chunk(_item);
 Res.SetInfo(rs.Info);
+if (!rs.Succes) break;
 if (rs.Object != null)
 {
 if (rs.Object.Count() > 0)
@@ -306,6 +308,7 @@ foreach (var _item in value.Distinct().ToList().ChunkBy(100))
 {
 var rs = GetData_ByWareHauseDocumentId_chunk(_item);
 Res.SetInfo(rs.Info);
+if (!rs.Succes) break;
 if (rs.Object != null)
 {
 if (rs.Object.Count() > 0)
@@ -322,6 +325,7 @@ foreach (var _item in value.Distinct().ToList().ChunkBy(100))
 {
 var rs = GetData_ByWareHauseDocumentGuid_chunk(_item);
 Res.SetInfo(rs.Info);
+if (!rs.Succes) break;
 if (rs.Object != null)
 {
 if (rs.Object.Count() > 0)

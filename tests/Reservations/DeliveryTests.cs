@@ -124,10 +124,8 @@ namespace Backend.Tests.Reservations
             Assert.Equal(new[] { 1, 2, 3, 4, 9, 10 }, Ids(plain.Get_ByWareHauseCodeAndProductCode("MAG", new List<string> { "P10", "O'X" }, true, false)));
             Assert.Equal(new[] { 1, 2, 3, 4, 9, 10 }, Ids(withOperation.Get_ByWareHauseCodeAndProductCode("MAG", new List<string> { "P10", "O'X" }, true, false)));
 
-            // an empty list: "(  )" fails in the plain class; the other one sends "( '' )" for codes
-            var failed = plain.Get_ByWareHauseCodeAndProductCode("MAG", new List<string>());
-            Assert.False(failed.Succes);
-            Assert.Empty(failed.Object);
+            // an empty list: the plain class sends "( NULL )"; the other one sends "( '' )" for codes
+            Assert.Empty(Ids(plain.Get_ByWareHauseCodeAndProductCode("MAG", new List<string>())));
             Assert.Empty(Ids(withOperation.Get_ByWareHauseCodeAndProductCode("MAG", new List<string>())));
         }
 
@@ -144,6 +142,7 @@ namespace Backend.Tests.Reservations
                 new InventoryDeliverysWithOperationWithOperation(Connection).Get_ByDemandQuantityProduct(1, 10, 10m, OnDate),
             })
             {
+                Assert.True(result.Succes, result.Message);
                 var split = result.Object;
                 Assert.Equal(new[] { (2, 3m), (1, 4m), (3, 3m) }, Takes(result));
                 Assert.Equal(10, split.ProductId);
@@ -172,6 +171,11 @@ namespace Backend.Tests.Reservations
                 Assert.Equal(new[] { (2, 3m), (1, 4m), (3, 5m) }, Takes(split(20m, OnDate)));
                 Assert.Equal(new[] { (2, 3m) }, Takes(split(20m, new DateTime(2024, 1, 7))));
                 Assert.Equal(new[] { (2, 3m), (1, 4m), (3, 5m), (4, 6m) }, Takes(split(20m, new DateTime(2024, 2, 1))));
+                // a date before SQL Server's datetime range fails the delivery query: the split says so
+                var failed = split(20m, default(DateTime));
+                Assert.False(failed.Succes);
+                Assert.NotNull(failed.Exception);
+                Assert.Empty(failed.Object.Deliverys);
             }
         }
 

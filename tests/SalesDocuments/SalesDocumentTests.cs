@@ -104,7 +104,10 @@ namespace Backend.Tests.SalesDocuments
             Assert.True(byId.Succes, byId.Message);
             Assert.Equal((Sales21, "FV/21", 2, 702, 9), (byId.Object.SalesGuid, byId.Object.DocumentNumber, byId.Object.RecipientId, byId.Object.DeliveryAddressId, byId.Object.PaymentMethodId));
             Assert.Equal(20, dal.GetData_ByGuid(Sales20).Object.Id);
-            Assert.Throws<InvalidOperationException>(() => dal.GetData_ById(99));
+            var none = dal.GetData_ById(99);
+            Assert.True(none.Succes, none.Message);
+            Assert.Null(none.Object);
+            Assert.Null(dal.GetData_ByGuid(Guid.NewGuid()).Object);
         }
 
         [Fact]
