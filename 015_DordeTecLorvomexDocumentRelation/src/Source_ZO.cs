@@ -77,14 +77,15 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
             return n;
         }
         /// <summary>
-        /// The sales result is returned and carries only its own Info; a failure of the warehouse
-        /// query shows only as missing rows.
+        /// The sales result is returned and carries its own Info unless the warehouse query
+        /// failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
             var FV = Get_FV(DocumentId);
 
             var MG = Get_MG(DocumentId);
+            if (!MG.Succes) FV.SetInfo(MG.Info);
 
             FV.Object = MergeAndSort(FV.Object, MG.Object);
             return FV;

@@ -108,7 +108,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
         }
 
         /// <summary>
-        /// First() throws InvalidOperationException when no line item has this Id.
+        /// Object is null when no line item has this Id or when the query failed.
         /// </summary>
         public helper.ResultSet<SalesDocumentPositionModel> GetData_ById(int Id)
         {
@@ -126,7 +126,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
             var rsTemp = GetData(filters);
             rs.Exception = rsTemp.Exception;
             rs.Message = rsTemp.Message;
-            rs.Object = rsTemp.Object.First();
+            rs.Object = rsTemp.Object.FirstOrDefault();
             rs.Succes = rsTemp.Succes;
             return rs;
         }

@@ -134,6 +134,7 @@ namespace Backend.Tests.SalesDocuments
             Assert.Equal(new[] { (200, (short)1, 0.23, false), (201, (short)2, 0.08, true) }, lines.Object.Select(p => (p.Id, p.OrdinalNumber, p.VatRateNameValue, p.ReverseCharge)));
             Assert.Empty(dal.GetData_ByDocumentId(130).Object);
             Assert.Equal((21, "P1"), (dal.GetData_ById(210).Object.DocumentId, dal.GetData_ById(210).Object.ProductShortcut));
+            Assert.Null(dal.GetData_ById(299).Object);
         }
 
         [Fact]
