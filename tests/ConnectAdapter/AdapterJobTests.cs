@@ -156,6 +156,8 @@ namespace Backend.Tests.ConnectAdapter
             Assert.Equal(new[] { "gamma", "epsilon" }, items.Object.Select(i => i.Name).ToArray());
             Assert.Equal("gamma", execute.ProcedureReturnSingle<CaItem>(call.Filter.GetProcedure_Parameter(), call.ProcedureName).Object.Name);
             Assert.Equal(2, execute.ProcedureReturnDataTable(call.Filter.GetProcedure_Parameter(), call.ProcedureName).Object.Rows.Count);
+            // The parameter list as text, in call order, for an EXEC.
+            Assert.Equal("@Active, @MinId", call.Filter.GetProcedure_AdvFilter().Trim());
 
             var add = new ProcedureCall("dbo.CaNoteAdd", new List<AdvFilter> { new AdvFilter { ColumnName = "Tag", Value = "proc", DataTypeTsql = SqlDbType.NVarChar } });
             Assert.True(execute.ProcedureNoReturn(add.Filter.GetProcedure_Parameter(), add.ProcedureName).Succes);
@@ -187,8 +189,54 @@ namespace Backend.Tests.ConnectAdapter
             Assert.Equal("uno", data.GetTable(Values(newId, "schema", "uno"), table.GetHeaderByPrimaryKey()).Object.Rows[0]["Body"]);
             Assert.Equal(1, data.GetTable(table.GetHeaderQueryTOP(1)).ObjectCount);
             Assert.Equal(2, data.GetTable(ByTag("schema"), table.GetHeaderAsNeastedQuery()).ObjectCount);
+            var nested = table.GetWhere_AsNested(new List<DataColumn> { table.Columns["Body"], table.Columns["Tag"] }, ByTag("schema"), new List<AdvFilter>());
+            Assert.Equal(new[] { "Body", "Tag" }, data.GetTable(ByTag("schema").GetWhere_AdvFilterASParameter(), nested).Object.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
             Assert.True(execute.NoReturn(Values(newId, "schema", "uno"), table.GetDeleteByPrimaryKey()).Succes);
             Assert.Equal(new[] { "two" }, data.GetTable(ByTag("schema"), table.GetHeaderAsNeastedQuery()).Object.Rows.Cast<DataRow>().Select(r => r["Body"]).ToArray());
+        }
+
+        [Fact]
+        public void TheAdapterReportsEveryResultOfItsRuns()
+        {
+            var adapter = new Connect.Adapter.SQL.Readers.Adapter();
+
+            // Each result set of a batch comes back, with its column types.
+            adapter.SQL_GetFrom(new SqlCommand("select Name from dbo.CaItem where Id = 1; select Id, Qty from dbo.CaItem where Id = 3; select count(*) N from dbo.CaItem", new SqlConnection(cs)));
+            Assert.Equal(new[] { true, true, true }, adapter.Succes);
+            Assert.Equal(new object[] { "alpha", 3, 5 }, adapter.CommandResult_TableArray().Select(t => t.Rows[0][0]).ToArray());
+            Assert.Equal(typeof(decimal), adapter.CommandResult_Table(1).Columns["Qty"].ExtendedProperties["SqlDbType"]);
+
+            // The connection-string form keeps nulls and typed values, and says what it read.
+            var read = adapter.SQL_GetFrom(new SqlCommand("select Id, Made, Kind from dbo.CaItem where Id <= 2 order by Id"), cs, out bool succes, out _, out bool isNull, out int count);
+            Assert.Equal((true, false, 2), (succes, isNull, count));
+            Assert.Equal(new object[] { 1, new DateTime(2024, 1, 2, 10, 0, 0), (short)2, 2, DBNull.Value, DBNull.Value }, read.Rows.Cast<DataRow>().SelectMany(r => r.ItemArray).ToArray());
+
+            // The forms that fill the caller's table say so too.
+            adapter.SQL_GetFrom(new SqlCommand("select Name from dbo.CaItem"), new DataTable(), new SqlConnection(cs), out succes, out _, out isNull, out count);
+            Assert.Equal((true, false, 5), (succes, isNull, count));
+            adapter.SQL_GetFrom(new SqlCommand("select Name from dbo.CaItem"), new DataTable(), cs, out succes, out _, out isNull, out count);
+            Assert.Equal((true, false, 5), (succes, isNull, count));
+
+            // A write that returns its identity still counts its rows.
+            adapter.SetReturnIdent = true;
+            adapter.SQL_Noreturn(new SqlCommand("insert into dbo.CaNote (Tag, Body) values (N'adapter', N'x')", new SqlConnection(cs)));
+            Assert.Equal((true, 1), (adapter.CommandResult_Succes(), adapter.CommandResult_RowsCount()));
+            adapter.SetReturnIdent = false;
+
+            // A command handed over as an ICommand runs as a SqlCommand does.
+            ICommand Count()
+            {
+                var text = new Command();
+                text.Get().CommandText = "select count(*) from dbo.CaNote where Tag = N'adapter'";
+                text.Get().Connection = new SqlConnection(cs);
+                return text;
+            }
+            adapter.Command_SetICommand(Count());
+            adapter.SQL_GetSingel();
+            Assert.Equal(1, adapter.CommandResult_Single());
+            adapter.Command_SetICommand(Count());
+            adapter.SQL_GetFrom();
+            Assert.Equal(1, adapter.CommandResult_Table().Rows[0][0]);
         }
 
         [Fact]

@@ -54,6 +54,13 @@ namespace Backend.Tests.ConnectAdapter
             // 5 rows in pages of 2: the partly filled last page counts.
             Assert.Equal(3L, Read(3).TotalPages);
 
+            // The placeholder forms, on given text and on the model's SELECT, page in the same order.
+            var querys = new List<AdvFilterQuerys> { new AdvFilterQuerys() };
+            string[] Names(ResultSet<DataTable> table) => table.Object.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray();
+            var data = new GetData(new SqlConnection(cs));
+            Assert.Equal(new[] { "epsilon", "beta" }, Names(data.GetTable(querys, "select Id, Name, Active from dbo.CaItem [%@Query%]", orderBy, new RowIndexSetting { PageSize = 2, CurrrentPage = 2 })));
+            Assert.Equal(new[] { "epsilon", "beta" }, Names(data.GetTable(querys, new CaItem(), orderBy, new RowIndexSetting { PageSize = 2, CurrrentPage = 2 })));
+
             // The model-built SELECT pages too, and an unset page size is one row a page.
             var first = reader.GetPageDictionary(new List<AdvFilter> { new AdvFilter { ColumnName = "Active", Value = false, DataTypeTsql = SqlDbType.Bit } }, false,
                 new RowIndexSetting { RowIndexBy = "[Id] Desc" });
@@ -126,6 +133,10 @@ namespace Backend.Tests.ConnectAdapter
             var single = new GetData(connection).GetSingle("select Nope from dbo.CaItem");
             Assert.False(single.Succes);
             Assert.NotNull(single.Exception);
+            // A failed read gives its connection back: with a pool of one the next read still gets it.
+            var poolOfOne = new SqlConnection(cs + ";Pooling=true;Max Pool Size=1;Connect Timeout=2");
+            Assert.False(new GetData(poolOfOne).GetSingle("select Nope from dbo.CaItem").Succes);
+            Assert.True(new GetData(poolOfOne).GetSingle("select count(*) from dbo.CaItem").Succes);
 
             var mapped = new GetDataFor<CaItem>(connection).Get(new Parameters(), "select * from dbo.CaMissing");
             Assert.False(mapped.Succes);
@@ -205,15 +216,19 @@ namespace Backend.Tests.ConnectAdapter
             source.Columns.Add("Price", typeof(decimal));
             source.Columns.Add("Qty", typeof(double));
             source.Columns.Add("Rate", typeof(float));
-            source.Rows.Add("a", 10.5m, 2d, 1.5f);
+            source.Rows.Add("a", 10.5m, 2.5d, 1.5f);
             var wider = source.Clone();
             wider.Columns.Add("Extra", typeof(int));
             var narrower = source.Clone();
             narrower.Columns.RemoveAt(3);
 
-            Assert.Equal(new object[] { "a", 10.5m, 2d, 1.5f }, eDataTableExtension.CopyRows(source, source.Clone()).Rows[0].ItemArray);
-            Assert.Equal(new object[] { "a", 10.5m, 2d, 1.5f, DBNull.Value }, eDataTableExtension.CopyRows(source, wider).Rows[0].ItemArray);
-            Assert.Equal(new object[] { "a", 10.5m, 2d }, eDataTableExtension.CopyRows(source, narrower).Rows[0].ItemArray);
+            Assert.Equal(new object[] { "a", 10.5m, 2.5d, 1.5f }, eDataTableExtension.CopyRows(source, source.Clone()).Rows[0].ItemArray);
+            Assert.Equal(new object[] { "a", 10.5m, 2.5d, 1.5f, DBNull.Value }, eDataTableExtension.CopyRows(source, wider).Rows[0].ItemArray);
+            Assert.Equal(new object[] { "a", 10.5m, 2.5d }, eDataTableExtension.CopyRows(source, narrower).Rows[0].ItemArray);
+            // Nulls in the typed columns are copied as nulls.
+            source.Rows.Add("b", DBNull.Value, DBNull.Value, DBNull.Value);
+            Assert.Equal(new object[] { "b", DBNull.Value, DBNull.Value, DBNull.Value }, eDataTableExtension.CopyRows(source, source.Clone()).Rows[1].ItemArray);
+            Assert.Equal(new object[] { "b", DBNull.Value, DBNull.Value }, eDataTableExtension.CopyRows(source, narrower.Clone()).Rows[1].ItemArray);
         }
     }
 }

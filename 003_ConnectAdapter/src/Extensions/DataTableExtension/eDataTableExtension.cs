@@ -490,7 +490,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         public static string GetUpdateForByColumns(this DataTable DT, string ForColumn, string WhereColumn)
         {
             var Query = "";
-            if (DT.Columns.Contains(ForColumn) == true | DT.Columns.Contains(WhereColumn) == true)
+            if (DT.Columns.Contains(ForColumn) == true && DT.Columns.Contains(WhereColumn) == true)
             {
                 Query = " update " +
                          " [" + DT.Prefix + "]." +
@@ -965,8 +965,8 @@ namespace Connect.Adapter.Extensions.DataTableExtension
 
             if (originalTable.Rows.Count <= batchSize)
             {
-                newDt.TableName = "Table_" + j;
                 newDt = originalTable.Copy();
+                newDt.TableName = "Table_" + j;
                 tables.Add(newDt.Copy());
             }
             else
@@ -1054,7 +1054,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                 while (i < RemoveAbove)
                 {
                     var cm = RETURNTABLE.Columns[i];
-                    if (cm.DataType == typeof(string))
+                    if (cm.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
                     {
                         nrow[i] = Dr.ItemArray[i];
                     }
@@ -1065,7 +1065,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     else if (cm.DataType == typeof(double))
                     {
                         var xe = Dr.ItemArray[i].ToString();
-                        nrow[i] = Convert.ToDouble(xe.Replace(".", ","));
+                        nrow[i] = Convert.ToDouble(xe.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (cm.DataType == typeof(float))
                     {
@@ -1083,7 +1083,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                 while (i < RemoveAbove)
                 {
                     var cm = RETURNTABLE.Columns[i];
-                    if (cm.DataType == typeof(string))
+                    if (cm.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
                     {
                         if (Dr.ItemArray[i] == System.DBNull.Value)
                         {
@@ -1102,7 +1102,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     else if (cm.DataType == typeof(double))
                     {
                         var xe = Dr.ItemArray[i].ToString();
-                        nrow[i] = Convert.ToDouble(xe.Replace(".", ","));
+                        nrow[i] = Convert.ToDouble(xe.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (cm.DataType == typeof(float))
                     {

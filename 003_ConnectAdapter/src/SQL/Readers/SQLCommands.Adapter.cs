@@ -200,7 +200,8 @@ namespace Connect.Adapter.SQL.Readers
 
                     builder.ConnectionString = strConn;
                     // This connection is opened by the copied command. It is not the one the outer
-                    // using block closes, so it is shut only by the explicit Close calls below.
+                    // using block closes; the using block over the copy's connection below shuts
+                    // it, also when the query throws.
                     cmd.Connection = new SqlConnection(strConn);
 
                     // Parameters are cloned because a SqlParameter can belong to only one
@@ -219,6 +220,7 @@ namespace Connect.Adapter.SQL.Readers
                     // copy, not the command the caller passed in.
                     command = cmd;
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Close();
                         command.Connection.Open();
@@ -242,21 +244,22 @@ namespace Connect.Adapter.SQL.Readers
                         {
                             DT.TableName = Guid.NewGuid().ToString();
                         }
-                        // Every value is stored as text through ToString. DBNull becomes an empty
-                        // string, and DataTable then converts each string back to the column's
-                        // type on Add.
+                        // Every value is stored as read, DBNull included, so it keeps the
+                        // column's type.
                         while (dr.Read())
                         {
                             int i = 0;
-                            string[] arData = new string[DT.Columns.Count];
+                            object[] arData = new object[DT.Columns.Count];
                             while (DT.Columns.Count > i)
                             {
-                                arData[i] += dr[DT.Columns[i].ToString()].ToString();
+                                arData[i] = dr[DT.Columns[i].ToString()];
                                 i++;
                             }
                             DT.Rows.Add(arData);
                         }
                         dr.Close();
+                        RowsCount = DT.Rows.Count;
+                        IsNull = false;
 
                         command.Connection.Close();
 
@@ -272,8 +275,6 @@ namespace Connect.Adapter.SQL.Readers
             }
             catch (Exception ex)
             {
-                // This overload never changes IsNull from true or RowsCount from zero, not even on
-                // success.
                 Succes = false;
                 exception = ex;
                 DT = new DataTable();
@@ -327,6 +328,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
 
@@ -463,6 +465,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
                         SqlDataReader dr = command.ExecuteReader();
@@ -537,6 +540,7 @@ namespace Connect.Adapter.SQL.Readers
 
 
                     using (command)
+                    using (command.Connection)
                     {
  
                         // The copied connection is always new and closed, so this check only ever
@@ -551,6 +555,8 @@ namespace Connect.Adapter.SQL.Readers
                         SqlDataReader dr = command.ExecuteReader();
                         DT.Load(dr);
                         dr.Close();
+                        RowsCount = DT.Rows.Count;
+                        IsNull = false;
 
 
                         command.Connection.Close();
@@ -616,15 +622,15 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
 
                         command.Connection.Open();
                         SqlDataReader dataReader = command.ExecuteReader();
 
                         this.RowIndex = 0;
-                        // DataTable.Load already moves the reader to the next result set once it
-                        // finishes. NextResult then skips one, so only every other result set is
-                        // captured.
+                        // DataTable.Load moves the reader to the next result set once it finishes,
+                        // and closes it after the last one.
                         do
                         {
                             DataTable dt = new DataTable();
@@ -645,17 +651,16 @@ namespace Connect.Adapter.SQL.Readers
 
                             foreach (DataColumn column in dt.Columns)
                             {
-                                 // Load can leave the reader closed or on a different result set
-                                 // by this point. This column lookup depends on what the reader
-                                 // still exposes.
-                                 column.ExtendedProperties.Add("SqlDbType", dataReader.GetFieldType(dataReader.GetColumnId(column.ColumnName)));
+                                 // Load has already left this result set; the column holds the
+                                 // reader's field type Load gave it.
+                                 column.ExtendedProperties.Add("SqlDbType", column.DataType);
                             }
                             RowsCount.Add(dt.Rows.Count);
                             Table.Add(dt);
                             Succes.Add(true);
                             // After the loop, RowIndex equals the number of tables captured.
                             RowIndex++;
-                        } while (dataReader.NextResult());
+                        } while (!dataReader.IsClosed);
 
                         dataReader.Close();
 
@@ -673,11 +678,15 @@ namespace Connect.Adapter.SQL.Readers
         }
 
         /// <summary>
-        /// This runs the SqlCommand property. The ICommand path is not used here.
+        /// SqlCommand takes priority whenever it is set. Otherwise Command must be set, or this
+        /// throws NullReferenceException.
         /// </summary>
         public void SQL_GetFrom()
         {
-            SQL_GetFrom(SqlCommand);
+            if (SqlCommand != null)
+                SQL_GetFrom(SqlCommand);
+            else
+                SQL_GetFrom(this.Command.Get());
         }
 
         public DataTable SQL_GetFrom(SqlCommand command, DataTable DT, SqlConnection SQLConnection, out bool Succes, out Exception exception, out bool IsNull, out int RowsCount)
@@ -727,6 +736,7 @@ namespace Connect.Adapter.SQL.Readers
                     cmd.CommandType = command.CommandType;
                     command = cmd;
                     using (command)
+                    using (command.Connection)
                     {
 
                         command.Connection.Open();
@@ -734,9 +744,9 @@ namespace Connect.Adapter.SQL.Readers
                         DT.Load(dr);
                         dr.Close();
                         command.Connection.Close();
-                        // IsNull stays true on success in this overload.
                         Succes = true;
                         RowsCount = DT.Rows.Count;
+                        IsNull = false;
 
                     }
                 }
@@ -793,6 +803,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
 
                         command.Connection.Open();
@@ -877,6 +888,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
 
                         command.Connection.Open();
@@ -1050,11 +1062,11 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
                         // RowsCount is reset only once the connection has opened. In identity mode
-                        // it stays empty, so CommandResult_RowsCount() with no arguments would
-                        // then index an empty list.
+                        // it takes the rows the batch changed.
                         RowsCount = new List<int>();
                         if (SetReturnIdent)
                         {
@@ -1062,6 +1074,7 @@ namespace Connect.Adapter.SQL.Readers
                             SqlDataReader dr = command.ExecuteReader();
                             DataTable dt = new DataTable();
                             dt.Load(dr);
+                            RowsCount.Add(dr.RecordsAffected);
                             if (dt.Rows.Count > 0)
                             {
                                 this.RowIdentity = dt.Rows[0].GetValue_AsInt("Identity");
@@ -1163,6 +1176,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
                         Result = command.ExecuteScalar();
@@ -1212,6 +1226,7 @@ namespace Connect.Adapter.SQL.Readers
                     cmd.CommandType = command.CommandType;
                     command = cmd;
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
                         Result = command.ExecuteScalar();
@@ -1260,6 +1275,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
 
 
@@ -1326,6 +1342,7 @@ namespace Connect.Adapter.SQL.Readers
                     command = cmd;
 
                     using (command)
+                    using (command.Connection)
                     {
                         command.Connection.Open();
                         this.Single = command.ExecuteScalar();
@@ -1360,7 +1377,10 @@ namespace Connect.Adapter.SQL.Readers
 
         public void SQL_GetSingel()
         {
-            SQL_GetSingel(SqlCommand);
+            if (SqlCommand != null)
+                SQL_GetSingel(SqlCommand);
+            else
+                SQL_GetSingel(this.Command.Get());
         }
 
         /// <summary>
