@@ -20,8 +20,7 @@ namespace Connect.Adapter.SQL
         {
             // Returns this same instance, so state set through the interface is shared with the
             // object.
-            ICommand SqlComand = this;
-            return SqlComand;
+            return this;
         }
 
         /// <summary>
@@ -29,26 +28,22 @@ namespace Connect.Adapter.SQL
         /// </summary>
         public ICommand GetInterface(IParameters parameters)
         {
-            ICommand SqlComand = new Command(parameters);
-            return SqlComand;
+            return new Command(parameters);
         }
 
         public ICommand GetInterfac(System.Data.SqlClient.SqlConnection SqlConnection)
         {
-            ICommand SqlComand = new Command(SqlConnection);
-            return SqlComand;
+            return new Command(SqlConnection);
         }
 
         public ICommand GetInterfac(IParameters parameters, System.Data.SqlClient.SqlConnection SqlConnection)
         {
-            ICommand SqlComand = new Command(parameters, SqlConnection);
-            return SqlComand;
+            return new Command(parameters, SqlConnection);
         }
 
         public ICommand GetInterfac(IParameters parameters, System.Data.SqlClient.SqlConnection SqlConnection, String Query)
         {
-            ICommand SqlComand = new Command(parameters, SqlConnection,Query);
-            return SqlComand;
+            return new Command(parameters, SqlConnection,Query);
         }
 
 
@@ -284,15 +279,13 @@ namespace Connect.Adapter.SQL
 
         public virtual SqlCommand GetProcedur(SqlConnection sConnection, IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(sConnection, parameters, Query, commandType);
+            return this.Prepare(sConnection, parameters, Query, CommandType.StoredProcedure);
         }
 
 
         public virtual SqlCommand GetProcedur(SqlConnection sConnection, string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(sConnection, Query, commandType);
+            return this.Prepare(sConnection, Query, CommandType.StoredProcedure);
         }
 
 
@@ -302,30 +295,26 @@ namespace Connect.Adapter.SQL
         /// </summary>
         public virtual SqlCommand GetProcedur(string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(new SqlConnection(), Query, commandType);
+            return this.Prepare(new SqlConnection(), Query, CommandType.StoredProcedure);
         }
 
 
         public virtual SqlCommand GetProcedur(IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(new SqlConnection(), parameters, Query, commandType);
+            return this.Prepare(new SqlConnection(), parameters, Query, CommandType.StoredProcedure);
         }
 
 
 
         public virtual SqlCommand GetProcedur(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(sConnection, Dic, Query, commandType);
+            return this.Prepare(sConnection, Dic, Query, CommandType.StoredProcedure);
         }
 
 
         public virtual SqlCommand GetProcedur(Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.StoredProcedure;
-            return this.Prepare(new SqlConnection(), Dic, Query, commandType);
+            return this.Prepare(new SqlConnection(), Dic, Query, CommandType.StoredProcedure);
         }
 
 
@@ -359,44 +348,38 @@ namespace Connect.Adapter.SQL
 
         public virtual SqlCommand GetText(SqlConnection sConnection, IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(sConnection, parameters, Query, commandType);
+            return this.Prepare(sConnection, parameters, Query, CommandType.Text);
         }
 
 
         public virtual SqlCommand GetText(SqlConnection sConnection, string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(sConnection, Query, commandType);
+            return this.Prepare(sConnection, Query, CommandType.Text);
         }
 
 
         public virtual SqlCommand GetText(string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(new SqlConnection(), Query, commandType);
+            return this.Prepare(new SqlConnection(), Query, CommandType.Text);
         }
 
 
         public virtual SqlCommand GetText(IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(new SqlConnection(), parameters, Query, commandType);
+            return this.Prepare(new SqlConnection(), parameters, Query, CommandType.Text);
         }
 
 
 
         public virtual SqlCommand GetText(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(sConnection, Dic, Query, commandType);
+            return this.Prepare(sConnection, Dic, Query, CommandType.Text);
         }
 
 
         public virtual SqlCommand GetText(Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.Text;
-            return this.Prepare(new SqlConnection(), Dic, Query, commandType);
+            return this.Prepare(new SqlConnection(), Dic, Query, CommandType.Text);
         }
         #endregion
 
@@ -409,44 +392,38 @@ namespace Connect.Adapter.SQL
         /// </summary>
         public virtual SqlCommand GetTableDirect(SqlConnection sConnection, IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(sConnection, parameters, Query, commandType);
+            return this.Prepare(sConnection, parameters, Query, CommandType.TableDirect);
         }
 
 
         public virtual SqlCommand GetTableDirect(SqlConnection sConnection, string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(sConnection, Query, commandType);
+            return this.Prepare(sConnection, Query, CommandType.TableDirect);
         }
 
 
         public virtual SqlCommand GetTableDirect(string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(new SqlConnection(), Query, commandType);
+            return this.Prepare(new SqlConnection(), Query, CommandType.TableDirect);
         }
 
 
         public virtual SqlCommand GetTableDirect(IParameters parameters, string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(new SqlConnection(), parameters, Query, commandType);
+            return this.Prepare(new SqlConnection(), parameters, Query, CommandType.TableDirect);
         }
 
 
 
         public virtual SqlCommand GetTableDirect(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(sConnection, Dic, Query, commandType);
+            return this.Prepare(sConnection, Dic, Query, CommandType.TableDirect);
         }
 
 
         public virtual SqlCommand GetTableDirect(Dictionary<string, SqlParameter> Dic, string Query)
         {
-            CommandType commandType = CommandType.TableDirect;
-            return this.Prepare(new SqlConnection(), Dic, Query, commandType);
+            return this.Prepare(new SqlConnection(), Dic, Query, CommandType.TableDirect);
         }
         #endregion
 
