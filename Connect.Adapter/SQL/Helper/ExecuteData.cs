@@ -52,10 +52,9 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
-           SqlCommand _commend = command.GetText(connection, tsql);
             // On failure the catch path reads XException.Message, so the adapter must supply a
             // non-null exception whenever IsDone is false.
-            var IsDone = bulkread.SQL_Noreturn(_commend, out var XException);
+            var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, tsql), out var XException);
 
             if (IsDone)
             {
@@ -101,9 +100,8 @@ namespace Connect.Adapter.SQL.Helper
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
 
-            SqlCommand _commend = command.GetText(connection, InputValues, tsql);
 
-            var IsDone = bulkread.SQL_Noreturn(_commend, out var XException);
+            var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, InputValues, tsql), out var XException);
             if (IsDone)
             {
                 result.ObjectCount = 0;
@@ -154,9 +152,8 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
-            SqlCommand _commend = command.GetProcedur(connection, tsql);
 
-            var IsDone = bulkread.SQL_Noreturn(_commend, out var XException);
+            var IsDone = bulkread.SQL_Noreturn(command.GetProcedur(connection, tsql), out var XException);
             if (IsDone)
             {
                 result.ObjectCount = 0;
@@ -188,9 +185,8 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
-            SqlCommand _commend = command.GetProcedur(connection, InputValues, tsql);
 
-            var IsDone = bulkread.SQL_Noreturn(_commend, out var XException);
+            var IsDone = bulkread.SQL_Noreturn(command.GetProcedur(connection, InputValues, tsql), out var XException);
 
             if (IsDone)
             {
@@ -230,9 +226,8 @@ namespace Connect.Adapter.SQL.Helper
             // Keyed by row index, so the parallel mapping can finish out of order and still be
             // sorted back into the source order.
             ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
-            SqlCommand _commend = command.GetProcedur(connection, InputValues, tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend,out var IsDone, out var  XException,out var _hasColumn,out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql),out var IsDone, out var  XException,out var _hasColumn,out var countColumn);
 
             if (IsDone)
             {
@@ -281,9 +276,8 @@ namespace Connect.Adapter.SQL.Helper
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
             ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
-            SqlCommand _commend = command.GetProcedur(connection, InputValues, tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend, out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
 
             if (IsDone)
             {
@@ -330,9 +324,8 @@ namespace Connect.Adapter.SQL.Helper
             ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             // An empty parameter interface is used instead of null.
-            SqlCommand _commend = command.GetProcedur(connection, new Parameters().GetInterface(), tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend, out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
 
             if (IsDone)
             {
@@ -376,9 +369,8 @@ namespace Connect.Adapter.SQL.Helper
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
             ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
-            SqlCommand _commend = command.GetProcedur(connection, new Parameters().GetInterface(), tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend, out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
 
             if (IsDone)
             {
@@ -417,9 +409,8 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
-            SqlCommand _commend = command.GetProcedur(connection, InputValues, tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend, out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
 
 
 
@@ -444,9 +435,8 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
 
-            SqlCommand _commend = command.GetProcedur(connection, new Parameters().GetInterface(), tsql);
 
-            var XObject = bulkread.SQL_GetFrom(_commend, out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
 
 
 
