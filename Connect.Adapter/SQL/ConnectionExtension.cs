@@ -11,8 +11,7 @@ namespace Connect.Adapter.SQL
     {
         public IConnectionExtension GetInterface ()
         {
-            IConnectionExtension conExend = this;
-            return conExend;
+            return this;
         }
 
 

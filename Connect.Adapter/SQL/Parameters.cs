@@ -19,8 +19,7 @@ namespace Connect.Adapter.SQL
     {
         public IParameters GetInterface ()
         {
-            var parameters = this;
-            return parameters;
+            return this;
         }
 
 
@@ -141,8 +140,7 @@ namespace Connect.Adapter.SQL
             // slot and the array is completely filled.
             System.Threading.Tasks.Parallel.ForEach(LocalDictionary, (KValue, state, index) =>
             {
-                SqlParameter parameter = KValue.Value;
-                Value[index] = parameter;
+                Value[index] = KValue.Value;
             });
 
             return Value;

@@ -30,8 +30,7 @@ namespace Connect.Adapter.SQL.Helper
 
             // Appends the WHERE-clause parameters to ValuesUpdate, so the caller's collection
             // changes and the names must not clash.
-            var UpdateBy_ = UpdateBy.Get();
-            foreach (var item in UpdateBy_)
+            foreach (var item in UpdateBy.Get())
             {
                 ValuesUpdate.Add(item);
             }

@@ -12,8 +12,7 @@ namespace Connect.Adapter.SQL.Readers
     {
         public IAdapter GetInterface()
         {
-            IAdapter retVal = this;
-            return retVal;
+            return this;
         }
         private Guid SessionGuid { get; set; }
         protected virtual Dictionary<Guid, Exception> ErrorList { get; set; }
