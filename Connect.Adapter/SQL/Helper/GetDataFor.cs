@@ -44,7 +44,7 @@ namespace Connect.Adapter.SQL.Helper
                         RowIndexBaseModel model = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
                         // Keys wrap the row index, so two rows never collide and TryAdd does not
                         // drop a row.
-                        tmpDic.TryAdd(new LongSortedRowIndexInPage((long)index, new RowIndexInPage(model)), t__);
+                        tmpDic.TryAdd(new LongSortedRowIndexInPage(index, new RowIndexInPage(model)), t__);
                         // Written from several threads without a lock; the last writer wins.
                         P = new RowIndexInPage(model);
                     });
