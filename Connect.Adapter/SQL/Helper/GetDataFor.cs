@@ -24,15 +24,15 @@ namespace Connect.Adapter.SQL.Helper
     {
         /// <summary>
         /// Rows are mapped concurrently, so each row is keyed by its enumeration index to restore
-        /// table order; the page metadata P comes from whichever row's lambda finishes last, so it
+        /// table order; the page metadata pageInfo comes from whichever row's lambda finishes last, so it
         /// is only meaningful when every row carries the same page fields.
         /// </summary>
         public ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>> Converter_DataTable_ToIndexDictionary(ResultSet<DataTable> t)
         {
             RowIndexPage<Dictionary<RowIndexInPage, T>> page = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
             ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>> r = new ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>>();
-            ConcurrentDictionary<LongSortedRowIndexInPage, T> tmpDic = new ConcurrentDictionary<LongSortedRowIndexInPage, T>();
-            RowIndexInPage P = new RowIndexInPage();
+            ConcurrentDictionary<LongSortedRowIndexInPage, T> itemsByIndex = new ConcurrentDictionary<LongSortedRowIndexInPage, T>();
+            RowIndexInPage pageInfo = new RowIndexInPage();
             // t.Object is read here before the null check below, so a successful result must
             // always carry a table.
             if (t.Succes == true)
@@ -40,13 +40,13 @@ namespace Connect.Adapter.SQL.Helper
                 Parallel.ForEach(t.Object.Rows.Cast<DataRow>(),
                     (row, state, index) =>
                     {
-                        T t__ = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
+                        T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
                         RowIndexBaseModel model = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
                         // Keys wrap the row index, so two rows never collide and TryAdd does not
                         // drop a row.
-                        tmpDic.TryAdd(new LongSortedRowIndexInPage(index, new RowIndexInPage(model)), t__);
+                        itemsByIndex.TryAdd(new LongSortedRowIndexInPage(index, new RowIndexInPage(model)), item);
                         // Written from several threads without a lock; the last writer wins.
-                        P = new RowIndexInPage(model);
+                        pageInfo = new RowIndexInPage(model);
                     });
                 // The r object is never returned, so this branch and the else branch do not affect
                 // the result.
@@ -57,16 +57,16 @@ namespace Connect.Adapter.SQL.Helper
                 r.Object = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
                 r.Object.Page = new Dictionary<RowIndexInPage, T>();
             }
-            // On failure tmpDic is empty, so the caller gets an empty page with the failed Info
+            // On failure itemsByIndex is empty, so the caller gets an empty page with the failed Info
             // rather than a null Object.
             ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>> result = new ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>>();
             result.Object = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
             result.Object.Page = new Dictionary<RowIndexInPage, T>();
             // Set runs before SetInfo, so the page metadata is fixed even when the query failed
-            // and P is still the default.
-            result.Object.Set(P);
+            // and pageInfo is still the default.
+            result.Object.Set(pageInfo);
             result.SetInfo(t.Info);
-            result.Object.Page = tmpDic.ToDictionaryWithRowIndexInPage();
+            result.Object.Page = itemsByIndex.ToDictionaryWithRowIndexInPage();
             return result;
         }
 
@@ -77,15 +77,15 @@ namespace Connect.Adapter.SQL.Helper
         public ResultSet<List<T>> Converter_DataTable_ToList(ResultSet<DataTable> t)
         {
             ResultSet<List<T>> r = new ResultSet<List<T>>();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
             // Success implies a non-null table; the rows are read before the later null check.
             if (t.Succes == true)
             {
                 Parallel.ForEach(t.Object.Rows.Cast<DataRow>(),
                     (row, state, index) =>
                     {
-                        T t__ = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                        tmpDic.TryAdd(index, t__);
+                        T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
+                        itemsByIndex.TryAdd(index, item);
                     });
                 if (t.Object == null) r.Object = new List<T>();
             }
@@ -97,7 +97,7 @@ namespace Connect.Adapter.SQL.Helper
             // history.
             ResultSet<List<T>> result = new ResultSet<List<T>>();
             result.SetInfo(t.Info);
-            result.Object = tmpDic.ToListSorted();
+            result.Object = itemsByIndex.ToListSorted();
 
             return result;
         }
@@ -110,18 +110,18 @@ namespace Connect.Adapter.SQL.Helper
         {
             RowIndexPage<List<T>> page = new RowIndexPage<List<T>>();
             ResultSet<RowIndexPage<List<T>>> r = new ResultSet<RowIndexPage<List<T>>>();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
-            RowIndexInPage P = new RowIndexInPage();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            RowIndexInPage pageInfo = new RowIndexInPage();
             if (t.Succes == true)
             {
                 Parallel.ForEach(t.Object.Rows.Cast<DataRow>(),
                     (row, state, index) =>
                     {
-                        T t__ = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
+                        T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
 
-                        RowIndexBaseModel R = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
-                        tmpDic.TryAdd(index, t__);
-                        P = new RowIndexInPage(R);
+                        RowIndexBaseModel model = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
+                        itemsByIndex.TryAdd(index, item);
+                        pageInfo = new RowIndexInPage(model);
                     });
                 if (t.Object == null) r.Object = new RowIndexPage<List<T>>();
             }
@@ -133,9 +133,9 @@ namespace Connect.Adapter.SQL.Helper
             ResultSet<RowIndexPage<List<T>>> result = new ResultSet<RowIndexPage<List<T>>>();
             result.Object = new RowIndexPage<List<T>>();
             result.Object.Page = new List<T>();
-            result.Object.Set(P);
+            result.Object.Set(pageInfo);
             result.SetInfo(t.Info);
-            result.Object.Page = tmpDic.ToListSorted();
+            result.Object.Page = itemsByIndex.ToListSorted();
             return result;
         }
         #region Ctor
@@ -160,16 +160,16 @@ namespace Connect.Adapter.SQL.Helper
         {
             ResultSet<object> table = GD.GetSingle(parameters, tsql);
             ResultSet<T> r = new ResultSet<T>();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
             ResultSet<T> result = new ResultSet<T>();
             result.SetInfo(table.Info);
 
             if (table.Succes == true)
             {
-                result.Succes = table.Object.TryCast(out T t__);
+                result.Succes = table.Object.TryCast(out T value);
                 // On a failed cast this holds whatever TryCast sets in its out parameter.
-                result.Object = t__;
+                result.Object = value;
             }
             else
             {
@@ -184,15 +184,15 @@ namespace Connect.Adapter.SQL.Helper
         {
             ResultSet<object> table = GD.GetSingle(tsql);
             ResultSet<T> r = new ResultSet<T>();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
             ResultSet<T> result = new ResultSet<T>();
             result.SetInfo(table.Info);
 
             if (table.Succes == true)
             {
-                result.Succes = table.Object.TryCast(out T t__);
-                result.Object = t__;
+                result.Succes = table.Object.TryCast(out T value);
+                result.Object = value;
             }
             else
             {
@@ -214,14 +214,14 @@ namespace Connect.Adapter.SQL.Helper
         /// </summary>
         public List<T> TableToObject(DataTable table)
         {
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
             Parallel.ForEach(table.Rows.Cast<DataRow>(),
                 (row, state, index) =>
                 {
-                    T t__ = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    tmpDic.TryAdd(index, t__);
+                    T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
+                    itemsByIndex.TryAdd(index, item);
                 });
-            return tmpDic.ToListSorted();
+            return itemsByIndex.ToListSorted();
         }
         #endregion
 
