@@ -34,11 +34,11 @@ namespace Connect.Adapter.SQL.Helper
             ResultSet<bool> result = new ResultSet<bool>();
 
 
-            Connect.Adapter.SQL.Readers.Adapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Connect.Adapter.SQL.Readers.Adapter adapter = new Adapter.SQL.Readers.Adapter();
 
             Command command = new Command();
 
-            var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, DeleteBy, tsql), out var XException);
+            var IsDone = adapter.SQL_Noreturn(command.GetText(connection, DeleteBy, tsql), out var XException);
             // ObjectCount is fixed at 1, not an affected-row count.
             if (IsDone)
             {

@@ -50,11 +50,11 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
             // On failure the catch path reads XException.Message, so the adapter must supply a
             // non-null exception whenever IsDone is false.
-            var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, tsql), out var XException);
+            var IsDone = adapter.SQL_Noreturn(command.GetText(connection, tsql), out var XException);
 
             if (IsDone)
             {
@@ -97,11 +97,11 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
 
 
-            var IsDone = bulkread.SQL_Noreturn(command.GetText(connection, InputValues, tsql), out var XException);
+            var IsDone = adapter.SQL_Noreturn(command.GetText(connection, InputValues, tsql), out var XException);
             if (IsDone)
             {
                 result.ObjectCount = 0;
@@ -150,10 +150,10 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
 
-            var IsDone = bulkread.SQL_Noreturn(command.GetProcedur(connection, tsql), out var XException);
+            var IsDone = adapter.SQL_Noreturn(command.GetProcedur(connection, tsql), out var XException);
             if (IsDone)
             {
                 result.ObjectCount = 0;
@@ -183,10 +183,10 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
 
-            var IsDone = bulkread.SQL_Noreturn(command.GetProcedur(connection, InputValues, tsql), out var XException);
+            var IsDone = adapter.SQL_Noreturn(command.GetProcedur(connection, InputValues, tsql), out var XException);
 
             if (IsDone)
             {
@@ -222,21 +222,21 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
             // Keyed by row index, so the parallel mapping can finish out of order and still be
             // sorted back into the source order.
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql),out var IsDone, out var  XException,out var _hasColumn,out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql),out var IsDone, out var  XException,out var isNull,out var rowsCount);
 
             if (IsDone)
             {
                 // Each worker gets a distinct index, so TryAdd never hits a duplicate key. Nothing
                 // is mapped when the call fails, and the list is then empty.
-                Parallel.ForEach(XObject.Rows.Cast<DataRow>(), (row, state, index) =>
+                Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    tmpDic.TryAdd(index, item);
+                    itemsByIndex.TryAdd(index, item);
                 });
 
 
@@ -252,7 +252,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Message = XException.AllMessage(1);
             // Items are ordered by their row index. For example, rows mapped in the order 2, 0, 1
             // come out as 0, 1, 2.
-            returnResult.Object = tmpDic.ToListSorted<T>();
+            returnResult.Object = itemsByIndex.ToListSorted<T>();
 
 
 
@@ -273,18 +273,18 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
             if (IsDone)
             {
-                Parallel.ForEach(XObject.Rows.Cast<DataRow>(), (row, state, index) =>
+                Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    tmpDic.TryAdd(index, item);
+                    itemsByIndex.TryAdd(index, item);
                 });
 
 
@@ -297,7 +297,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Message = XException.AllMessage(1);
             // FirstOrNew picks the item from row 0, so an empty result gives a new T rather than
             // an exception.
-            returnResult.Object = tmpDic.ToListSorted<T>().FirstOrNew<T>();
+            returnResult.Object = itemsByIndex.ToListSorted<T>().FirstOrNew<T>();
 
 
 
@@ -320,19 +320,19 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
             // An empty parameter interface is used instead of null.
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
             if (IsDone)
             {
-                Parallel.ForEach(XObject.Rows.Cast<DataRow>(), (row, state, index) =>
+                Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    tmpDic.TryAdd(index, item);
+                    itemsByIndex.TryAdd(index, item);
                 });
 
 
@@ -347,7 +347,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Succes = IsDone;
             returnResult.Exception = XException;
             returnResult.Message = XException.AllMessage(1);
-            returnResult.Object = tmpDic.ToListSorted<T>();
+            returnResult.Object = itemsByIndex.ToListSorted<T>();
 
             return returnResult;
         }
@@ -366,18 +366,18 @@ namespace Connect.Adapter.SQL.Helper
 
 
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
-            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
+            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
 
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
             if (IsDone)
             {
-                Parallel.ForEach(XObject.Rows.Cast<DataRow>(), (row, state, index) =>
+                Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    tmpDic.TryAdd(index, item);
+                    itemsByIndex.TryAdd(index, item);
                 });
 
 
@@ -388,7 +388,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Succes = IsDone;
             returnResult.Exception = XException;
             returnResult.Message = XException.AllMessage(1);
-            returnResult.Object = tmpDic.ToListSorted<T>().FirstOrNew<T>();
+            returnResult.Object = itemsByIndex.ToListSorted<T>().FirstOrNew<T>();
 
 
 
@@ -407,10 +407,10 @@ namespace Connect.Adapter.SQL.Helper
                 connection = GlobalSettings.Connection.Get.AsSqlConnection();
             }
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
 
 
@@ -419,7 +419,7 @@ namespace Connect.Adapter.SQL.Helper
             returnresult.Succes = IsDone;
             returnresult.Exception = XException;
             returnresult.Message = XException.AllMessage(1);
-            returnresult.Object = XObject;
+            returnresult.Object = table;
             return returnresult;
         }
 
@@ -433,10 +433,10 @@ namespace Connect.Adapter.SQL.Helper
                 connection = GlobalSettings.Connection.Get.AsSqlConnection();
             }
             ICommand command = new Command();
-            Adapter.SQL.Readers.IAdapter bulkread = new Adapter.SQL.Readers.Adapter();
+            Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
 
-            var XObject = bulkread.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var _hasColumn, out var countColumn);
+            var table = adapter.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
 
 
@@ -445,7 +445,7 @@ namespace Connect.Adapter.SQL.Helper
             returnresult.Succes = IsDone;
             returnresult.Exception = XException;
             returnresult.Message = XException.AllMessage(1);
-            returnresult.Object = XObject;
+            returnresult.Object = table;
             return returnresult;
         }
 
