@@ -202,15 +202,15 @@ namespace Connect.Adapter.SQL.Helper
             }
 
             oDt = reader.SQL_GetFrom(command.GetText(connection, filters, tsql),
-                out bool bol, out Exception exception, out bool isUpdatedem, out int count);
+                out bool isDone, out Exception exception, out bool isNull, out int count);
  
 
             return new ResultSet<DataTable>()
             {
                 Object      =  oDt.NewForEmpty(),
-                Succes      =  bol,
+                Succes      =  isDone,
                 ObjectCount =  count ,
-                Exception   =  !bol ? exception : null
+                Exception   =  !isDone ? exception : null
             };
         }
         public ResultSet<DataTable> GetTable( string tsql)
@@ -226,14 +226,14 @@ namespace Connect.Adapter.SQL.Helper
             }
 
             oDt = reader.SQL_GetFrom(command.GetText(connection,  tsql),
-                out bool bol, out Exception exception, out bool isUpdatedem, out int count);
+                out bool isDone, out Exception exception, out bool isNull, out int count);
 
             return new ResultSet<DataTable>()
             {
                 Object      = oDt.NewForEmpty(),
-                Succes      = bol,       
+                Succes      = isDone,       
                 ObjectCount = count,   
-                Exception   = !bol ? exception : null
+                Exception   = !isDone ? exception : null
             };
         }
         public ResultSet<object> GetSingle( List<AdvFilter> filters, string tsql, bool IterationQuery = false)
@@ -264,21 +264,21 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command().GetInterface();
             
             IAdapter reader = new Readers.Adapter().GetInterface();
-            object oDt = null;
+            object value = null;
 
             if (connection == null)
             {
                 connection = GlobalSettings.Connection.Get.AsSqlConnection();
             }
 
-            oDt = reader.SQL_GetSingel(command.GetText(connection, filters, tsql),
-                out bool bol, out Exception exception);
+            value = reader.SQL_GetSingel(command.GetText(connection, filters, tsql),
+                out bool isDone, out Exception exception);
 
             var result = new ResultSet<object>();
             // On failure, Succes keeps its default and ObjectCount stays unset.
-            if (bol)
+            if (isDone)
             {
-                result.Succes = bol;
+                result.Succes = isDone;
                 // The count is 1 on any success, whatever value the query returned.
                 result.ObjectCount = 1 ;
             }
@@ -288,7 +288,7 @@ namespace Connect.Adapter.SQL.Helper
             }
 
             // Set on both paths, so callers get the NewForEmpty result even after a failure.
-            result.Object = oDt.NewForEmpty();
+            result.Object = value.NewForEmpty();
 
             return result;
         }
@@ -298,20 +298,20 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command().GetInterface();
             
             IAdapter reader = new Readers.Adapter().GetInterface();
-            object oDt = null;
+            object value = null;
 
             if (connection == null)
             {
                 connection = GlobalSettings.Connection.Get.AsSqlConnection();
             }
 
-            oDt = reader.SQL_GetSingel(command.GetText(connection, tsql),
-                out bool bol, out Exception exception);
+            value = reader.SQL_GetSingel(command.GetText(connection, tsql),
+                out bool isDone, out Exception exception);
 
             var result = new ResultSet<object>();
-            if (bol)
+            if (isDone)
             {
-                result.Succes = bol;
+                result.Succes = isDone;
                 result.ObjectCount = 1;
             }
             else
@@ -319,7 +319,7 @@ namespace Connect.Adapter.SQL.Helper
                 result.Exception = exception;
             }
 
-            result.Object = oDt.NewForEmpty();
+            result.Object = value.NewForEmpty();
 
             return result;
         }
