@@ -25,35 +25,35 @@ namespace Connect.Adapter.SQL.Helper
             if (connection == null) { connection = GlobalSettings.Connection.Get.AsSqlConnection(); }
             r = new ResultSet<int>();
 
-            Readers.Adapter a = new Readers.Adapter();
-            Command c = new Command();
+            Readers.Adapter adapter = new Readers.Adapter();
+            Command command = new Command();
 
 
-            a.Command_SetSqlCommand(c.GetText(connection, parameters, tsql));
+            adapter.Command_SetSqlCommand(command.GetText(connection, parameters, tsql));
             // Asks the adapter to return the generated identity so the scalar holds the new int
             // id.
-            a.SetReturnIdent = true;
-            a.SQL_GetSingel();
-            object value = a.CommandResult_Single();
+            adapter.SetReturnIdent = true;
+            adapter.SQL_GetSingel();
+            object value = adapter.CommandResult_Single();
 
 
-            if (a.Succes.Count > 0)
+            if (adapter.Succes.Count > 0)
             {
-                bool t = a.Succes.First();
-                if (t == true)
+                bool isDone = adapter.Succes.First();
+                if (isDone == true)
                 {
-                    // A value that does not parse leaves p at 0 while Succes stays true, so 0
+                    // A value that does not parse leaves id at 0 while Succes stays true, so 0
                     // means no parsable id.
-                    int.TryParse(value.ToString(), out int p);
+                    int.TryParse(value.ToString(), out int id);
                     r.ObjectCount = 1;
-                    r.Succes = t;
-                    r.Object = p;
+                    r.Succes = isDone;
+                    r.Object = id;
 
                 }
                 else
                 {
                     r.Succes = false;
-                    r.Exception = a.CommandResult_exception();
+                    r.Exception = adapter.CommandResult_exception();
                     // Assumes the adapter reports an exception whenever it reports failure; a null
                     // exception would throw here.
                     r.Message = r.Exception.Message;
@@ -62,7 +62,7 @@ namespace Connect.Adapter.SQL.Helper
             else
             {
                 r.Succes = false;
-                r.Exception = a.CommandResult_exception();
+                r.Exception = adapter.CommandResult_exception();
                 r.Message = r.Exception.Message;
             }
             return r.Succes;
@@ -72,41 +72,41 @@ namespace Connect.Adapter.SQL.Helper
             if (connection == null) { connection = GlobalSettings.Connection.Get.AsSqlConnection(); }
             r = new ResultSet<Guid>();
 
-            Readers.Adapter a = new Readers.Adapter();
-            Command c = new Command();
+            Readers.Adapter adapter = new Readers.Adapter();
+            Command command = new Command();
 
 
-            a.Command_SetSqlCommand(c.GetText(connection, parameters, tsql));
+            adapter.Command_SetSqlCommand(command.GetText(connection, parameters, tsql));
             // No identity request here: the Guid must come from the statement's own scalar result,
             // for example an OUTPUT clause.
-            a.SetReturnIdent = false;
-            a.SQL_GetSingel();
-            object value = a.CommandResult_Single();
+            adapter.SetReturnIdent = false;
+            adapter.SQL_GetSingel();
+            object value = adapter.CommandResult_Single();
 
 
-            if (a.Succes.Count > 0)
+            if (adapter.Succes.Count > 0)
             {
-                bool t = a.Succes.First();
-                if (t == true)
+                bool isDone = adapter.Succes.First();
+                if (isDone == true)
                 {
                     // A value that does not parse leaves Guid.Empty with Succes still true.
-                    Guid.TryParse(value.ToString(), out Guid p);
+                    Guid.TryParse(value.ToString(), out Guid id);
                     r.ObjectCount = 1;
-                    r.Succes = t;
-                    r.Object = p;
+                    r.Succes = isDone;
+                    r.Object = id;
 
                 }
                 else
                 {
                     r.Succes = false;
-                    r.Exception = a.CommandResult_exception();
+                    r.Exception = adapter.CommandResult_exception();
                     r.Message = r.Exception.Message;
                 }
             }
             else
             {
                 r.Succes = false;
-                r.Exception = a.CommandResult_exception();
+                r.Exception = adapter.CommandResult_exception();
                 r.Message = r.Exception.Message;
             }
             return r.Succes;

@@ -35,13 +35,13 @@ namespace Connect.Adapter.SQL.Helper
                 ValuesUpdate.Add(item);
             }
 
-            bool r = adapter.SQL_Noreturn(command.GetText(connection, ValuesUpdate, tsql), out Exception exp);
+            bool isDone = adapter.SQL_Noreturn(command.GetText(connection, ValuesUpdate, tsql), out Exception exp);
             // ObjectCount is set to 1 no matter how many rows change.
-            if (r)
+            if (isDone)
             {
                 result.ObjectCount = 1;
-                result.Succes = r;
-                result.Object = r;
+                result.Succes = isDone;
+                result.Object = isDone;
 
             }
             else
@@ -63,12 +63,12 @@ namespace Connect.Adapter.SQL.Helper
             Command command = new Command();
 
 
-            bool r = adapter.SQL_Noreturn(command.GetText(connection, Params, tsql), out Exception exp); 
-            if (r)
+            bool isDone = adapter.SQL_Noreturn(command.GetText(connection, Params, tsql), out Exception exp); 
+            if (isDone)
             {
                 result.ObjectCount = 1;
-                result.Succes = r;
-                result.Object = r;
+                result.Succes = isDone;
+                result.Object = isDone;
 
             }
             else
