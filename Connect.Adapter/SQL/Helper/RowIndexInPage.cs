@@ -19,11 +19,11 @@ namespace Connect.Adapter.SQL.Helper
             // The guard stops a division by zero. When the guard fails, TotalPages stays 0.
             if (this.PageSize > 0 && this.TotalRows > 0)
             {
-                long xMaxPageLocal;
+                long remainder;
 
                 // A remainder adds a last, partly filled page. For example, 25 rows with a page size
                 // of 10 give 3.
-                this.TotalPages = Convert.ToInt64(Math.DivRem(this.TotalRows, this.PageSize, out xMaxPageLocal)) + (xMaxPageLocal > 0 ? 1 : 0);
+                this.TotalPages = Convert.ToInt64(Math.DivRem(this.TotalRows, this.PageSize, out remainder)) + (remainder > 0 ? 1 : 0);
             }
         }
         public RowIndexInPage(long RowIndex, long PageIndex, long PageSize, long TotalRows)
@@ -32,10 +32,10 @@ namespace Connect.Adapter.SQL.Helper
             this.PageSize = PageSize;
             this.PageIndex = PageIndex;
             this.TotalRows = TotalRows;
-            long xMaxPageLocal;
+            long remainder;
 
             // There is no guard here, so a PageSize of 0 throws DivideByZeroException.
-            this.TotalPages = Convert.ToInt64(Math.DivRem(TotalRows, PageSize, out xMaxPageLocal)) + (xMaxPageLocal > 0 ? 1 : 0);
+            this.TotalPages = Convert.ToInt64(Math.DivRem(TotalRows, PageSize, out remainder)) + (remainder > 0 ? 1 : 0);
         }
 
 
