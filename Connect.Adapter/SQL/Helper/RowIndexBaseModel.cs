@@ -35,7 +35,7 @@ namespace Connect.Adapter.SQL.Helper
                 if (this.UniqRowIndexPageSize > 0 && this.UniqRowIndexCount > 0)
                 {
                     long remainder;
-                  return  Convert.ToInt64(Math.DivRem(this.UniqRowIndexCount, this.UniqRowIndexPageSize, out remainder)) + (remainder > 0 ? 1 : 0);
+                  return  Math.DivRem(this.UniqRowIndexCount, this.UniqRowIndexPageSize, out remainder) + (remainder > 0 ? 1 : 0);
                 }
                 return 0;
             }

@@ -23,7 +23,7 @@ namespace Connect.Adapter.SQL.Helper
 
                 // A remainder adds a last, partly filled page. For example, 25 rows with a page size
                 // of 10 give 3.
-                this.TotalPages = Convert.ToInt64(Math.DivRem(this.TotalRows, this.PageSize, out remainder)) + (remainder > 0 ? 1 : 0);
+                this.TotalPages = Math.DivRem(this.TotalRows, this.PageSize, out remainder) + (remainder > 0 ? 1 : 0);
             }
         }
         public RowIndexInPage(long RowIndex, long PageIndex, long PageSize, long TotalRows)
@@ -35,7 +35,7 @@ namespace Connect.Adapter.SQL.Helper
             long remainder;
 
             // There is no guard here, so a PageSize of 0 throws DivideByZeroException.
-            this.TotalPages = Convert.ToInt64(Math.DivRem(TotalRows, PageSize, out remainder)) + (remainder > 0 ? 1 : 0);
+            this.TotalPages = Math.DivRem(TotalRows, PageSize, out remainder) + (remainder > 0 ? 1 : 0);
         }
 
 
