@@ -70,7 +70,7 @@ namespace Connect.Adapter.SQL
 
             int? stringLenght = ObjectAttributesExtension.GetAttribute_LenghString(Value);
 
-            if (iSMallInformMaxLengthInStringParameter(stringLenght))
+            if (HasMaxLength(stringLenght))
             {
                 try
                 {
@@ -88,7 +88,7 @@ namespace Connect.Adapter.SQL
 
 
 
-        private bool iSMallInformMaxLengthInStringParameter (int? stringLenght)
+        private bool HasMaxLength (int? stringLenght)
         {
             if (stringLenght.HasValue && stringLenght > 0)
             {
