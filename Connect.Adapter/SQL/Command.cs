@@ -243,12 +243,12 @@ namespace Connect.Adapter.SQL
         /// Only the dictionary's values are used. The keys are ignored, and the parameter names
         /// come from each SqlParameter.
         /// </summary>
-        internal SqlCommand Prepare(SqlConnection sConnection, Dictionary<string, SqlParameter> DT, String Query, CommandType commandType)
+        internal SqlCommand Prepare(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, String Query, CommandType commandType)
         {
             SqlCommand cmd = new SqlCommand(Query, sConnection);
             cmd.CommandType = commandType;
 
-            foreach (KeyValuePair<string, SqlParameter> KValue in DT)
+            foreach (KeyValuePair<string, SqlParameter> KValue in Dic)
             {
                 cmd.Parameters.Add(KValue.Value);
             }

@@ -12,18 +12,18 @@ namespace Connect.Adapter.SQL
         /// <summary>
         /// The parameter set may be an IParameters or a dictionary of SqlParameter objects.
         /// </summary>
-        SqlCommand GetProcedur(SqlConnection sConnection, IParameters DT, string Query);
+        SqlCommand GetProcedur(SqlConnection sConnection, IParameters parameters, string Query);
         SqlCommand GetProcedur(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query);
         SqlCommand GetProcedur(SqlConnection sConnection, string Query);
         /// <summary>
         /// Overloads without a connection leave the choice of connection to the implementation.
         /// </summary>
         SqlCommand GetProcedur(string Query);
-        SqlCommand GetText(SqlConnection sConnection, IParameters DT, string Query);
+        SqlCommand GetText(SqlConnection sConnection, IParameters parameters, string Query);
         SqlCommand GetText(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query);
         SqlCommand GetText(SqlConnection sConnection, string Query);
         SqlCommand GetText(string Query);
-        SqlCommand GetTableDirect(SqlConnection sConnection, IParameters DT, string Query);
+        SqlCommand GetTableDirect(SqlConnection sConnection, IParameters parameters, string Query);
         SqlCommand GetTableDirect(SqlConnection sConnection, Dictionary<string, SqlParameter> Dic, string Query);
         SqlCommand GetTableDirect(SqlConnection sConnection, string Query);
         SqlCommand GetTableDirect(string Query);
