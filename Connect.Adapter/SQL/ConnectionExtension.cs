@@ -51,19 +51,19 @@ namespace Connect.Adapter.SQL
             SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
             System.Data.DataTable table = instance.GetDataSources();
 
-            Dictionary<int, string> tempDictionary = new Dictionary<int, string>();
+            Dictionary<int, string> instances = new Dictionary<int, string>();
 
             int i = 0;
             foreach (System.Data.DataRow r in table.Rows)
             {
                 if (!string.IsNullOrWhiteSpace(r["InstanceName"].ToString()))
                 {
-                    tempDictionary.Add(i, (r["ServerName"].ToString() + @"\" + r["InstanceName"].ToString()));
+                    instances.Add(i, (r["ServerName"].ToString() + @"\" + r["InstanceName"].ToString()));
                     i++;
                 }                
             }
 
-            return tempDictionary;
+            return instances;
         }
 
 
