@@ -10,7 +10,7 @@ namespace Connect.Adapter.SQL.QueryBuilder
     internal class DataTableQuery : IDisposable
     {
         
-        private Dictionary<int, System.Data.DataTable> Dic;
+        private Dictionary<int, System.Data.DataTable> Tables;
         private Dictionary<int,SearchElementList> SearchElemnt;
         private Dictionary<int, ColumnElementList> ColumnElement;
 
@@ -66,7 +66,7 @@ namespace Connect.Adapter.SQL.QueryBuilder
 
     public DataTableQuery()
     {
-            Dic = new Dictionary<int, System.Data.DataTable>();
+            Tables = new Dictionary<int, System.Data.DataTable>();
             SearchElemnt = new Dictionary<int, SearchElementList>();
             ColumnElement = new Dictionary<int, ColumnElementList>();
          
