@@ -10,9 +10,9 @@ namespace Connect.Adapter.SQL.Readers
         /// Maps a type name to a SqlDbType, ignoring case. Any name not listed, including "int" or
         /// "nvarchar", falls through to VarChar.
         /// </summary>
-        public static SqlDbType GetSqlDbType(this string a)
+        public static SqlDbType GetSqlDbType(this string typeName)
         {
-            switch (a.ToLower())
+            switch (typeName.ToLower())
             {
                 case "bigint":
                     return SqlDbType.BigInt;
