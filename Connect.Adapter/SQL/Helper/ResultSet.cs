@@ -58,14 +58,14 @@ namespace Connect.Adapter.SQL.Helper
         }
         public ResultSetInfo Info { get; internal set; }
         /// <summary>
-        /// Adopts i as the current info and builds history in this order: the prior history of this
-        /// result, this result's own info, then a copy of i. Default-empty entries are dropped and
+        /// Adopts info as the current info and builds history in this order: the prior history of this
+        /// result, this result's own info, then a copy of info. Default-empty entries are dropped and
         /// nested history is cut to one level.
         /// </summary>
-        public void SetInfo(ResultSetInfo i)
+        public void SetInfo(ResultSetInfo info)
         {
-            ResultSetInfo result = new ResultSetInfo(i);
-            ResultSetInfo old = new ResultSetInfo(i);
+            ResultSetInfo result = new ResultSetInfo(info);
+            ResultSetInfo old = new ResultSetInfo(info);
 
             result.OldInfoAdd(Info.Info);
             // Record emptiness on the outgoing info before it moves into history.
@@ -152,14 +152,14 @@ namespace Connect.Adapter.SQL.Helper
             info.Info = null;
             if (!info.IsDefaultEmpty) this.Info.Add(info);
         }
-        internal void OldInfoAdd(System.Collections.Generic.List<ResultSetInfo> i)
+        internal void OldInfoAdd(System.Collections.Generic.List<ResultSetInfo> infos)
         {
             Info = Info ?? new System.Collections.Generic.List<ResultSetInfo>();
-            if (i != null)
+            if (infos != null)
             {
                 // Flattens the entries in place with PLINQ; each write touches a different object.
-                i.AsParallel().ForAll(v=> { v.Info = null; });
-                Info.AddRange(i);
+                infos.AsParallel().ForAll(v=> { v.Info = null; });
+                Info.AddRange(infos);
             }
         }
         public DateTime EventDate { get; set; }
