@@ -19,8 +19,7 @@ namespace Connect.Adapter.SQL
     {
         public IParameters GetInterface ()
         {
-            var parameters = this;
-            return parameters;
+            return this;
         }
 
 
@@ -71,7 +70,7 @@ namespace Connect.Adapter.SQL
 
             int? stringLenght = ObjectAttributesExtension.GetAttribute_LenghString(Value);
 
-            if (iSMallInformMaxLengthInStringParameter(stringLenght))
+            if (HasMaxLength(stringLenght))
             {
                 try
                 {
@@ -89,7 +88,7 @@ namespace Connect.Adapter.SQL
 
 
 
-        private bool iSMallInformMaxLengthInStringParameter (int? stringLenght)
+        private bool HasMaxLength (int? stringLenght)
         {
             if (stringLenght.HasValue && stringLenght > 0)
             {
@@ -141,8 +140,7 @@ namespace Connect.Adapter.SQL
             // slot and the array is completely filled.
             System.Threading.Tasks.Parallel.ForEach(LocalDictionary, (KValue, state, index) =>
             {
-                SqlParameter parameter = KValue.Value;
-                Value[index] = parameter;
+                Value[index] = KValue.Value;
             });
 
             return Value;

@@ -30,19 +30,18 @@ namespace Connect.Adapter.SQL.Helper
 
             // Appends the WHERE-clause parameters to ValuesUpdate, so the caller's collection
             // changes and the names must not clash.
-            var UpdateBy_ = UpdateBy.Get();
-            foreach (var item in UpdateBy_)
+            foreach (var item in UpdateBy.Get())
             {
                 ValuesUpdate.Add(item);
             }
 
-            bool r = adapter.SQL_Noreturn(command.GetText(connection, ValuesUpdate, tsql), out Exception exp);
+            bool isDone = adapter.SQL_Noreturn(command.GetText(connection, ValuesUpdate, tsql), out Exception exp);
             // ObjectCount is set to 1 no matter how many rows change.
-            if (r)
+            if (isDone)
             {
                 result.ObjectCount = 1;
-                result.Succes = r;
-                result.Object = r;
+                result.Succes = isDone;
+                result.Object = isDone;
 
             }
             else
@@ -64,12 +63,12 @@ namespace Connect.Adapter.SQL.Helper
             Command command = new Command();
 
 
-            bool r = adapter.SQL_Noreturn(command.GetText(connection, Params, tsql), out Exception exp); 
-            if (r)
+            bool isDone = adapter.SQL_Noreturn(command.GetText(connection, Params, tsql), out Exception exp); 
+            if (isDone)
             {
                 result.ObjectCount = 1;
-                result.Succes = r;
-                result.Object = r;
+                result.Succes = isDone;
+                result.Object = isDone;
 
             }
             else
