@@ -70,9 +70,7 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     columnq += ",";
                 }
             }
-            var SQL = columnq + Environment.NewLine + " from ( "  +  NestedQuery +" )Nested " + filters.GetWhere_AdvFilter();
-
-            return SQL;
+            return columnq + Environment.NewLine + " from ( "  +  NestedQuery +" )Nested " + filters.GetWhere_AdvFilter();
         }
         public static string GetQuery_AdvFilter(this List<AdvFilter> filters, bool Iteration = false, string First = "")
         {
@@ -723,7 +721,6 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         public static SqlCommand SwithDataBase(this SqlCommand command, SqlConnection Newconnection)
         {
             var oldc = command.Connection;
-            var NameOFCON = oldc.DataSource;
             if (oldc.DataSource.ToLower() == Newconnection.DataSource.ToLower() &&
                 oldc.Credential == Newconnection.Credential)
             {
@@ -738,57 +735,49 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         public static string SelectWhereEqual(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhere(ColumnName, "@" + ColumnName);
-            return Query;
+            return DT.GetHeaderQueryWhere(ColumnName, "@" + ColumnName);
         }
 
         public static string SelectWherBiger(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, ">");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, ">");
         }
 
         public static string SelectWherBigerEquel(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, ">=");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, ">=");
         }
 
         public static string SelectWherSmaller(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<");
         }
 
         public static string SelectWherSmallerEquel(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<=");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<=");
         }
 
         public static string SelectWherNotEquel(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "!=");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "!=");
         }
 
         public static string SelectWherLike(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "like");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "like");
         }
 
         public static string SelectWherDifrent(this DataTable DT, string ColumnName)
         {
 
-            var Query = DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<>");
-            return Query;
+            return DT.GetHeaderQueryWhereOperator(ColumnName, "@" + ColumnName, "<>");
         }
         public static string GetHeaderQueryWhere(this DataTable DT, string ColumnName, string parameterName)
         {
@@ -936,10 +925,8 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         public static string Data2xml_String(this DataTable DT)
         {
             var sw = new System.IO.StringWriter();
-            System.IO.TextWriter tw = sw;
             DT.WriteXml(sw, true);
-            var xmlString = sw.ToString();
-            return xmlString;
+            return sw.ToString();
         }
         /// <summary>
         /// Table From XML String
