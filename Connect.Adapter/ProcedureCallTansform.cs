@@ -20,8 +20,7 @@ namespace Connect.Adapter
                 lstFilter.Add(new AdvFilterProcdure { DataTypeTsql = item.DataTypeTsql , OrderOf = item.SequentialId,  Parameter = item.ColumnNameParameter, Value = item.Value });
             }
 
-            var rt = lstFilter;
-            return rt;
+            return lstFilter;
         }
     }
 }
