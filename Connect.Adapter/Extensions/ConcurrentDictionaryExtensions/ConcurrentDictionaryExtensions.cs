@@ -12,8 +12,7 @@ namespace Connect.Adapter.Extensions.ConcurrentDictionaryExtensions
             // Order comes from rebuilding a Dictionary after sorting; the list follows that
             // insertion order, so values come out by ascending key.
             var dic = l.ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value);
-            var values = dic.Values;
-            var result = values.ToList();
+            var result = dic.Values.ToList();
             return result ?? new List<T>();
         }
         public static Dictionary<TKey, TValue> ToDictionaryOrderByKeyDescending<TKey, TValue>(this ConcurrentDictionary<TKey, TValue> l)
