@@ -76,11 +76,9 @@ namespace Connect.Adapter
         {
             try
             {
-                DataTable tbprimary = _DataSet.Tables[PrimaryKey_Table];
                 DataColumn colPrimary = _DataSet.Tables[PrimaryKey_Table].Columns[PrimareKeyColumn];
 
 
-                DataTable tbforiegn = _DataSet.Tables[ForeignKey_Table];
                 DataColumn colForeign = _DataSet.Tables[ForeignKey_Table].Columns[ForeigKey_Column];
 
                 _DataSet.Relations.Add(RelationName, colPrimary, colForeign);
