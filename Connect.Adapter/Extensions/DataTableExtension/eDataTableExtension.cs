@@ -144,21 +144,21 @@ namespace Connect.Adapter.Extensions.DataTableExtension
 
         #region AdvFilterProcedure
 
-        public static string GetProcedure_AdvFilter(this List<AdvFilterProcdure> OrderBy)
+        public static string GetProcedure_AdvFilter(this List<AdvFilterProcdure> procedureFilters)
         {
             var sValue = "";
-            if (OrderBy == null)
+            if (procedureFilters == null)
             {
-                OrderBy = new List<AdvFilterProcdure>();
+                procedureFilters = new List<AdvFilterProcdure>();
             }
 
-            if (OrderBy.Count > 0)
+            if (procedureFilters.Count > 0)
             {
                 var cnt = 1;
-                int Acount = OrderBy.Count();
+                int Acount = procedureFilters.Count();
 
                 sValue += Environment.NewLine;
-                var OBA = OrderBy.OrderBy(v => v.OrderOf).ToList();
+                var OBA = procedureFilters.OrderBy(v => v.OrderOf).ToList();
 
                 foreach (var x in OBA)
                 {
@@ -178,11 +178,11 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             return sValue;
         }
 
-        public static IParameters GetProcedure_Parameter(this List<AdvFilterProcdure> OrderBy)
+        public static IParameters GetProcedure_Parameter(this List<AdvFilterProcdure> procedureFilters)
         {
             var psValue = new Parameters().GetInterface();
 
-            var OBA = OrderBy.OrderBy(v => v.OrderOf).ToList();
+            var OBA = procedureFilters.OrderBy(v => v.OrderOf).ToList();
 
             foreach (var x in OBA)
             {
@@ -868,19 +868,19 @@ namespace Connect.Adapter.Extensions.DataTableExtension
 
         public static object GetSearchValue(this DataTable DT, string DemandColumn, string SerachColumn, string SerchValue)
         {
-            object UserID = null;
+            object found = null;
             if (DT != null && DT.Rows.Count > 0)
             {
                 DataRow[] result;
-                var SillyDump = Environment.NewLine + " [" + SerachColumn + "] = '" + SerchValue?.Replace("'", "''") + "'";
-                result = DT.Select(SillyDump);
+                var filterExpression = Environment.NewLine + " [" + SerachColumn + "] = '" + SerchValue?.Replace("'", "''") + "'";
+                result = DT.Select(filterExpression);
                 for (var i = 0; i < result.Length; i++)
                 {
-                    UserID = result[i][DemandColumn];
+                    found = result[i][DemandColumn];
                 }
             }
 
-            return UserID;
+            return found;
         }
 
         public static object OnTableGetSearchValue(DataTable DT, string DemandColumn, string SerachColumn,
@@ -892,19 +892,19 @@ namespace Connect.Adapter.Extensions.DataTableExtension
         public static DataRow GetSearchRowValue(this DataTable DT, string SerachColumn,
             string SerchValue)
         {
-            var UserID = DT.NewRow();
+            var row = DT.NewRow();
             if (DT != null || DT.Rows.Count > 0)
             {
                 DataRow[] result;
-                var SillyDump = Environment.NewLine + " [" + SerachColumn + "] = '" + SerchValue?.Replace("'", "''") + "'";
-                result = DT.Select(SillyDump);
+                var filterExpression = Environment.NewLine + " [" + SerachColumn + "] = '" + SerchValue?.Replace("'", "''") + "'";
+                result = DT.Select(filterExpression);
                 for (var i = 0; i < result.Length; i++)
                 {
-                    UserID = result[i];
+                    row = result[i];
                 }
             }
 
-            return UserID;
+            return row;
         }
 
         public static DataRow OnTableGetSearchRowValue(DataTable DT, string SerachColumn, string SerchValue)
@@ -1006,10 +1006,10 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                     i = Original.Columns.Count;
                 }
 
-                var neww = Destination.Clone();
+                var template = Destination.Clone();
                 foreach (DataRow dr in Original.Rows)
                 {
-                    Destination.ImportRow(RemoveColumnsAbove(dr, i, neww));
+                    Destination.ImportRow(RemoveColumnsAbove(dr, i, template));
                     Destination.AcceptChanges();
                 }
 
@@ -1040,21 +1040,21 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             {
                 while (i < RemoveAbove)
                 {
-                    var cm = RETURNTABLE.Columns[i];
-                    if (cm.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
+                    var column = RETURNTABLE.Columns[i];
+                    if (column.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
                     {
                         nrow[i] = Dr.ItemArray[i];
                     }
-                    else if (cm.DataType == typeof(decimal))
+                    else if (column.DataType == typeof(decimal))
                     {
                         nrow[i] = Convert.ToDecimal(Dr.ItemArray[i].ToString()); ;
                     }
-                    else if (cm.DataType == typeof(double))
+                    else if (column.DataType == typeof(double))
                     {
-                        var xe = Dr.ItemArray[i].ToString();
-                        nrow[i] = Convert.ToDouble(xe.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                        var text = Dr.ItemArray[i].ToString();
+                        nrow[i] = Convert.ToDouble(text.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (cm.DataType == typeof(float))
+                    else if (column.DataType == typeof(float))
                     {
                         nrow[i] = float.Parse(Dr.ItemArray[i].ToString());
                     }
@@ -1069,8 +1069,8 @@ namespace Connect.Adapter.Extensions.DataTableExtension
             {
                 while (i < RemoveAbove)
                 {
-                    var cm = RETURNTABLE.Columns[i];
-                    if (cm.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
+                    var column = RETURNTABLE.Columns[i];
+                    if (column.DataType == typeof(string) || Dr.ItemArray[i] == System.DBNull.Value)
                     {
                         if (Dr.ItemArray[i] == System.DBNull.Value)
                         {
@@ -1081,17 +1081,17 @@ namespace Connect.Adapter.Extensions.DataTableExtension
                             nrow[i] = (string)Dr.ItemArray[i];
                         }
                     }
-                    else if (cm.DataType == typeof(decimal))
+                    else if (column.DataType == typeof(decimal))
                     {
                         nrow[i] = Convert.ToDecimal(Dr.ItemArray[i].ToString());
                         ;
                     }
-                    else if (cm.DataType == typeof(double))
+                    else if (column.DataType == typeof(double))
                     {
-                        var xe = Dr.ItemArray[i].ToString();
-                        nrow[i] = Convert.ToDouble(xe.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                        var text = Dr.ItemArray[i].ToString();
+                        nrow[i] = Convert.ToDouble(text.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (cm.DataType == typeof(float))
+                    else if (column.DataType == typeof(float))
                     {
                         nrow[i] = float.Parse(Dr.ItemArray[i].ToString());
                     }
