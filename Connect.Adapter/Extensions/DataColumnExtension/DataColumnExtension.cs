@@ -19,39 +19,39 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
         private static string SearchAs { get => "SearchAs"; }
         private static string SearchInDictionaryKey { get => "InDictionaryKey"; }
         private static string CanInDictionaryKey { get => "CanInDictionaryKey"; }
-        public static void SetSqlType(this DataColumn column, SqlDbType t)
+        public static void SetSqlType(this DataColumn column, SqlDbType value)
         {
             // Add throws if the key already exists, so a second call on the same column fails,
             // unlike the setters that remove first.
-            column.ExtendedProperties.Add(SystemDataSqlDbType, t);
+            column.ExtendedProperties.Add(SystemDataSqlDbType, value);
         }
-        public static void SetTypeOfC(this DataColumn column, Type t)
+        public static void SetTypeOfC(this DataColumn column, Type value)
         {
             // Only the full name is stored; GetTypeOfC resolves it back with Type.GetType.
-            column.ExtendedProperties.Add(SystemTypeOfC, t.FullName);
+            column.ExtendedProperties.Add(SystemTypeOfC, value.FullName);
         }
-        public static void SetDisplayName(this DataColumn column, string t)
+        public static void SetDisplayName(this DataColumn column, string value)
         {
             if (column.ExtendedProperties.ContainsKey(DisplayName) == false)
             {
-                column.ExtendedProperties.Add(DisplayName, t);
+                column.ExtendedProperties.Add(DisplayName, value);
             }
             else
             {
                 // Remove then Add replaces the value, since Add alone would throw on an existing
                 // key.
                 column.ExtendedProperties.Remove(DisplayName);
-                column.ExtendedProperties.Add(DisplayName, t);
+                column.ExtendedProperties.Add(DisplayName, value);
             }
 
         }
-        public static void SetSearchAs(this DataColumn column, string t)
+        public static void SetSearchAs(this DataColumn column, string value)
         {
             if (column.ExtendedProperties.ContainsKey(SearchAs))
             {
                 column.ExtendedProperties.Remove(SearchAs);
             }
-            column.ExtendedProperties.Add(SearchAs, t);
+            column.ExtendedProperties.Add(SearchAs, value);
 
         }
         public static string GetSearchAs(this DataColumn column)
@@ -62,26 +62,26 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
             return result == null ? "" : (string)result;
         }
 
-        public static void SetSearchInDictionaryKey(this DataColumn column, int t)
+        public static void SetSearchInDictionaryKey(this DataColumn column, int value)
         {
             if (column.ExtendedProperties.ContainsKey(SearchInDictionaryKey))
             {
                 column.ExtendedProperties.Remove(SearchInDictionaryKey);
             }
-            column.ExtendedProperties.Add(SearchInDictionaryKey, t);
+            column.ExtendedProperties.Add(SearchInDictionaryKey, value);
             // Setting a key also marks the column as usable for dictionary lookup.
             SetCanInDictionaryKey(column);
         }
         public static bool GetSearchInDictionaryKey(this DataColumn column, out int keyDic)
         {
             bool result = true;
-            object KeyDic = column.ExtendedProperties[SearchInDictionaryKey];
+            object stored = column.ExtendedProperties[SearchInDictionaryKey];
             keyDic = 0;
-            if (KeyDic != null)
+            if (stored != null)
             {
                 // The stored value is parsed from its text, so a Guid key stored by the other
                 // overload returns false here.
-                if (int.TryParse(KeyDic.ToString(), out int k))
+                if (int.TryParse(stored.ToString(), out int k))
                 {
                     keyDic = k;
                 }
@@ -98,25 +98,25 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
 
 
         //GUID
-        public static void SetSearchInDictionaryKey(this DataColumn column, Guid t)
+        public static void SetSearchInDictionaryKey(this DataColumn column, Guid value)
         {
             if (column.ExtendedProperties.ContainsKey(SearchInDictionaryKey))
             {
                 column.ExtendedProperties.Remove(SearchInDictionaryKey);
             }
-            column.ExtendedProperties.Add(SearchInDictionaryKey, t);
+            column.ExtendedProperties.Add(SearchInDictionaryKey, value);
             SetCanInDictionaryKey(column);
         }
         public static bool GetSearchInDictionaryKey(this DataColumn column, out Guid keyDic)
         {
             bool result = true;
-            object KeyDic = column.ExtendedProperties[SearchInDictionaryKey];
+            object stored = column.ExtendedProperties[SearchInDictionaryKey];
             keyDic = Guid.Empty;
-            if (KeyDic != null)
+            if (stored != null)
             {
                 // The parse goes through ToString, so an int key returns false here with
                 // Guid.Empty.
-                if (Guid.TryParse(KeyDic.ToString(), out Guid k))
+                if (Guid.TryParse(stored.ToString(), out Guid k))
                 {
                     keyDic = k;
                 }
@@ -133,10 +133,10 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
 		public static bool GetCanInDictionaryKey(this DataColumn column)
 		{
 			bool result = true;
-			object KeyDic = column.ExtendedProperties[CanInDictionaryKey];
-			if (KeyDic != null)
+			object stored = column.ExtendedProperties[CanInDictionaryKey];
+			if (stored != null)
 			{
-				if (bool.TryParse(KeyDic.ToString(), out var k))
+				if (bool.TryParse(stored.ToString(), out var k))
 				{
 					result = k;
 				}
@@ -156,12 +156,12 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
             column.ExtendedProperties.Add(CanInDictionaryKey, true);
         }
 
-        public static void SetVisible(this DataColumn column, bool t)
+        public static void SetVisible(this DataColumn column, bool value)
         {
             if (column.ExtendedProperties.ContainsKey(IsVisible)) column.ExtendedProperties.Remove(IsVisible);
-            column.ExtendedProperties.Add(IsVisible, t);
+            column.ExtendedProperties.Add(IsVisible, value);
         }
-        public static void SetCellStyleFormat(this DataColumn column, string t)
+        public static void SetCellStyleFormat(this DataColumn column, string value)
         {
             if (column.ExtendedProperties.ContainsKey(CellStyleFormat))
             {
@@ -171,7 +171,7 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
                 column.ExtendedProperties.Remove("HasCellStyleFormat");
             }
 
-            column.ExtendedProperties.Add(CellStyleFormat, t);
+            column.ExtendedProperties.Add(CellStyleFormat, value);
             // GetCellStyleFormat checks this flag, not the format itself, to decide whether a
             // format is set.
             column.ExtendedProperties.Add("HasCellStyleFormat", 1);
@@ -221,28 +221,28 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
             var result = column.ExtendedProperties["IsForeignSource"];
             return result == null ? "" : (string)result;
         }
-        public static void SetForeignSource(this DataColumn column, string t)
+        public static void SetForeignSource(this DataColumn column, string value)
         {
             // Add throws if a foreign source is already set on the column.
-            column.ExtendedProperties.Add("IsForeignSource", t);
+            column.ExtendedProperties.Add("IsForeignSource", value);
         }
         public static string GetForeignTable(this DataColumn column)
         {
             var result = column.ExtendedProperties["IsForeignTable"];
             return result == null ? "" : (string)result;
         }
-        public static void SetForeignTable(this DataColumn column, string t)
+        public static void SetForeignTable(this DataColumn column, string value)
         {
-            column.ExtendedProperties.Add("IsForeignTable", t);
+            column.ExtendedProperties.Add("IsForeignTable", value);
         }
         public static string GetForeignColumn(this DataColumn column)
         {
             var result = column.ExtendedProperties["IsForeignColumn"];
             return result == null ? "" : (string)result;
         }
-        public static void SetForeignColumn(this DataColumn column, string t)
+        public static void SetForeignColumn(this DataColumn column, string value)
         {
-            column.ExtendedProperties.Add("IsForeignColumn", t);
+            column.ExtendedProperties.Add("IsForeignColumn", value);
         }
         public static bool GetVisible(this DataColumn column)
         {
@@ -269,11 +269,11 @@ namespace Connect.Adapter.Extensions.DataColumnExtension
             }
             return false;
         }
-        public static void SetSearchable(this DataColumn column, bool t)
+        public static void SetSearchable(this DataColumn column, bool value)
         {
 
             // Add throws if the column was already marked searchable.
-            column.ExtendedProperties.Add("IsSearchable", t);
+            column.ExtendedProperties.Add("IsSearchable", value);
         }
         public static Type GetTypeOfC(this DataColumn column)
         {
