@@ -9,10 +9,10 @@ namespace Connect.Adapter.Extensions.ConcurrentBagExtensions
     /// </summary>
     public static class ConcurrentBagExtensions
     {
-        public static void AddRangeAsParallel<T>(this ConcurrentBag<T> m, IEnumerable<T> toAdd)
+        public static void AddRangeAsParallel<T>(this ConcurrentBag<T> bag, IEnumerable<T> toAdd)
         {
             // Adds in parallel, so order inside the bag does not follow the source order.
-            toAdd.AsParallel().ForAll(t => m.Add(t));
+            toAdd.AsParallel().ForAll(t => bag.Add(t));
         }
         public static void AddRange<T>(this ConcurrentBag<T> @this, IEnumerable<T> toAdd)
         {
