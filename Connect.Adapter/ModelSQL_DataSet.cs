@@ -53,15 +53,15 @@ namespace Connect.Adapter
         /// <summary>
         /// Add New Table to Model.
         /// </summary>
-        public bool AddTable (DataTable TableName)
+        public bool AddTable (DataTable table)
         {
-            if(_DataSet.Tables.Contains(TableName.TableName))
+            if(_DataSet.Tables.Contains(table.TableName))
             {
                 return false;
             }
             else 
             { 
-                _DataSet.Tables.Add(TableName);
+                _DataSet.Tables.Add(table);
                 return true;
             }
         }
