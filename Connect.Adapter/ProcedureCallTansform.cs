@@ -10,12 +10,12 @@ namespace Connect.Adapter
         /// Builds one procedure filter per input item in ascending SequentialId, carrying that id
         /// into OrderOf. A null list throws.
         /// </summary>
-        internal static List<AdvFilterProcdure> Transform(List<AdvFilter> f)
+        internal static List<AdvFilterProcdure> Transform(List<AdvFilter> filters)
         {
             List<AdvFilterProcdure> lstFilter = new List<AdvFilterProcdure>();
 
             // OrderBy is a stable sort, so items with equal SequentialId keep their input order.
-            foreach (AdvFilter item in f.OrderBy(v => v.SequentialId))
+            foreach (AdvFilter item in filters.OrderBy(v => v.SequentialId))
             {
                 lstFilter.Add(new AdvFilterProcdure { DataTypeTsql = item.DataTypeTsql , OrderOf = item.SequentialId,  Parameter = item.ColumnNameParameter, Value = item.Value });
             }
