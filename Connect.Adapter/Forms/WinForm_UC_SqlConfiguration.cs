@@ -77,17 +77,17 @@ namespace Connect.Adapter.Forms
         /// </summary>
         private string FieldsToConnectionString(string DataBase)
         {
-            var rtnv = new SqlConnectionStringBuilder(builder.ConnectionString);
+            var result = new SqlConnectionStringBuilder(builder.ConnectionString);
             var fields = new Dictionary<string, string> { { "Data Source", txt_Server.Text }, { "User ID", txt_User.Text }, { "Password", txt_Password.Text }, { "Initial Catalog", DataBase } };
             foreach (var item in fields)
             {
                 // An empty field leaves its keyword out of the string.
                 if (string.IsNullOrEmpty(item.Value))
-                    rtnv.Remove(item.Key);
+                    result.Remove(item.Key);
                 else
-                    rtnv[item.Key] = item.Value;
+                    result[item.Key] = item.Value;
             }
-            return rtnv.ConnectionString;
+            return result.ConnectionString;
         }
 
         /// <summary>

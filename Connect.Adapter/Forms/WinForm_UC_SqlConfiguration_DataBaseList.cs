@@ -72,9 +72,9 @@ namespace Connect.Adapter.Forms
             // excluded by name.
             var SQL = @"select * from sys.databases where name not in ('Master','TempDB','model','Msdb') and state=0 order by name";
             var cmd = new Command();
-            var sq = new SQL.Readers.Adapter();
+            var adapter = new SQL.Readers.Adapter();
             #endregion
-            var dt = sq.SQL_GetFrom(cmd.GetText(SQL), connection, out bool resolve, out Exception e, out bool _, out int Count);
+            var dt = adapter.SQL_GetFrom(cmd.GetText(SQL), connection, out bool resolve, out Exception e, out bool _, out int Count);
             if (resolve)
             {
                 #region check
@@ -92,24 +92,24 @@ namespace Connect.Adapter.Forms
                         DataBaseList = dt.Clone();
                         foreach (DataRow item in dt.Rows)
                         {
-                            bool flg =false;
+                            bool matched =false;
                             // One extra query per database, so the refresh cost grows with the
                             // number of databases on the server.
                             var extlist = ReadExtendedPropertis((string)item["Name"]);
-                            foreach (var exteng in ExtensionDB)
+                            foreach (var filter in ExtensionDB)
                             {
                                // Names and values are compared case-insensitively.
-                               var q = extlist.Where(v => v.ExtendedPropertisName.ToLower()==exteng.ExtendedPropertisName.ToLower()
-                               && v.ExtendedPropertisValue.ToLower()==exteng.ExtendedPropertisValue.ToLower()
+                               var matches = extlist.Where(v => v.ExtendedPropertisName.ToLower()==filter.ExtendedPropertisName.ToLower()
+                               && v.ExtendedPropertisValue.ToLower()==filter.ExtendedPropertisValue.ToLower()
                                ).ToList();
-                                if(q.Count()>0)
+                                if(matches.Count()>0)
                                 {
-                                    flg = true;
+                                    matched = true;
                                 }
                             }
                             // A database is added once even when several filter entries match,
-                            // because flg is only ever set.
-                            if(flg)
+                            // because matched is only ever set.
+                            if(matched)
                             DataBaseList.Rows.Add(item.ItemArray);
                         }
                         #endregion
@@ -140,15 +140,15 @@ namespace Connect.Adapter.Forms
             // becomes [a]]b]. class=0 keeps properties set on the database itself.
             string SQL = $"SELECT value ExtendedPropertisValue,name ExtendedPropertisName FROM [{DataBaseName?.Replace("]", "]]")}].sys.extended_properties  where class=0";
             #region rs
-            var rtnv = new List<ExtensionTSQL_DB>();
+            var result = new List<ExtensionTSQL_DB>();
             ExtensionDB = ExtensionDB.NewIfEmpty();
             // The query runs only when a filter is set; without one the result is an empty list.
             if (ExtensionDB.Count() > 0)
             {
                 var rs = new GetDataFor<ExtensionTSQL_DB>(connection).Get(SQL);
-                rtnv = rs.Object;
+                result = rs.Object;
             }
-            return rtnv;
+            return result;
             #endregion
         }
         /// <summary>
@@ -159,9 +159,9 @@ namespace Connect.Adapter.Forms
         {
             string SQL = $"SELECT value ExtendedPropertisValue,name ExtendedPropertisName FROM [{DataBaseName?.Replace("]", "]]")}].sys.extended_properties  where class=0 and [name]=@name and [value]=@value";
             #region rs
-            var rtnv = new List<ExtensionTSQL_DB>();
+            var result = new List<ExtensionTSQL_DB>();
             var cmd = new Command();
-            var sq = new SQL.Readers.Adapter();
+            var adapter = new SQL.Readers.Adapter();
             IParameters ip = new Parameters();
             ip.Add("@name", SqlDbType.NVarChar, ExtendedPropertisName);
             ip.Add("@value", SqlDbType.NVarChar, ExtendedPropertisValue);
@@ -170,9 +170,9 @@ namespace Connect.Adapter.Forms
             if (ExtensionDB.Count() > 0)
             {
                 var rs = new GetDataFor<ExtensionTSQL_DB>(connection).Get(ip,SQL);
-                rtnv = rs.Object;
+                result = rs.Object;
             }
-            return rtnv;
+            return result;
             #endregion
         }
 

@@ -72,10 +72,10 @@ namespace Connect.Adapter.Forms
         private string _SelectedName { get; set; }
         private void SendSelected(object sender, EventArgs e)
         {
-            var ob = (WinForm_UC_SqlConfiguration_DataBaseList)sender;
+            var list = (WinForm_UC_SqlConfiguration_DataBaseList)sender;
             // After a close this copies whatever SelectedName already holds, which is null unless
             // an earlier pick set it.
-            IsSelectedName = ob.SelectedName;
+            IsSelectedName = list.SelectedName;
             Close();
         }
         /// <summary> 

@@ -66,11 +66,11 @@ namespace Connect.Adapter.Forms
         /// Removing before adding keeps a single entry per value, as the list's equality judges it,
         /// and moves it to the end.
         /// </summary>
-        public void AddExtensionDB(ExtensionTSQL_DB v)
+        public void AddExtensionDB(ExtensionTSQL_DB extension)
         {
             ExtensionDB = ExtensionDB ?? new List<ExtensionTSQL_DB>();
-            ExtensionDB.Remove(v);
-            ExtensionDB.Add(v);
+            ExtensionDB.Remove(extension);
+            ExtensionDB.Add(extension);
         }
 
         #endregion
@@ -102,15 +102,15 @@ namespace Connect.Adapter.Forms
         public string ConnectionString { get; set; }
         private void OnClose(object sender, EventArgs e)
         {
-            var ob = (WinForm_UC_SqlConfiguration)sender;
-            var cnn = ob.GetConnection();
+            var configuration = (WinForm_UC_SqlConfiguration)sender;
+            var connection = configuration.GetConnection();
             // Without a connection, ConnectionString and IsSaved keep their earlier values and the
             // window still closes.
-            if (cnn != null)
+            if (connection != null)
             {
-                ConnectionString = cnn.ConnectionString;
+                ConnectionString = connection.ConnectionString;
                 // The setter raises IsSavedChanged here, before the window closes.
-                IsSaved = ob.IsSaved;
+                IsSaved = configuration.IsSaved;
             }
             this.Close();
         }
