@@ -51,7 +51,7 @@ namespace Connect.Adapter.Forms
             }
         }
         public List<ExtensionTSQL_DB> ExtensionDB { get; set; }
-        private void WinForm_UC_SqlConfiguration_SqlList_W_Load(object sender, EventArgs e)
+        private void WinForm_UC_SqlConfiguration_DataBaseList_W_Load(object sender, EventArgs e)
         {
             // Any IsSavedChanged from the list, whether a pick or a close, ends this window.
             this.winForm_UC_SqlConfiguration_DataBaseList1.IsSavedChanged += SendSelected;
@@ -121,7 +121,7 @@ namespace Connect.Adapter.Forms
             this.Controls.Add(this.winForm_UC_SqlConfiguration_DataBaseList1);
             this.Name = "WinForm_UC_SqlConfiguration_DataBaseList_W";
             this.Text = "Wybor bazy danych";
-            this.Load += new System.EventHandler(this.WinForm_UC_SqlConfiguration_SqlList_W_Load);
+            this.Load += new System.EventHandler(this.WinForm_UC_SqlConfiguration_DataBaseList_W_Load);
             this.ResumeLayout(false);
 
         }

@@ -75,7 +75,7 @@ namespace Connect.Adapter.Forms
 
         #endregion
 
-        private void Form2_Load(object sender, EventArgs e)
+        private void WinForm_W_SqlConfiguration_Load(object sender, EventArgs e)
         {
 
             ExtensionDB = ExtensionDB ?? new List<ExtensionTSQL_DB>();
@@ -151,7 +151,7 @@ namespace Connect.Adapter.Forms
             Name = "WinForm_W_SqlConfiguration";
             Text = "Konfigurator polaczenia z serwerem bazy danych";
             FormClosing += WinForm_W_SqlConfiguration_FormClosing;
-            Load += Form2_Load;
+            Load += WinForm_W_SqlConfiguration_Load;
             ResumeLayout(false);
         }
 
