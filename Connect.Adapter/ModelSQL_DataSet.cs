@@ -53,15 +53,15 @@ namespace Connect.Adapter
         /// <summary>
         /// Add New Table to Model.
         /// </summary>
-        public bool AddTable (DataTable TableName)
+        public bool AddTable (DataTable table)
         {
-            if(_DataSet.Tables.Contains(TableName.TableName))
+            if(_DataSet.Tables.Contains(table.TableName))
             {
                 return false;
             }
             else 
             { 
-                _DataSet.Tables.Add(TableName);
+                _DataSet.Tables.Add(table);
                 return true;
             }
         }
@@ -76,11 +76,9 @@ namespace Connect.Adapter
         {
             try
             {
-                DataTable tbprimary = _DataSet.Tables[PrimaryKey_Table];
                 DataColumn colPrimary = _DataSet.Tables[PrimaryKey_Table].Columns[PrimareKeyColumn];
 
 
-                DataTable tbforiegn = _DataSet.Tables[ForeignKey_Table];
                 DataColumn colForeign = _DataSet.Tables[ForeignKey_Table].Columns[ForeigKey_Column];
 
                 _DataSet.Relations.Add(RelationName, colPrimary, colForeign);

@@ -51,7 +51,7 @@ namespace Connect.Adapter.Forms
             }
         }
         public List<ExtensionTSQL_DB> ExtensionDB { get; set; }
-        private void WinForm_UC_SqlConfiguration_SqlList_W_Load(object sender, EventArgs e)
+        private void WinForm_UC_SqlConfiguration_DataBaseList_W_Load(object sender, EventArgs e)
         {
             // Any IsSavedChanged from the list, whether a pick or a close, ends this window.
             this.winForm_UC_SqlConfiguration_DataBaseList1.IsSavedChanged += SendSelected;
@@ -72,10 +72,10 @@ namespace Connect.Adapter.Forms
         private string _SelectedName { get; set; }
         private void SendSelected(object sender, EventArgs e)
         {
-            var ob = (WinForm_UC_SqlConfiguration_DataBaseList)sender;
+            var list = (WinForm_UC_SqlConfiguration_DataBaseList)sender;
             // After a close this copies whatever SelectedName already holds, which is null unless
             // an earlier pick set it.
-            IsSelectedName = ob.SelectedName;
+            IsSelectedName = list.SelectedName;
             Close();
         }
         /// <summary> 
@@ -121,7 +121,7 @@ namespace Connect.Adapter.Forms
             this.Controls.Add(this.winForm_UC_SqlConfiguration_DataBaseList1);
             this.Name = "WinForm_UC_SqlConfiguration_DataBaseList_W";
             this.Text = "Wybor bazy danych";
-            this.Load += new System.EventHandler(this.WinForm_UC_SqlConfiguration_SqlList_W_Load);
+            this.Load += new System.EventHandler(this.WinForm_UC_SqlConfiguration_DataBaseList_W_Load);
             this.ResumeLayout(false);
 
         }
