@@ -51,7 +51,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
                 // table's order.
                 Parallel.ForEach(tmp.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var t = (Model.CompanyContact)row.Mapp(new Model.CompanyContact());
+                    var t = row.Mapp(new Model.CompanyContact());
                     tmpDic.TryAdd(index, t);
                 });
             }

@@ -77,7 +77,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
                 // back the database row order even though rows are mapped in parallel.
                 Parallel.ForEach(tmp.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var t = (Model.CompanyData)row.Mapp(new Model.CompanyData());
+                    var t = row.Mapp(new Model.CompanyData());
                     // Indexes are unique, so TryAdd never drops a row.
                     tmpDic.TryAdd(index, t.MappExtendedFields(FieldsDef, row));
                 });
