@@ -51,8 +51,8 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
                 // table's order.
                 Parallel.ForEach(tmp.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var t = row.Mapp(new Model.CompanyContact());
-                    tmpDic.TryAdd(index, t);
+                    var item = row.Mapp(new Model.CompanyContact());
+                    tmpDic.TryAdd(index, item);
                 });
             }
 

@@ -77,16 +77,16 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
                 // back the database row order even though rows are mapped in parallel.
                 Parallel.ForEach(tmp.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var t = row.Mapp(new Model.CompanyData());
+                    var item = row.Mapp(new Model.CompanyData());
                     // Indexes are unique, so TryAdd never drops a row.
-                    tmpDic.TryAdd(index, t.MappExtendedFields(FieldsDef, row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
                 });
             }
-            ResultSet<List<Model.CompanyData>> _h = new ResultSet<List<Model.CompanyData>>();
-            _h.SetInfo(tmp.Info);
-            _h.Object = tmpDic.ToListSorted();
-            ResultInfo.Add(_h.Info);
-            return _h;
+            ResultSet<List<Model.CompanyData>> ret = new ResultSet<List<Model.CompanyData>>();
+            ret.SetInfo(tmp.Info);
+            ret.Object = tmpDic.ToListSorted();
+            ResultInfo.Add(ret.Info);
+            return ret;
         }
         public ResultSet<List<Model.CompanyData>> GetData()
         {
