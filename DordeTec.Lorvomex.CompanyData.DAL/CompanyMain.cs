@@ -13,14 +13,13 @@ using DordeTec.Lorvomex.Common.Model;
 namespace DordeTec.Lorvomex.CompanyData.DAL
 {
     /// <summary>
-    /// Reads company rows from SSCommon.STCompany; despite its name, the query field points at that
-    /// table.
+    /// Reads company rows from SSCommon.STCompany.
     /// </summary>
     public class CompanyMain: ResultInfoCollection
     {
         private SqlConnection connection { get; set; }
         private Helper.ContextApp ContextApp { get; set; }
-        private string SQL_STPostOfficeAddresses = " select * from SSCommon.STCompany ";
+        private string SQL_STCompany = " select * from SSCommon.STCompany ";
 
         public CompanyMain(Helper.ContextApp ContextApp)
         {
@@ -41,7 +40,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
         public ResultSet<DataTable> GetData(List<AdvFilter> filters = null)
         {
             filters = filters ?? new List<AdvFilter>();
-            ResultSet<DataTable> ret = new GetData(connection).GetTable(filters, SQL_STPostOfficeAddresses, true);
+            ResultSet<DataTable> ret = new GetData(connection).GetTable(filters, SQL_STCompany, true);
             ResultInfo.Add(ret.Info);
             return ret;
         }
@@ -49,7 +48,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
         {
             filters = filters ?? new List<AdvFilter>();
             // Each call appends its info to ResultInfo, so repeated calls build up entries.
-            ResultSet<List<Model.CompanyMain>> ret = new GetDataFor<Model.CompanyMain>(connection).Get(filters, SQL_STPostOfficeAddresses, true);
+            ResultSet<List<Model.CompanyMain>> ret = new GetDataFor<Model.CompanyMain>(connection).Get(filters, SQL_STCompany, true);
             ResultInfo.Add(ret.Info);
             return ret;
         }
