@@ -48,9 +48,7 @@ namespace DordeTec.Lorvomex.CompanyData.DAL
         }
         public List<Model.Company> Get()
         {
-            List<Model.Company> ret = new List<Model.Company>();
-
-            return ret;
+            return new List<Model.Company>();
         }
         public Model.CompanyCurrent GetCurrent()
         {
