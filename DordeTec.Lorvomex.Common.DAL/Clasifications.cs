@@ -245,8 +245,7 @@ namespace DordeTec.Lorvomex.Common.DAL
                 // WHERE clause.
                 param.Add($"@{ColumnName}", DbType, Value);
                 param.Add($"@ElementId", SqlDbType.UniqueIdentifier, ElementId);
-                ResultSet<bool> result = new UpdateDate(connection).Update(param, sql);
-                return result;
+                return new UpdateDate(connection).Update(param, sql);
             }
         }
         #endregion Specialize TemplateForQuery Class
