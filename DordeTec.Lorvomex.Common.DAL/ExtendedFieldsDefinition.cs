@@ -114,11 +114,11 @@ namespace DordeTec.Lorvomex.Common.DAL
             var adapter = new Connect.Adapter.SQL.Readers.Adapter();
             bool success;
             Exception ex;
-            bool isreview;
+            bool isNull;
             int count;
 
             adapter.SQL_GetFrom(command.GetText(connection, parameters, sqlU),
-                                out success, out ex, out isreview, out count);
+                                out success, out ex, out isNull, out count);
             // A failed query is thrown, so it does not read as "no row".
             if (!success) throw ex;
             if (count > 0)
@@ -140,11 +140,11 @@ namespace DordeTec.Lorvomex.Common.DAL
             var adapter = new Connect.Adapter.SQL.Readers.Adapter();
             bool success;
             Exception ex;
-            bool isreview;
+            bool isNull;
             int count;
 
             adapter.SQL_GetFrom(command.GetText(connection, parameters, sqlU),
-                                out success, out ex, out isreview, out count);
+                                out success, out ex, out isNull, out count);
             if (!success) throw ex;
             if (count > 0)
                 return true;
