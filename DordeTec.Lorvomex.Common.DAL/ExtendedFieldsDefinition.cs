@@ -76,23 +76,23 @@ namespace DordeTec.Lorvomex.Common.DAL
 
             return Get(filter);
         }
-        private Model.ExtendedFieldsDefinition Mapp(Model.DimDefinitionsAssign d)
+        private Model.ExtendedFieldsDefinition Mapp(Model.DimDefinitionsAssign row)
         {
-            var x = d;
+            var rowCopy = row;
             // The source row is passed by ref through a local copy, so the constructor cannot
-            // reassign the caller's d.
-            var extended = new Model.ExtendedFieldsDefinition(ref x);
-            extended.ColumnName = d.DimColumn;
-            extended.DictionaryId = d.ElementKindId;
-            extended.ExtendedName = d.DimSymbol;
-            extended.ExtendedTitle = d.DimName;
-            extended.ObjectType = d.r_CLRType;
-            extended.ColumnNameValue = d.DimValColumn;
-            extended.IsDictionary = d.IsDictionary;
+            // reassign the caller's row.
+            var extended = new Model.ExtendedFieldsDefinition(ref rowCopy);
+            extended.ColumnName = row.DimColumn;
+            extended.DictionaryId = row.ElementKindId;
+            extended.ExtendedName = row.DimSymbol;
+            extended.ExtendedTitle = row.DimName;
+            extended.ObjectType = row.r_CLRType;
+            extended.ColumnNameValue = row.DimValColumn;
+            extended.IsDictionary = row.IsDictionary;
             // Both SQL type names come from the CLR type names; Update uses sqlTypeName for
             // dictionary columns and sqlTypeNameValue for value columns.
-            extended.sqlTypeName = d.r_CLRType.GetTypeByDataColumn();
-            extended.sqlTypeNameValue = d.r_CLRTypeValue.GetTypeByDataColumn();
+            extended.sqlTypeName = row.r_CLRType.GetTypeByDataColumn();
+            extended.sqlTypeNameValue = row.r_CLRTypeValue.GetTypeByDataColumn();
             return extended;
         }
 
