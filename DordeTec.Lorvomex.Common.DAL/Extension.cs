@@ -34,9 +34,9 @@ namespace DordeTec.Lorvomex.Common.DAL
         /// Fields are matched by column, not symbol, so two definitions with the same column are
         /// treated as the same.
         /// </summary>
-        public static ExtendedField GetBy_Definition(this List<ExtendedField> V, Model.ExtendedFieldsDefinition DimSymbol)
+        public static ExtendedField GetBy_Definition(this List<ExtendedField> V, Model.ExtendedFieldsDefinition FieldsDefinition)
         {
-            return V.Where(v => v.Definition.Definition.DimColumn.ToLower() == DimSymbol.Definition.DimColumn.ToLower()).ToList().FirstOrNew();
+            return V.Where(v => v.Definition.Definition.DimColumn.ToLower() == FieldsDefinition.Definition.DimColumn.ToLower()).ToList().FirstOrNew();
         }
 
         #endregion
