@@ -34,17 +34,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
         public ResultSet<DataTable> Get(List<AdvFilter> filters)
         {
-            var read = new GetData(connection).GetTable(filters, SQL_CM_Contacts);
-
-            return read;
+            return new GetData(connection).GetTable(filters, SQL_CM_Contacts);
         }
         public ResultSet<List<Model.ContractorAdditionalContact>> GetList(List<AdvFilter> filters)
         {
             // Passes false to the adapter, matching the bank-account reader, so both sets of
             // results are fetched the same way.
-            var read = new GetDataFor<Model.ContractorAdditionalContact>(connection).Get(filters, SQL_CM_Contacts, false);
-
-            return read;
+            return new GetDataFor<Model.ContractorAdditionalContact>(connection).Get(filters, SQL_CM_Contacts, false);
         }
 
         public ResultSet<List<Model.ContractorAdditionalContact>> GetData(int ContractorID)
@@ -52,9 +48,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter { ColumnName = "ContractorId", ColumnNameParameter = "@ContractorId", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Expression = "=", Value = ContractorID });
 
-            var result_phone = GetList(filter);
-
-            return result_phone;
+            return GetList(filter);
         }
         /// <summary>
         /// Wraps the first matching contact as a single-object result; when no row matches, Object

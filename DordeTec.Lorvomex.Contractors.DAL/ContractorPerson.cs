@@ -38,17 +38,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
         public ResultSet<DataTable> Get(List<AdvFilter> filters)
         {
-            var read = new GetData(connection).GetTable(filters, SQL_STPersons);
-
-            return read;
+            return new GetData(connection).GetTable(filters, SQL_STPersons);
         }
         public ResultSet<List<Model.ContractorPerson>> GetList(List<AdvFilter> filters)
         {
             // Unlike the other readers, this call leaves the adapter's optional flag at its
             // default, and a null list is not replaced.
-            var read = new GetDataFor<Model.ContractorPerson>(connection).Get(filters, SQL_STPersons);
-
-            return read;
+            return new GetDataFor<Model.ContractorPerson>(connection).Get(filters, SQL_STPersons);
         }
 
         /// <summary>
@@ -64,8 +60,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // as UniqueIdentifier.
             filters.Add(new AdvFilter { ColumnName = "ContactGuid", ColumnNameParameter = "@ContactGuid", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.UniqueIdentifier, Expression = "=", Value = ContactGuid });
 
-            var result = GetList(filters);
-            return result;
+            return GetList(filters);
         }
 
         /// <summary>
@@ -80,8 +75,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // GetList_ByGuid and Get_ByGuid build the same filter and return the same list.
             filters.Add(new AdvFilter { ColumnName = "Guid", ColumnNameParameter = "@Guid", DataTypeC = typeof(Guid), DataTypeTsql = SqlDbType.UniqueIdentifier, Expression = "=", Value = guid });
 
-            var result = GetList(filters);
-            return result;
+            return GetList(filters);
         }
 
         /// <summary>
@@ -95,8 +89,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
             filters.Add(new AdvFilter { ColumnName = "Guid", ColumnNameParameter = "@Guid", DataTypeC = typeof(Guid), DataTypeTsql = SqlDbType.UniqueIdentifier, Expression = "=", Value = guid });
 
-            var result = GetList(filters);
-            return result;
+            return GetList(filters);
         }
     }
 }
