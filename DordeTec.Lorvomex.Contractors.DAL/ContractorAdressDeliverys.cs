@@ -87,14 +87,14 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 Value = AdressDelivery_Id
             }
                         );
-            ResultSet<List<ContractorAdressDelivery>> tmp = GetList(filters);
+            ResultSet<List<ContractorAdressDelivery>> addresses = GetList(filters);
             // An empty result still returns a new blank ContractorAdressDelivery rather than null,
             // so callers cannot tell "not found" by a null Object.
             return new ResultSet<ContractorAdressDelivery>() {
-                        Exception = tmp.Exception,
-                        Message = tmp.Message,
-                        Succes = tmp.Succes,
-                        Object = tmp.Object.FirstOrDefault() ?? new ContractorAdressDelivery()
+                        Exception = addresses.Exception,
+                        Message = addresses.Message,
+                        Succes = addresses.Succes,
+                        Object = addresses.Object.FirstOrDefault() ?? new ContractorAdressDelivery()
                     };
         }
 
@@ -122,22 +122,22 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 Value = AdressName
             }
             );
-            ResultSet<ContractorAdressDelivery> tmp_ = new ResultSet<ContractorAdressDelivery>();
-            ResultSet<List<ContractorAdressDelivery>> tmp = GetList(filters);
-            tmp_.Exception = tmp.Exception;
-            tmp_.Message = tmp.Message;
-            tmp_.ObjectCount = tmp.ObjectCount;
-            tmp_.Succes = tmp.Succes;
+            ResultSet<ContractorAdressDelivery> result = new ResultSet<ContractorAdressDelivery>();
+            ResultSet<List<ContractorAdressDelivery>> addresses = GetList(filters);
+            result.Exception = addresses.Exception;
+            result.Message = addresses.Message;
+            result.ObjectCount = addresses.ObjectCount;
+            result.Succes = addresses.Succes;
 
             // Unlike the id lookup, Object stays null when nothing matched.
-            if(!tmp.IsEmpty)
+            if(!addresses.IsEmpty)
             {
                 // If several addresses share the name for one contractor, only the first returned
                 // row is kept.
-                tmp_.Object = tmp.Object.FirstOrDefault();
+                result.Object = addresses.Object.FirstOrDefault();
             }
 
-            return tmp_;
+            return result;
         }
     }
 }

@@ -152,40 +152,40 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 Value = Guid
             }
             );
-            ResultSet<Model.ContractorContact> tmp_ = new ResultSet<Model.ContractorContact>();
-            ResultSet<List<Model.ContractorContact>> tmp = GetData(filters);
-            tmp_.Exception = tmp.Exception;
-            tmp_.Message = tmp.Message;
-            tmp_.ObjectCount = tmp.ObjectCount;
-            tmp_.Succes = tmp.Succes;
+            ResultSet<Model.ContractorContact> result = new ResultSet<Model.ContractorContact>();
+            ResultSet<List<Model.ContractorContact>> contacts = GetData(filters);
+            result.Exception = contacts.Exception;
+            result.Message = contacts.Message;
+            result.ObjectCount = contacts.ObjectCount;
+            result.Succes = contacts.Succes;
 
             // Here emptiness is checked on the list result itself, so Object stays null when no
             // record has the Guid.
-            if (!tmp.IsEmpty)
+            if (!contacts.IsEmpty)
             {
-                tmp_.Object = tmp.Object.FirstOrDefault();
+                result.Object = contacts.Object.FirstOrDefault();
             }
 
-            return tmp_;
+            return result;
         }
 
         public ResultSet<Model.ContractorContact> GetData_ByContactGuidAndContactName(Guid ContactGuid, string Name)
         {
-            ResultSet<Model.ContractorContact> tmp_ = new ResultSet<Model.ContractorContact>();
-            ResultSet<List<Model.ContractorContact>> tmp = GetData_ByContactGuid(ContactGuid, Name);
-            tmp_.Exception = tmp.Exception;
-            tmp_.Message = tmp.Message;
-            tmp_.ObjectCount = tmp.ObjectCount;
-            tmp_.Succes = tmp.Succes;
+            ResultSet<Model.ContractorContact> result = new ResultSet<Model.ContractorContact>();
+            ResultSet<List<Model.ContractorContact>> contacts = GetData_ByContactGuid(ContactGuid, Name);
+            result.Exception = contacts.Exception;
+            result.Message = contacts.Message;
+            result.ObjectCount = contacts.ObjectCount;
+            result.Succes = contacts.Succes;
 
             // Only the first matching contact is returned when the owner has duplicates of the
             // name.
-            if (!tmp.IsEmpty)
+            if (!contacts.IsEmpty)
             {
-                tmp_.Object = tmp.Object.FirstOrDefault();
+                result.Object = contacts.Object.FirstOrDefault();
             }
 
-            return tmp_;
+            return result;
         }
 
     }
