@@ -102,7 +102,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             SQLFilter += SQL + filters.GetWhere_AdvFilter();
             ICommand command = new Command();
             Adapter adapter = new Adapter();
-            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isInTrans, out int _retval);
+            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isNull, out int _rowsCount);
             ResultSet<System.Data.DataTable> result = new ResultSet<System.Data.DataTable>();
             // On failure Object and Succes keep their defaults. Exception and Message are copied
             // only on failure, so Message is empty on success.
@@ -359,7 +359,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             SQLFilter += SQL.Replace("[@RepleaceSearch]", filters.GetWhere_AdvFilter());
             ICommand command = new Command();
             Adapter adapter = new Adapter();
-            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isInTrans, out int _retval);
+            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isNull, out int _rowsCount);
             ResultSet<System.Data.DataTable> result = new ResultSet<System.Data.DataTable>();
             if (IsSucc)
             {

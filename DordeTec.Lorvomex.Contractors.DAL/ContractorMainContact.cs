@@ -61,10 +61,10 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             DataTable dt;
             bool result;
             Exception error;
-            bool bFlag;
-            int iFlag;
+            bool isNull;
+            int rowsCount;
             dt = adapter.SQL_GetFrom(
-                sqlCommand.GetText(connection, filters.GetWhere_AdvFilterASParameter(), WHERE), out result, out error, out bFlag, out iFlag
+                sqlCommand.GetText(connection, filters.GetWhere_AdvFilterASParameter(), WHERE), out result, out error, out isNull, out rowsCount
                 );
             ResultSet<DataTable> rs = new ResultSet<DataTable>();
             // The table and the success flag are set only when the query succeeded; the exception
@@ -94,9 +94,9 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     table.Object.Rows.Cast<DataRow>(),
                     (row, state, index) =>
                     {
-                        Model.ContractorMainContact header = row.Mapp(new Model.ContractorMainContact());
+                        Model.ContractorMainContact contact = row.Mapp(new Model.ContractorMainContact());
 
-                        tmpDic.TryAdd(index, header);
+                        tmpDic.TryAdd(index, contact);
                     });
 
             }
@@ -156,13 +156,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
         /// </summary>
         Model.ContractorMainContact Mapp(DataRow row)
         {
-            Model.ContractorMainContact header = new Model.ContractorMainContact();
-            header.Name = row.GetValue_AsString("Name");
-            header.Guid = row.GetValue_AsGuid("Guid");
-            header.Id = row.GetValue_AsInt("Id");
-            header.MainPostOfficeAddress = row.GetValue_AsGuid("MainPostOfficeAddress");
-            header.MainTeleITContact = row.GetValue_AsGuid("MainTeleITContact");
-            return header;
+            Model.ContractorMainContact contact = new Model.ContractorMainContact();
+            contact.Name = row.GetValue_AsString("Name");
+            contact.Guid = row.GetValue_AsGuid("Guid");
+            contact.Id = row.GetValue_AsInt("Id");
+            contact.MainPostOfficeAddress = row.GetValue_AsGuid("MainPostOfficeAddress");
+            contact.MainTeleITContact = row.GetValue_AsGuid("MainTeleITContact");
+            return contact;
         }
 
     }
