@@ -238,11 +238,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // appended in chunk order.
             foreach (var SetOfChunks in ConractorGuid.SplitIntoSets(20))
             {
-                var temp = GetChunks_byGuid(SetOfChunks.ToList());
+                var chunkResult = GetChunks_byGuid(SetOfChunks.ToList());
                 // Status info is taken from each chunk in turn, so it follows the chunks as they
                 // run.
-                result.SetInfo(temp.Info);
-                result.Object.AddRange(temp.Object);
+                result.SetInfo(chunkResult.Info);
+                result.Object.AddRange(chunkResult.Object);
             }
              
 
@@ -262,10 +262,10 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 // Same chunking as the GUID lookup: 20 ids per query, appended in order.
                 foreach (var SetOfChunks in Conractorid.SplitIntoSets(20))
                 {
-                    var temp = GetChunks_byId(SetOfChunks.ToList());
-                    rtVal.SetInfo(temp.Info);
-                    if (temp.Object != null || temp.Object.Count > 0)
-                        rtVal.Object.AddRange(temp.Object);
+                    var chunkResult = GetChunks_byId(SetOfChunks.ToList());
+                    rtVal.SetInfo(chunkResult.Info);
+                    if (chunkResult.Object != null || chunkResult.Object.Count > 0)
+                        rtVal.Object.AddRange(chunkResult.Object);
                 }
             }
 
@@ -300,12 +300,12 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
                 });
             }
-            var temp = GetData(filters);
-            rtVal.Exception = temp.Exception;
-            rtVal.Message = temp.Message;
-            rtVal.ObjectCount = temp.ObjectCount;
-            rtVal.Succes = temp.Succes;
-            rtVal.Object = temp.Object.NewIfEmpty();
+            var headers = GetData(filters);
+            rtVal.Exception = headers.Exception;
+            rtVal.Message = headers.Message;
+            rtVal.ObjectCount = headers.ObjectCount;
+            rtVal.Succes = headers.Succes;
+            rtVal.Object = headers.Object.NewIfEmpty();
 
 
             return rtVal;
@@ -337,12 +337,12 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
                 });
             }
-            var temp = GetData(filters);
-            rtVal.Exception = temp.Exception;
-            rtVal.Message = temp.Message;
-            rtVal.ObjectCount = temp.ObjectCount;
-            rtVal.Succes = temp.Succes;
-            rtVal.Object = temp.Object.NewIfEmpty();
+            var headers = GetData(filters);
+            rtVal.Exception = headers.Exception;
+            rtVal.Message = headers.Message;
+            rtVal.ObjectCount = headers.ObjectCount;
+            rtVal.Succes = headers.Succes;
+            rtVal.Object = headers.Object.NewIfEmpty();
 
 
             return rtVal;

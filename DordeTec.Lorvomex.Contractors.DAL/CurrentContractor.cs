@@ -132,11 +132,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
             if (PostOffice)
             {
-                var resultNPO = Data_PostOffice.GetList_ByContactGuid(Model_CurrentContractor.Header.ContactGuid);
+                var postOffices = Data_PostOffice.GetList_ByContactGuid(Model_CurrentContractor.Header.ContactGuid);
                 // Picks the correspondence and default addresses from one query; a missing type
                 // becomes a blank object instead of null.
-                Model_CurrentContractor.PostOffice = resultNPO.Object.FirstOrDefault(w => w.AddressName == Model.PostOfficeTypes.CorrespondenceAddress) ?? new Model.ContractorPostOffice();
-                Model_CurrentContractor.MainPostOffice = resultNPO.Object.FirstOrDefault(w => w.AddressName == Model.PostOfficeTypes.DefaultAddress) ?? new Model.ContractorPostOffice();
+                Model_CurrentContractor.PostOffice = postOffices.Object.FirstOrDefault(w => w.AddressName == Model.PostOfficeTypes.CorrespondenceAddress) ?? new Model.ContractorPostOffice();
+                Model_CurrentContractor.MainPostOffice = postOffices.Object.FirstOrDefault(w => w.AddressName == Model.PostOfficeTypes.DefaultAddress) ?? new Model.ContractorPostOffice();
             }
 
             if (AdditionalContact)
