@@ -41,10 +41,9 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string query = Resources.STElements;
             // The filters are passed alongside the query text rather than joined into it, with
             // each value sent under its ColumnNameParameter name.
-            return new GetData(this.connection).GetTable(Filter, query);
+            return new GetData(this.connection).GetTable(Filter, Resources.STElements);
         }
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
@@ -57,39 +56,33 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 // duplicate key.
                 Parallel.ForEach(get_data.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                    {
-                       var tmp = Mapp(row);
-                       tmpDic.TryAdd(index, tmp);
+                       tmpDic.TryAdd(index, Mapp(row));
                    });
             }
 
             // If the query failed, no rows are mapped, and Object is built from an empty
             // dictionary while the query's Exception and Message are passed through.
-            var result = new ResultSet<List<DictionaryElements>>()
+            return new ResultSet<List<DictionaryElements>>()
             {
                 Exception = get_data.Exception,
                 Message = get_data.Message,
                 Succes = get_data.Succes,
                 Object = tmpDic.ToListSorted()
             };
-            return result;
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByDictionary(int ElementKindId)
         {
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "ElementKindId", ColumnNameParameter = "@ElementKindId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = ElementKindId });
 
-            ResultSet<List<DictionaryElements>> result = GetData(filter);
-
-            return result;
+            return GetData(filter);
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(int ElementId)
         {
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "ElementId", ColumnNameParameter = "@ElementId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = ElementId });
 
-            ResultSet<List<DictionaryElements>> result = GetData(filter);
-
-            return result;
+            return GetData(filter);
         }
         /// <summary>
         /// Runs one query per ID in parallel. Results are keyed by each ID's position in the input
@@ -107,8 +100,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 {
                     // An ID with no matching row stores the default value, which is null, so the
                     // list can hold nulls.
-                    var tmp = tmpRes.Object.FirstOrDefault();
-                    tmpDic.TryAdd(index, tmp);
+                    tmpDic.TryAdd(index, tmpRes.Object.FirstOrDefault());
                 }
                 else
                 {
@@ -147,7 +139,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         /// </summary>
         private DictionaryElements Mapp(DataRow row)
         {
-            var tmp = new DictionaryElements
+            return new DictionaryElements
             {
                 AccountNo = row.GetValue("AccountNo"),
                 Active = row.GetValue("Active"),
@@ -159,7 +151,6 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Shortcut = row.GetValue("Shortcut"),
                 Title = row.GetValue("Title"),
             };
-            return tmp;
         }
     }
 }

@@ -44,8 +44,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         {
             // The SQL text comes from the STElements resource, and the filters are applied to it
             // by GetData.
-            string Sql = Properties.Resources.STElements;
-            return new GetData(connection).GetTable(Filter, Sql);
+            return new GetData(connection).GetTable(Filter, Properties.Resources.STElements);
         }
 
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
@@ -58,8 +57,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 // so that ToListSorted can restore the row order the query returned.
                 Parallel.ForEach(ResData.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    DictionaryElements dat = row.Mapp(new DictionaryElements());
-                    tmpDic.TryAdd(index, dat);
+                    tmpDic.TryAdd(index, row.Mapp(new DictionaryElements()));
                 });
             }
 
@@ -168,8 +166,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 {
                     // FirstOrDefault takes only the first row per id; an id with no match adds a
                     // null entry to the list.
-                    DictionaryElements dat = tmpElement.Object.FirstOrDefault();
-                    tmpDic.TryAdd(index, dat);
+                    tmpDic.TryAdd(index, tmpElement.Object.FirstOrDefault());
                 }
                 else
                 {
