@@ -48,7 +48,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
             var get_data = GetTable(filters);
-            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            var mappedRows = new ConcurrentDictionary<long, DictionaryElements>();
             if (get_data.Succes)
             {
                 // Rows are mapped in parallel, so mapping can finish in any order. Each row is
@@ -56,7 +56,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 // duplicate key.
                 Parallel.ForEach(get_data.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                    {
-                       tmpDic.TryAdd(index, Mapp(row));
+                       mappedRows.TryAdd(index, Mapp(row));
                    });
             }
 
@@ -67,7 +67,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Exception = get_data.Exception,
                 Message = get_data.Message,
                 Succes = get_data.Succes,
-                Object = tmpDic.ToListSorted()
+                Object = mappedRows.ToListSorted()
             };
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByDictionary(int ElementKindId)
@@ -91,16 +91,16 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(List<int> ElementId)
         {
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
-            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            var elementsByIndex = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
             Parallel.ForEach(ElementId, (row, state, index) =>
             {
-                var tmpRes = GetDatata_ByElementId(row);
-                if (tmpRes.Succes)
+                var elementResult = GetDatata_ByElementId(row);
+                if (elementResult.Succes)
                 {
                     // An ID with no matching row stores the default value, which is null, so the
                     // list can hold nulls.
-                    tmpDic.TryAdd(index, tmpRes.Object.FirstOrDefault());
+                    elementsByIndex.TryAdd(index, elementResult.Object.FirstOrDefault());
                 }
                 else
                 {
@@ -109,13 +109,13 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                     // from whichever one writes last; the lock keeps them from the same one.
                     lock (result)
                     {
-                        result.Exception = tmpRes.Exception;
-                        result.Message = tmpRes.Message;
-                        result.Succes = tmpRes.Succes;
+                        result.Exception = elementResult.Exception;
+                        result.Message = elementResult.Message;
+                        result.Succes = elementResult.Succes;
                     }
                 }
             });
-            result.Object = tmpDic.ToListSorted();
+            result.Object = elementsByIndex.ToListSorted();
             result.ObjectCount = result.Object.Count;
 
             return result;
@@ -125,11 +125,11 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "Guid", ColumnNameParameter = "@Guid", DataTypeTsql = SqlDbType.UniqueIdentifier, Expression = "=", Value = Value });
             ResultSet<DictionaryElements> result = new ResultSet<DictionaryElements>();
-            var resget_dataResult = GetData(filter);
-            result.SetInfo(resget_dataResult.Info);
+            var elements = GetData(filter);
+            result.SetInfo(elements.Info);
             // Takes the first match. If nothing matches, or the query failed, the element comes
             // from FirstOrNew instead of being null.
-            result.Object = resget_dataResult.Object.FirstOrNew();
+            result.Object = elements.Object.FirstOrNew();
             return result;
 
         }

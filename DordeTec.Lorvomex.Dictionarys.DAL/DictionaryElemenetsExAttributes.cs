@@ -50,14 +50,14 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
             ResultSet<DataTable> ResData = GetTable(filters);
-            ConcurrentDictionary<long, DictionaryElements> tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            ConcurrentDictionary<long, DictionaryElements> mappedRows = new ConcurrentDictionary<long, DictionaryElements>();
             if (ResData.Succes)
             {
                 // Rows are mapped on several threads; the Parallel.ForEach index serves as the key
                 // so that ToListSorted can restore the row order the query returned.
                 Parallel.ForEach(ResData.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    tmpDic.TryAdd(index, row.Mapp(new DictionaryElements()));
+                    mappedRows.TryAdd(index, row.Mapp(new DictionaryElements()));
                 });
             }
 
@@ -68,7 +68,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Exception = ResData.Exception,
                 Message = ResData.Message,
                 Succes = ResData.Succes,
-                Object = tmpDic.ToListSorted(),
+                Object = mappedRows.ToListSorted(),
             };
 
         }
@@ -153,7 +153,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(List<int> ElementId)
         {
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
-            ConcurrentDictionary<long, DictionaryElements> tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            ConcurrentDictionary<long, DictionaryElements> elementsByIndex = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
 
             // Runs one query per id in parallel; each result keeps its input position as the key,
@@ -161,24 +161,24 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
             // finish.
             Parallel.ForEach(ElementId, (row, state, index) =>
             {
-                ResultSet<List<DictionaryElements>> tmpElement = GetDatata_ByElementId(row);
-                if (tmpElement.Succes)
+                ResultSet<List<DictionaryElements>> elementResult = GetDatata_ByElementId(row);
+                if (elementResult.Succes)
                 {
                     // FirstOrDefault takes only the first row per id; an id with no match adds a
                     // null entry to the list.
-                    tmpDic.TryAdd(index, tmpElement.Object.FirstOrDefault());
+                    elementsByIndex.TryAdd(index, elementResult.Object.FirstOrDefault());
                 }
                 else
                 {
                     // These three writes come from several threads with no lock, so when more than
                     // one id fails, the kept Exception and Message belong to whichever thread
                     // writes last.
-                    result.Exception = tmpElement.Exception;
-                    result.Message = tmpElement.Message;
-                    result.Succes = tmpElement.Succes;
+                    result.Exception = elementResult.Exception;
+                    result.Message = elementResult.Message;
+                    result.Succes = elementResult.Succes;
                 }
             });
-            result.Object = tmpDic.ToListSorted();
+            result.Object = elementsByIndex.ToListSorted();
             result.ObjectCount = result.Object.Count;
 
             return result;
