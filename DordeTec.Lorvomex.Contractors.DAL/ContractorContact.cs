@@ -70,7 +70,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var data = Get(filters);
             // Keys are row indexes so the parallel mapping can write out of order and the list can
             // be rebuilt in row order afterwards.
-            ConcurrentDictionary<long, Model.ContractorContact> tmpDic = new ConcurrentDictionary<long, Model.ContractorContact>();
+            ConcurrentDictionary<long, Model.ContractorContact> mappedRows = new ConcurrentDictionary<long, Model.ContractorContact>();
             if (data.Succes)
             {
 
@@ -80,13 +80,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     Model.ContractorContact value = row.Mapp(new Model.ContractorContact());
 
                     // Indexes are unique per row, so TryAdd never rejects an entry.
-                    tmpDic.TryAdd(index, value);
+                    mappedRows.TryAdd(index, value);
 
                 });
             }
             ret.SetInfo(data.Info);
             // When the query failed the dictionary is empty, so Object is an empty list, not null.
-            ret.Object = tmpDic.ToListSorted();
+            ret.Object = mappedRows.ToListSorted();
             return ret;
         }
 
@@ -152,40 +152,40 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 Value = Guid
             }
             );
-            ResultSet<Model.ContractorContact> tmp_ = new ResultSet<Model.ContractorContact>();
-            ResultSet<List<Model.ContractorContact>> tmp = GetData(filters);
-            tmp_.Exception = tmp.Exception;
-            tmp_.Message = tmp.Message;
-            tmp_.ObjectCount = tmp.ObjectCount;
-            tmp_.Succes = tmp.Succes;
+            ResultSet<Model.ContractorContact> result = new ResultSet<Model.ContractorContact>();
+            ResultSet<List<Model.ContractorContact>> contacts = GetData(filters);
+            result.Exception = contacts.Exception;
+            result.Message = contacts.Message;
+            result.ObjectCount = contacts.ObjectCount;
+            result.Succes = contacts.Succes;
 
             // Here emptiness is checked on the list result itself, so Object stays null when no
             // record has the Guid.
-            if (!tmp.IsEmpty)
+            if (!contacts.IsEmpty)
             {
-                tmp_.Object = tmp.Object.FirstOrDefault();
+                result.Object = contacts.Object.FirstOrDefault();
             }
 
-            return tmp_;
+            return result;
         }
 
         public ResultSet<Model.ContractorContact> GetData_ByContactGuidAndContactName(Guid ContactGuid, string Name)
         {
-            ResultSet<Model.ContractorContact> tmp_ = new ResultSet<Model.ContractorContact>();
-            ResultSet<List<Model.ContractorContact>> tmp = GetData_ByContactGuid(ContactGuid, Name);
-            tmp_.Exception = tmp.Exception;
-            tmp_.Message = tmp.Message;
-            tmp_.ObjectCount = tmp.ObjectCount;
-            tmp_.Succes = tmp.Succes;
+            ResultSet<Model.ContractorContact> result = new ResultSet<Model.ContractorContact>();
+            ResultSet<List<Model.ContractorContact>> contacts = GetData_ByContactGuid(ContactGuid, Name);
+            result.Exception = contacts.Exception;
+            result.Message = contacts.Message;
+            result.ObjectCount = contacts.ObjectCount;
+            result.Succes = contacts.Succes;
 
             // Only the first matching contact is returned when the owner has duplicates of the
             // name.
-            if (!tmp.IsEmpty)
+            if (!contacts.IsEmpty)
             {
-                tmp_.Object = tmp.Object.FirstOrDefault();
+                result.Object = contacts.Object.FirstOrDefault();
             }
 
-            return tmp_;
+            return result;
         }
 
     }

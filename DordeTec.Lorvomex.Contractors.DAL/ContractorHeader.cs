@@ -102,7 +102,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             SQLFilter += SQL + filters.GetWhere_AdvFilter();
             ICommand command = new Command();
             Adapter adapter = new Adapter();
-            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isInTrans, out int _retval);
+            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isNull, out int _rowsCount);
             ResultSet<System.Data.DataTable> result = new ResultSet<System.Data.DataTable>();
             // On failure Object and Succes keep their defaults. Exception and Message are copied
             // only on failure, so Message is empty on success.
@@ -120,7 +120,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
         {
             ResultSet<List<Model.ContractorHeader>> result = new ResultSet<List<Model.ContractorHeader>>();
             var retval = Get(filters);
-            ConcurrentDictionary<long, Model.ContractorHeader> tmpDic = new ConcurrentDictionary<long, Model.ContractorHeader>();
+            ConcurrentDictionary<long, Model.ContractorHeader> mappedRows = new ConcurrentDictionary<long, Model.ContractorHeader>();
             if (retval.Succes)
                 Parallel.ForEach(retval.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
@@ -131,11 +131,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     // definitions are present. Otherwise only the plain header columns are filled.
                     if (FieldsDef == null || FieldsDef.Count() == 0)
                     {
-                        tmpDic.TryAdd(index, ValueObject);
+                        mappedRows.TryAdd(index, ValueObject);
                     }
                     else
                     {
-                        tmpDic.TryAdd(index, ValueObject.MappExtendedFields(FieldsDef, row));
+                        mappedRows.TryAdd(index, ValueObject.MappExtendedFields(FieldsDef, row));
                     }
 
                 });
@@ -144,7 +144,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             result.Succes = retval.Succes;
             // Ordering by key brings back the database row order that the parallel mapping lost.
             // For example, rows 0,1,2 finishing as 2,0,1 come out as 0,1,2.
-            result.Object = tmpDic.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
+            result.Object = mappedRows.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
             // The count covers mapped rows. It is zero when the query failed, because nothing was
             // added.
             result.ObjectCount = result.Object.Count;
@@ -238,11 +238,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // appended in chunk order.
             foreach (var SetOfChunks in ConractorGuid.SplitIntoSets(20))
             {
-                var temp = GetChunks_byGuid(SetOfChunks.ToList());
+                var chunkResult = GetChunks_byGuid(SetOfChunks.ToList());
                 // Status info is taken from each chunk in turn, so it follows the chunks as they
                 // run.
-                result.SetInfo(temp.Info);
-                result.Object.AddRange(temp.Object);
+                result.SetInfo(chunkResult.Info);
+                result.Object.AddRange(chunkResult.Object);
             }
              
 
@@ -262,10 +262,10 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                 // Same chunking as the GUID lookup: 20 ids per query, appended in order.
                 foreach (var SetOfChunks in Conractorid.SplitIntoSets(20))
                 {
-                    var temp = GetChunks_byId(SetOfChunks.ToList());
-                    rtVal.SetInfo(temp.Info);
-                    if (temp.Object != null || temp.Object.Count > 0)
-                        rtVal.Object.AddRange(temp.Object);
+                    var chunkResult = GetChunks_byId(SetOfChunks.ToList());
+                    rtVal.SetInfo(chunkResult.Info);
+                    if (chunkResult.Object != null || chunkResult.Object.Count > 0)
+                        rtVal.Object.AddRange(chunkResult.Object);
                 }
             }
 
@@ -300,12 +300,12 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
                 });
             }
-            var temp = GetData(filters);
-            rtVal.Exception = temp.Exception;
-            rtVal.Message = temp.Message;
-            rtVal.ObjectCount = temp.ObjectCount;
-            rtVal.Succes = temp.Succes;
-            rtVal.Object = temp.Object.NewIfEmpty();
+            var headers = GetData(filters);
+            rtVal.Exception = headers.Exception;
+            rtVal.Message = headers.Message;
+            rtVal.ObjectCount = headers.ObjectCount;
+            rtVal.Succes = headers.Succes;
+            rtVal.Object = headers.Object.NewIfEmpty();
 
 
             return rtVal;
@@ -337,12 +337,12 @@ namespace DordeTec.Lorvomex.Contractors.DAL
 
                 });
             }
-            var temp = GetData(filters);
-            rtVal.Exception = temp.Exception;
-            rtVal.Message = temp.Message;
-            rtVal.ObjectCount = temp.ObjectCount;
-            rtVal.Succes = temp.Succes;
-            rtVal.Object = temp.Object.NewIfEmpty();
+            var headers = GetData(filters);
+            rtVal.Exception = headers.Exception;
+            rtVal.Message = headers.Message;
+            rtVal.ObjectCount = headers.ObjectCount;
+            rtVal.Succes = headers.Succes;
+            rtVal.Object = headers.Object.NewIfEmpty();
 
 
             return rtVal;
@@ -359,7 +359,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             SQLFilter += SQL.Replace("[@RepleaceSearch]", filters.GetWhere_AdvFilter());
             ICommand command = new Command();
             Adapter adapter = new Adapter();
-            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isInTrans, out int _retval);
+            var retval = adapter.SQL_GetFrom(command.GetText(connection, filters.GetWhere_AdvFilterASParameter(), SQLFilter), out bool IsSucc, out System.Exception exInner, out bool _isNull, out int _rowsCount);
             ResultSet<System.Data.DataTable> result = new ResultSet<System.Data.DataTable>();
             if (IsSucc)
             {
@@ -376,18 +376,18 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var retval = GetIdentHeaderSearchTable(filters);
             // Mapping follows the same pattern as GetData: parallel per row, keyed by row index,
             // then ordered back.
-            ConcurrentDictionary<long, IdentContractorHeader> tmpDic = new ConcurrentDictionary<long, Model.IdentContractorHeader>();
+            ConcurrentDictionary<long, IdentContractorHeader> mappedRows = new ConcurrentDictionary<long, Model.IdentContractorHeader>();
             if (retval.Succes)
                 Parallel.ForEach(retval.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var ValueObject = row.Mapp<Model.IdentContractorHeader>(new Model.IdentContractorHeader());
-                    tmpDic.TryAdd(index, ValueObject);
+                    mappedRows.TryAdd(index, ValueObject);
 
                 });
             result.Exception = retval.Exception;
             result.Message = retval.Message;
             result.Succes = retval.Succes;
-            result.Object = tmpDic.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
+            result.Object = mappedRows.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
             result.ObjectCount = result.Object.Count;
 
             return result;

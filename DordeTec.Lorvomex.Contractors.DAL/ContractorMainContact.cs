@@ -61,10 +61,10 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             DataTable dt;
             bool result;
             Exception error;
-            bool bFlag;
-            int iFlag;
+            bool isNull;
+            int rowsCount;
             dt = adapter.SQL_GetFrom(
-                sqlCommand.GetText(connection, filters.GetWhere_AdvFilterASParameter(), WHERE), out result, out error, out bFlag, out iFlag
+                sqlCommand.GetText(connection, filters.GetWhere_AdvFilterASParameter(), WHERE), out result, out error, out isNull, out rowsCount
                 );
             ResultSet<DataTable> rs = new ResultSet<DataTable>();
             // The table and the success flag are set only when the query succeeded; the exception
@@ -84,7 +84,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             ResultSet<Model.ContractorMainContact> rs = new ResultSet<Model.ContractorMainContact>();
             ResultSet<DataTable> table = Get(filters);
 
-            ConcurrentDictionary<long, Model.ContractorMainContact> tmpDic = new ConcurrentDictionary<long, Model.ContractorMainContact>();
+            ConcurrentDictionary<long, Model.ContractorMainContact> mappedRows = new ConcurrentDictionary<long, Model.ContractorMainContact>();
 
             // On failure no rows are mapped and the dictionary stays empty; the error details
             // still come through from SetInfo below.
@@ -94,9 +94,9 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     table.Object.Rows.Cast<DataRow>(),
                     (row, state, index) =>
                     {
-                        Model.ContractorMainContact header = row.Mapp(new Model.ContractorMainContact());
+                        Model.ContractorMainContact contact = row.Mapp(new Model.ContractorMainContact());
 
-                        tmpDic.TryAdd(index, header);
+                        mappedRows.TryAdd(index, contact);
                     });
 
             }
@@ -104,7 +104,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // Rows are keyed by their enumeration index, so sorting the dictionary restores table
             // order even though Parallel.ForEach adds them out of order; only the first mapped row
             // is kept.
-            rs.Object = tmpDic.ToListSorted().FirstOrNew();
+            rs.Object = mappedRows.ToListSorted().FirstOrNew();
 
             // A failed or empty query still yields a non-null object here, so callers must check
             // Succes rather than null to detect a miss.
@@ -156,13 +156,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
         /// </summary>
         Model.ContractorMainContact Mapp(DataRow row)
         {
-            Model.ContractorMainContact header = new Model.ContractorMainContact();
-            header.Name = row.GetValue_AsString("Name");
-            header.Guid = row.GetValue_AsGuid("Guid");
-            header.Id = row.GetValue_AsInt("Id");
-            header.MainPostOfficeAddress = row.GetValue_AsGuid("MainPostOfficeAddress");
-            header.MainTeleITContact = row.GetValue_AsGuid("MainTeleITContact");
-            return header;
+            Model.ContractorMainContact contact = new Model.ContractorMainContact();
+            contact.Name = row.GetValue_AsString("Name");
+            contact.Guid = row.GetValue_AsGuid("Guid");
+            contact.Id = row.GetValue_AsInt("Id");
+            contact.MainPostOfficeAddress = row.GetValue_AsGuid("MainPostOfficeAddress");
+            contact.MainTeleITContact = row.GetValue_AsGuid("MainTeleITContact");
+            return contact;
         }
 
     }

@@ -41,15 +41,14 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string query = Resources.STElements;
             // The filters are passed alongside the query text rather than joined into it, with
             // each value sent under its ColumnNameParameter name.
-            return new GetData(this.connection).GetTable(Filter, query);
+            return new GetData(this.connection).GetTable(Filter, Resources.STElements);
         }
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
             var get_data = GetTable(filters);
-            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            var mappedRows = new ConcurrentDictionary<long, DictionaryElements>();
             if (get_data.Succes)
             {
                 // Rows are mapped in parallel, so mapping can finish in any order. Each row is
@@ -57,39 +56,33 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 // duplicate key.
                 Parallel.ForEach(get_data.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                    {
-                       var tmp = Mapp(row);
-                       tmpDic.TryAdd(index, tmp);
+                       mappedRows.TryAdd(index, Mapp(row));
                    });
             }
 
             // If the query failed, no rows are mapped, and Object is built from an empty
             // dictionary while the query's Exception and Message are passed through.
-            var result = new ResultSet<List<DictionaryElements>>()
+            return new ResultSet<List<DictionaryElements>>()
             {
                 Exception = get_data.Exception,
                 Message = get_data.Message,
                 Succes = get_data.Succes,
-                Object = tmpDic.ToListSorted()
+                Object = mappedRows.ToListSorted()
             };
-            return result;
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByDictionary(int ElementKindId)
         {
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "ElementKindId", ColumnNameParameter = "@ElementKindId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = ElementKindId });
 
-            ResultSet<List<DictionaryElements>> result = GetData(filter);
-
-            return result;
+            return GetData(filter);
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(int ElementId)
         {
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "ElementId", ColumnNameParameter = "@ElementId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = ElementId });
 
-            ResultSet<List<DictionaryElements>> result = GetData(filter);
-
-            return result;
+            return GetData(filter);
         }
         /// <summary>
         /// Runs one query per ID in parallel. Results are keyed by each ID's position in the input
@@ -98,17 +91,16 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(List<int> ElementId)
         {
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
-            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
+            var elementsByIndex = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
             Parallel.ForEach(ElementId, (row, state, index) =>
             {
-                var tmpRes = GetDatata_ByElementId(row);
-                if (tmpRes.Succes)
+                var elementResult = GetDatata_ByElementId(row);
+                if (elementResult.Succes)
                 {
                     // An ID with no matching row stores the default value, which is null, so the
                     // list can hold nulls.
-                    var tmp = tmpRes.Object.FirstOrDefault();
-                    tmpDic.TryAdd(index, tmp);
+                    elementsByIndex.TryAdd(index, elementResult.Object.FirstOrDefault());
                 }
                 else
                 {
@@ -117,13 +109,13 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                     // from whichever one writes last; the lock keeps them from the same one.
                     lock (result)
                     {
-                        result.Exception = tmpRes.Exception;
-                        result.Message = tmpRes.Message;
-                        result.Succes = tmpRes.Succes;
+                        result.Exception = elementResult.Exception;
+                        result.Message = elementResult.Message;
+                        result.Succes = elementResult.Succes;
                     }
                 }
             });
-            result.Object = tmpDic.ToListSorted();
+            result.Object = elementsByIndex.ToListSorted();
             result.ObjectCount = result.Object.Count;
 
             return result;
@@ -133,11 +125,11 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
             List<AdvFilter> filter = new List<AdvFilter>();
             filter.Add(new AdvFilter() { ColumnName = "Guid", ColumnNameParameter = "@Guid", DataTypeTsql = SqlDbType.UniqueIdentifier, Expression = "=", Value = Value });
             ResultSet<DictionaryElements> result = new ResultSet<DictionaryElements>();
-            var resget_dataResult = GetData(filter);
-            result.SetInfo(resget_dataResult.Info);
+            var elements = GetData(filter);
+            result.SetInfo(elements.Info);
             // Takes the first match. If nothing matches, or the query failed, the element comes
             // from FirstOrNew instead of being null.
-            result.Object = resget_dataResult.Object.FirstOrNew();
+            result.Object = elements.Object.FirstOrNew();
             return result;
 
         }
@@ -147,7 +139,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         /// </summary>
         private DictionaryElements Mapp(DataRow row)
         {
-            var tmp = new DictionaryElements
+            return new DictionaryElements
             {
                 AccountNo = row.GetValue("AccountNo"),
                 Active = row.GetValue("Active"),
@@ -159,7 +151,6 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Shortcut = row.GetValue("Shortcut"),
                 Title = row.GetValue("Title"),
             };
-            return tmp;
         }
     }
 }
