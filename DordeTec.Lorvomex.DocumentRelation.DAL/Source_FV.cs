@@ -83,20 +83,20 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
             return n;
         }
         /// <summary>
-        /// Despite the variable names, MG holds the order rows and ZO the warehouse rows; the first
+        /// ZO holds the order rows and MG the warehouse rows; the first
         /// result's Info is returned unless the second query failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
-            var MG = Get_ZO(DocumentId);
+            var ZO = Get_ZO(DocumentId);
 
-            var ZO = Get_MG(DocumentId);
-            if (!ZO.Succes) MG.SetInfo(ZO.Info);
+            var MG = Get_MG(DocumentId);
+            if (!MG.Succes) ZO.SetInfo(MG.Info);
 
             // MergeAndSort appends to the first list in place, then orders the combined list by
             // Type and DocumentNumber.
-            MG.Object = MergeAndSort(MG.Object, ZO.Object);
-            return MG;
+            ZO.Object = MergeAndSort(ZO.Object, MG.Object);
+            return ZO;
         }
         public ResultSet<List<Model.Relation>> Get_ZO(int DocumentId)
         {

@@ -83,20 +83,20 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
             return n;
         }
         /// <summary>
-        /// The MG variable holds order rows and FV the sales rows; the order query's Info is
+        /// The ZO variable holds order rows and FV the sales rows; the order query's Info is
         /// returned unless the sales query failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
-            var MG = Get_ZO(DocumentId);
+            var ZO = Get_ZO(DocumentId);
 
             var FV = Get_FV(DocumentId);
-            if (!FV.Succes) MG.SetInfo(FV.Info);
+            if (!FV.Succes) ZO.SetInfo(FV.Info);
 
             // Merging mutates the order list, which then carries both sets sorted by Type and
             // DocumentNumber.
-            MG.Object = MergeAndSort(MG.Object, FV.Object);
-            return MG;
+            ZO.Object = MergeAndSort(ZO.Object, FV.Object);
+            return ZO;
         }
         public ResultSet<List<Model.Relation>> Get_ZO(int DocumentId)
         {
