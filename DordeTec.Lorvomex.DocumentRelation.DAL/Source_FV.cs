@@ -48,14 +48,14 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         internal ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {
             var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(false), Query);
-            var tmp = new ResultSet<DataTable>();
-            tmp.Object = ret.Object;
-            tmp.SetInfo(ret.Info);
-            return tmp;
+            var result = new ResultSet<DataTable>();
+            result.Object = ret.Object;
+            result.SetInfo(ret.Info);
+            return result;
         }
         internal ResultSet<List<Model.Relation>> GetListModel(string Query, int DocumentId)
         {
-            var n = new ResultSet<List<Model.Relation>>();
+            var result = new ResultSet<List<Model.Relation>>();
 
             ResultSet<DataTable> ret;
 
@@ -78,9 +78,9 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
                 });
             }
 
-            n.SetInfo(ret.Info);
-            n.Object = tmpDic.ToListSorted();
-            return n;
+            result.SetInfo(ret.Info);
+            result.Object = tmpDic.ToListSorted();
+            return result;
         }
         /// <summary>
         /// ZO holds the order rows and MG the warehouse rows; the first

@@ -52,15 +52,15 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         internal ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {
             var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(false), Query);
-            var tmp = new ResultSet<DataTable>();
-            tmp.Object = ret.Object;
-            tmp.SetInfo(ret.Info);
-            return tmp;
+            var result = new ResultSet<DataTable>();
+            result.Object = ret.Object;
+            result.SetInfo(ret.Info);
+            return result;
         }
 
         internal ResultSet<List<Model.Relation>> GetListModel(string Query, int DocumentId)
         {
-            var n = new ResultSet<List<Model.Relation>>();
+            var result = new ResultSet<List<Model.Relation>>();
 
             ResultSet<DataTable> ret;
 
@@ -87,10 +87,10 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
 
             // Info is copied even when the query failed; in that case the list comes back empty
             // rather than null.
-            n.SetInfo(ret.Info);
+            result.SetInfo(ret.Info);
             // ToListSorted turns the index-keyed dictionary into a list.
-            n.Object = tmpDic.ToListSorted();
-            return n;
+            result.Object = tmpDic.ToListSorted();
+            return result;
         }
 
         /// <summary>
