@@ -105,13 +105,13 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             Connect.Adapter.SQL.ICommand Remotecommand = new Command();
             IAdapter RemoteAadapter = new Connect.Adapter.SQL.Readers.Adapter();
 
-            SqlCommand RemoteMysqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
+            SqlCommand RemoteSqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
 
             System.Exception Remoteex = null;
             // A failed insert is rethrown with its own SQL error, so the read-back below never
             // stands in for it.
-            bool resultXMLResult = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
-            if (!resultXMLResult)
+            bool result = RemoteAadapter.SQL_Noreturn(RemoteSqlCommand, out Remoteex);
+            if (!result)
                 throw Remoteex;
 
             // The row is read again with content just to get its identity id.
@@ -213,10 +213,10 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             Connect.Adapter.SQL.ICommand Remotecommand = new Command();
             IAdapter RemoteAadapter = new Connect.Adapter.SQL.Readers.Adapter();
 
-            SqlCommand RemoteMysqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
+            SqlCommand RemoteSqlCommand = Remotecommand.GetText(connection, parameters, sqlAdd);
 
             System.Exception Remoteex = null;
-           var result = RemoteAadapter.SQL_Noreturn(RemoteMysqlCommand, out Remoteex);
+           var result = RemoteAadapter.SQL_Noreturn(RemoteSqlCommand, out Remoteex);
           var resultOut = new ResultSet<bool> { Message = result ? "" : Remoteex.Message,Succes = result, Object = result }; 
 
 
