@@ -217,11 +217,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             System.Exception Remoteex = null;
            var result = RemoteAadapter.SQL_Noreturn(RemoteSqlCommand, out Remoteex);
-          var resultOut = new ResultSet<bool> { Message = result ? "" : Remoteex.Message,Succes = result, Object = result }; 
-
-
-
-            return resultOut;
+          return new ResultSet<bool> { Message = result ? "" : Remoteex.Message,Succes = result, Object = result }; 
         }
 
 
@@ -234,9 +230,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             parameters.Add("@AttachmentGuid", SqlDbType.UniqueIdentifier, AttachmentGuid);
 
             var sql = @"delete from dr.Attachments where guid=@AttachmentGuid";
-            var result = new ExecuteData(connection).NoReturn(parameters, sql);
- 
-            return result;
+            return new ExecuteData(connection).NoReturn(parameters, sql);
         }
 
      

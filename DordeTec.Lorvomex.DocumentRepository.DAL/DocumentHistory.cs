@@ -25,9 +25,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         {
             // The query is the DocumentAttachment one, so results are attachment rows, not history
             // rows.
-            string RemoteDocumentAttachment = Resources.DocumentAttachment;
-            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
-            return results;
+            return new GetData(connection).GetTable(Filter, Resources.DocumentAttachment);
         }
     }
 }

@@ -39,9 +39,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         /// </summary>
         public Connect.Adapter.SQL.Helper.ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string RemoteDocumentAttachment = Resources.DocumentAttachment;
-            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
-            return results;
+            return new GetData(connection).GetTable(Filter, Resources.DocumentAttachment);
         }
 
 
@@ -226,10 +224,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             parameters.Add("@DocumentGuid", SqlDbType.UniqueIdentifier, DocumentGuid);
             parameters.Add("@ContentTypeGuid", SqlDbType.UniqueIdentifier, ContentTypeGuid);
 
-            var query =  new GetDataFor<DocumentRepository.Model.DocumentAttachment>(connection).Get(parameters, sql);
-
-            return query;
-            
+            return new GetDataFor<DocumentRepository.Model.DocumentAttachment>(connection).Get(parameters, sql);
         }
 
 

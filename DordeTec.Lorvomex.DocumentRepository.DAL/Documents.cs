@@ -23,9 +23,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         public Connect.Adapter.SQL.Helper.ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
             // This queries DocumentAttachment, not a documents query.
-            string RemoteDocumentAttachment = Resources.DocumentAttachment;
-            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
-            return results;
+            return new GetData(connection).GetTable(Filter, Resources.DocumentAttachment);
         }
     }
 }

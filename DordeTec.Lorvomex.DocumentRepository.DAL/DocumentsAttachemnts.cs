@@ -22,9 +22,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
         public Connect.Adapter.SQL.Helper.ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string RemoteDocumentAttachment = Resources.DocumentAttachment;
-            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
-            return results;
+            return new GetData(connection).GetTable(Filter, Resources.DocumentAttachment);
         }
 
 
@@ -38,9 +36,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             Connect.Adapter.SQL.IParameters parameters = new Connect.Adapter.SQL.Parameters();
             parameters.Add("@DocumentId", SqlDbType.Int, DocumentId);
             parameters.Add("@AttachmentId", SqlDbType.Int, AttachmentId);
-            var result = new ExecuteData(connection).NoReturn(parameters, sql);
-           
-            return result;
+            return new ExecuteData(connection).NoReturn(parameters, sql);
         }
 
         /// <summary>
@@ -58,11 +54,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             parameters.Add("@DocumentId", SqlDbType.UniqueIdentifier, DocumentGuid);
             parameters.Add("@AttachmentId", SqlDbType.UniqueIdentifier, AttachmentGuid);
 
-            var result = new ExecuteData(connection).NoReturn(parameters, sql);
-
-  
-
-            return result;
+            return new ExecuteData(connection).NoReturn(parameters, sql);
         }
 
 
@@ -77,9 +69,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             Connect.Adapter.SQL.IParameters parameters = new Connect.Adapter.SQL.Parameters();
             parameters.Add("@AttachmentGuid", SqlDbType.UniqueIdentifier, AttachmentGuid);
 
-            var result = new ExecuteData(connection).NoReturn(parameters, sql);
-
-            return result;
+            return new ExecuteData(connection).NoReturn(parameters, sql);
         }
 
 
@@ -97,13 +87,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             Connect.Adapter.SQL.IParameters parameters = new Connect.Adapter.SQL.Parameters();
             parameters.Add("@DocumentId", System.Data.SqlDbType.Int, DocumentId);
-            Connect.Adapter.SQL.Helper.ResultSet<List<DocumentRepository.Model.DocumentsAttachemnts>> resultsMaped = new GetDataFor<DocumentRepository.Model.DocumentsAttachemnts>(connection).Get(parameters, sql);
-
-
-
-
-
-            return resultsMaped;
+            return new GetDataFor<DocumentRepository.Model.DocumentsAttachemnts>(connection).Get(parameters, sql);
         }
 
         /// <summary>
@@ -117,13 +101,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
             Connect.Adapter.SQL.IParameters parameters = new Connect.Adapter.SQL.Parameters();
             parameters.Add("@DocumentGuid", System.Data.SqlDbType.UniqueIdentifier, DocumentGuid);
-            Connect.Adapter.SQL.Helper.ResultSet<List<DocumentRepository.Model.DocumentsAttachemnts>> resultsMaped = new GetDataFor<DocumentRepository.Model.DocumentsAttachemnts>(connection).Get(parameters, sql);
-
-
-
-
-
-            return resultsMaped;
+            return new GetDataFor<DocumentRepository.Model.DocumentsAttachemnts>(connection).Get(parameters, sql);
         }
 
     }
