@@ -63,9 +63,9 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                     (row, state, index) =>
                     {
 
-                        DocumentRepository.Model.DocumentAttachment obj = row.Mapp<DocumentRepository.Model.DocumentAttachment>(new DocumentRepository.Model.DocumentAttachment());
+                        DocumentRepository.Model.DocumentAttachment attachment = row.Mapp<DocumentRepository.Model.DocumentAttachment>(new DocumentRepository.Model.DocumentAttachment());
                         // Index keys are unique, so TryAdd never drops a row here.
-                        tmpDic.TryAdd(index, obj);
+                        tmpDic.TryAdd(index, attachment);
 
                     });
             }
