@@ -59,9 +59,7 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string Cmds = TSQL.ForeignOrderHeader;
-            ResultSet<DataTable> ReturnValue = new GetData(connection).GetTable(Filter, Cmds);
-            return ReturnValue;
+            return new GetData(connection).GetTable(Filter, TSQL.ForeignOrderHeader);
         }
 
         public ResultSet<List<ForeignOrderHeader>> GetData(List<AdvFilter> filters)

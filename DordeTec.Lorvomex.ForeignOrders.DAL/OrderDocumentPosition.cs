@@ -68,8 +68,7 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
                 Cmds += CustomWhere;
             }
 
-            ResultSet<System.Data.DataTable> ReturnValue = new GetData(connection).GetTable(filters, Cmds);
-            return ReturnValue;
+            return new GetData(connection).GetTable(filters, Cmds);
         }
 
         public ResultSet<List<ForeignOrderPosition>> GetData(List<AdvFilter> filters)
