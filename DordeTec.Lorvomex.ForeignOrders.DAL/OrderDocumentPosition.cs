@@ -116,12 +116,12 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
                 });
             }
 
-            ResultSet<List<ForeignOrderPosition>> ret2 = new ResultSet<List<ForeignOrderPosition>>();
-            ret2.SetInfo(dataTableResultSet.Info);
+            ResultSet<List<ForeignOrderPosition>> result = new ResultSet<List<ForeignOrderPosition>>();
+            result.SetInfo(dataTableResultSet.Info);
 
-            ret2.Object = tmpDic.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
 
-            return ret2;
+            return result;
         }
 
 
