@@ -92,12 +92,12 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<ForeignOrderHeader> returnResultSet = new ResultSet<ForeignOrderHeader>();
 
-            ResultSet<List<ForeignOrderHeader>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName= "Id", ColumnNameParameter="@Id", DataTypeC=typeof(int), DataTypeTsql=SqlDbType.Int, Expression="=", Value= OrderId } });
+            ResultSet<List<ForeignOrderHeader>> headersResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName= "Id", ColumnNameParameter="@Id", DataTypeC=typeof(int), DataTypeTsql=SqlDbType.Int, Expression="=", Value= OrderId } });
 
-            returnResultSet.Exception = dataTableResultSet.Exception;
-            returnResultSet.Message = dataTableResultSet.Message;
-            returnResultSet.Object = dataTableResultSet.Object.FirstOrDefault();
-            returnResultSet.Succes = dataTableResultSet.Succes;
+            returnResultSet.Exception = headersResultSet.Exception;
+            returnResultSet.Message = headersResultSet.Message;
+            returnResultSet.Object = headersResultSet.Object.FirstOrDefault();
+            returnResultSet.Succes = headersResultSet.Succes;
             return returnResultSet;
         }
 

@@ -129,9 +129,9 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<List<ForeignOrderPosition>> returnResultSet = new ResultSet<List<ForeignOrderPosition>>();
 
-            ResultSet<List<ForeignOrderPosition>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "DocumentId", ColumnNameParameter = "@DocumentId", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = OrderId } });
-            returnResultSet.SetInfo(dataTableResultSet.Info);
-            returnResultSet.Object = dataTableResultSet.Object.NewForEmpty();
+            ResultSet<List<ForeignOrderPosition>> positionsResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "DocumentId", ColumnNameParameter = "@DocumentId", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = OrderId } });
+            returnResultSet.SetInfo(positionsResultSet.Info);
+            returnResultSet.Object = positionsResultSet.Object.NewForEmpty();
             return returnResultSet;
         }
 
@@ -139,9 +139,9 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<ForeignOrderPosition> returnResultSet = new ResultSet<ForeignOrderPosition>();
 
-            ResultSet<List<ForeignOrderPosition>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = PosisionId } });
-            returnResultSet.SetInfo(dataTableResultSet.Info);
-            returnResultSet.Object = dataTableResultSet.Object.FirstOrNew();
+            ResultSet<List<ForeignOrderPosition>> positionsResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = PosisionId } });
+            returnResultSet.SetInfo(positionsResultSet.Info);
+            returnResultSet.Object = positionsResultSet.Object.FirstOrNew();
             return returnResultSet;
         }
 
