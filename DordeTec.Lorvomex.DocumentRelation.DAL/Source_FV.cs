@@ -48,14 +48,14 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         internal ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {
             var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(false), Query);
-            var tmp = new ResultSet<DataTable>();
-            tmp.Object = ret.Object;
-            tmp.SetInfo(ret.Info);
-            return tmp;
+            var result = new ResultSet<DataTable>();
+            result.Object = ret.Object;
+            result.SetInfo(ret.Info);
+            return result;
         }
         internal ResultSet<List<Model.Relation>> GetListModel(string Query, int DocumentId)
         {
-            var n = new ResultSet<List<Model.Relation>>();
+            var result = new ResultSet<List<Model.Relation>>();
 
             ResultSet<DataTable> ret;
 
@@ -78,25 +78,25 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
                 });
             }
 
-            n.SetInfo(ret.Info);
-            n.Object = tmpDic.ToListSorted();
-            return n;
+            result.SetInfo(ret.Info);
+            result.Object = tmpDic.ToListSorted();
+            return result;
         }
         /// <summary>
-        /// Despite the variable names, MG holds the order rows and ZO the warehouse rows; the first
+        /// ZO holds the order rows and MG the warehouse rows; the first
         /// result's Info is returned unless the second query failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
-            var MG = Get_ZO(DocumentId);
+            var ZO = Get_ZO(DocumentId);
 
-            var ZO = Get_MG(DocumentId);
-            if (!ZO.Succes) MG.SetInfo(ZO.Info);
+            var MG = Get_MG(DocumentId);
+            if (!MG.Succes) ZO.SetInfo(MG.Info);
 
             // MergeAndSort appends to the first list in place, then orders the combined list by
             // Type and DocumentNumber.
-            MG.Object = MergeAndSort(MG.Object, ZO.Object);
-            return MG;
+            ZO.Object = MergeAndSort(ZO.Object, MG.Object);
+            return ZO;
         }
         public ResultSet<List<Model.Relation>> Get_ZO(int DocumentId)
         {

@@ -48,15 +48,15 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
         public ResultSet<DataTable> Get(string Query, List<AdvFilter> filters)
         {
             var ret = new GetData(connection).GetTable(filters.GetWhere_AdvFilterASParameter(false), Query);
-            var tmp = new ResultSet<DataTable>();
-            tmp.Object = ret.Object;
-            tmp.SetInfo(ret.Info);
-            return tmp;
+            var result = new ResultSet<DataTable>();
+            result.Object = ret.Object;
+            result.SetInfo(ret.Info);
+            return result;
         }
 
         public ResultSet<List<Model.Relation>> GetListModel(string Query, int DocumentId)
         {
-            var n = new ResultSet<List<Model.Relation>>();
+            var result = new ResultSet<List<Model.Relation>>();
 
             ResultSet<DataTable> ret;
 
@@ -78,25 +78,25 @@ namespace DordeTec.Lorvomex.DocumentRelation.DAL
                 });
             }
 
-            n.SetInfo(ret.Info);
-            n.Object = tmpDic.ToListSorted();
-            return n;
+            result.SetInfo(ret.Info);
+            result.Object = tmpDic.ToListSorted();
+            return result;
         }
         /// <summary>
-        /// The MG variable holds order rows and FV the sales rows; the order query's Info is
+        /// The ZO variable holds order rows and FV the sales rows; the order query's Info is
         /// returned unless the sales query failed.
         /// </summary>
         public ResultSet<List<Model.Relation>> Get(int DocumentId)
         {
-            var MG = Get_ZO(DocumentId);
+            var ZO = Get_ZO(DocumentId);
 
             var FV = Get_FV(DocumentId);
-            if (!FV.Succes) MG.SetInfo(FV.Info);
+            if (!FV.Succes) ZO.SetInfo(FV.Info);
 
             // Merging mutates the order list, which then carries both sets sorted by Type and
             // DocumentNumber.
-            MG.Object = MergeAndSort(MG.Object, FV.Object);
-            return MG;
+            ZO.Object = MergeAndSort(ZO.Object, FV.Object);
+            return ZO;
         }
         public ResultSet<List<Model.Relation>> Get_ZO(int DocumentId)
         {

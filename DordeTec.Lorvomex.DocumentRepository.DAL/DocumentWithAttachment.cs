@@ -39,9 +39,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         /// </summary>
         public Connect.Adapter.SQL.Helper.ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string RemoteDocumentAttachment = Resources.DocumentAttachment;
-            Connect.Adapter.SQL.Helper.ResultSet<DataTable> results = new GetData(connection).GetTable(Filter, RemoteDocumentAttachment);
-            return results;
+            return new GetData(connection).GetTable(Filter, Resources.DocumentAttachment);
         }
 
 
@@ -65,9 +63,9 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
                     (row, state, index) =>
                     {
 
-                        DocumentRepository.Model.DocumentAttachment obj = row.Mapp<DocumentRepository.Model.DocumentAttachment>(new DocumentRepository.Model.DocumentAttachment());
+                        DocumentRepository.Model.DocumentAttachment attachment = row.Mapp<DocumentRepository.Model.DocumentAttachment>(new DocumentRepository.Model.DocumentAttachment());
                         // Index keys are unique, so TryAdd never drops a row here.
-                        tmpDic.TryAdd(index, obj);
+                        tmpDic.TryAdd(index, attachment);
 
                     });
             }
@@ -226,10 +224,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
             parameters.Add("@DocumentGuid", SqlDbType.UniqueIdentifier, DocumentGuid);
             parameters.Add("@ContentTypeGuid", SqlDbType.UniqueIdentifier, ContentTypeGuid);
 
-            var query =  new GetDataFor<DocumentRepository.Model.DocumentAttachment>(connection).Get(parameters, sql);
-
-            return query;
-            
+            return new GetDataFor<DocumentRepository.Model.DocumentAttachment>(connection).Get(parameters, sql);
         }
 
 

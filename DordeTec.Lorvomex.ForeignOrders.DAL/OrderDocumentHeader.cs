@@ -59,9 +59,7 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string Cmds = TSQL.ForeignOrderHeader;
-            ResultSet<DataTable> ReturnValue = new GetData(connection).GetTable(Filter, Cmds);
-            return ReturnValue;
+            return new GetData(connection).GetTable(Filter, TSQL.ForeignOrderHeader);
         }
 
         public ResultSet<List<ForeignOrderHeader>> GetData(List<AdvFilter> filters)
@@ -94,12 +92,12 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<ForeignOrderHeader> returnResultSet = new ResultSet<ForeignOrderHeader>();
 
-            ResultSet<List<ForeignOrderHeader>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName= "Id", ColumnNameParameter="@Id", DataTypeC=typeof(int), DataTypeTsql=SqlDbType.Int, Expression="=", Value= OrderId } });
+            ResultSet<List<ForeignOrderHeader>> headersResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName= "Id", ColumnNameParameter="@Id", DataTypeC=typeof(int), DataTypeTsql=SqlDbType.Int, Expression="=", Value= OrderId } });
 
-            returnResultSet.Exception = dataTableResultSet.Exception;
-            returnResultSet.Message = dataTableResultSet.Message;
-            returnResultSet.Object = dataTableResultSet.Object.FirstOrDefault();
-            returnResultSet.Succes = dataTableResultSet.Succes;
+            returnResultSet.Exception = headersResultSet.Exception;
+            returnResultSet.Message = headersResultSet.Message;
+            returnResultSet.Object = headersResultSet.Object.FirstOrDefault();
+            returnResultSet.Succes = headersResultSet.Succes;
             return returnResultSet;
         }
 

@@ -68,8 +68,7 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
                 Cmds += CustomWhere;
             }
 
-            ResultSet<System.Data.DataTable> ReturnValue = new GetData(connection).GetTable(filters, Cmds);
-            return ReturnValue;
+            return new GetData(connection).GetTable(filters, Cmds);
         }
 
         public ResultSet<List<ForeignOrderPosition>> GetData(List<AdvFilter> filters)
@@ -117,12 +116,12 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
                 });
             }
 
-            ResultSet<List<ForeignOrderPosition>> ret2 = new ResultSet<List<ForeignOrderPosition>>();
-            ret2.SetInfo(dataTableResultSet.Info);
+            ResultSet<List<ForeignOrderPosition>> result = new ResultSet<List<ForeignOrderPosition>>();
+            result.SetInfo(dataTableResultSet.Info);
 
-            ret2.Object = tmpDic.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
 
-            return ret2;
+            return result;
         }
 
 
@@ -130,9 +129,9 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<List<ForeignOrderPosition>> returnResultSet = new ResultSet<List<ForeignOrderPosition>>();
 
-            ResultSet<List<ForeignOrderPosition>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "DocumentId", ColumnNameParameter = "@DocumentId", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = OrderId } });
-            returnResultSet.SetInfo(dataTableResultSet.Info);
-            returnResultSet.Object = dataTableResultSet.Object.NewForEmpty();
+            ResultSet<List<ForeignOrderPosition>> positionsResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "DocumentId", ColumnNameParameter = "@DocumentId", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = OrderId } });
+            returnResultSet.SetInfo(positionsResultSet.Info);
+            returnResultSet.Object = positionsResultSet.Object.NewForEmpty();
             return returnResultSet;
         }
 
@@ -140,9 +139,9 @@ namespace DordeTec.Lorvomex.ForeignOrders.DAL
         {
             ResultSet<ForeignOrderPosition> returnResultSet = new ResultSet<ForeignOrderPosition>();
 
-            ResultSet<List<ForeignOrderPosition>> dataTableResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = PosisionId } });
-            returnResultSet.SetInfo(dataTableResultSet.Info);
-            returnResultSet.Object = dataTableResultSet.Object.FirstOrNew();
+            ResultSet<List<ForeignOrderPosition>> positionsResultSet = GetData(new List<AdvFilter>() { new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeC = typeof(int), DataTypeTsql = SqlDbType.Int, Expression = "=", Value = PosisionId } });
+            returnResultSet.SetInfo(positionsResultSet.Info);
+            returnResultSet.Object = positionsResultSet.Object.FirstOrNew();
             return returnResultSet;
         }
 
