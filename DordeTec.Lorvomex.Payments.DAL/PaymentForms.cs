@@ -39,9 +39,7 @@ namespace DordeTec.Lorvomex.Payments.DAL
 
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            var query = Resources.PaymentForms;
-
-            return new GetData(connection).GetTable(Filter, query);
+            return new GetData(connection).GetTable(Filter, Resources.PaymentForms);
         }
 
         public ResultSet<List<Model.PaymentForms>> GetData(List<AdvFilter> filters)
@@ -56,10 +54,7 @@ namespace DordeTec.Lorvomex.Payments.DAL
             {
                 Parallel.ForEach(result.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var dataRow = row.Mapp(new Model.PaymentForms());
-
-
-                    tmpDic.TryAdd(index, dataRow);
+                    tmpDic.TryAdd(index, row.Mapp(new Model.PaymentForms()));
 
                 });
 

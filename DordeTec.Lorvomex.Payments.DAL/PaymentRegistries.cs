@@ -77,10 +77,7 @@ namespace DordeTec.Lorvomex.Payments.DAL
                 // order despite parallel mapping.
                 Parallel.ForEach(result.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var dataRow = row.Mapp(new Register() );
-
-
-                    tmpDic.TryAdd(index, dataRow);
+                    tmpDic.TryAdd(index, row.Mapp(new Register() ));
 
                 });
             }
