@@ -40,9 +40,8 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string sql = Resources.ProductPrice;
             return new GetData(connection)
-              .GetTable(Filter, sql);
+              .GetTable(Filter, Resources.ProductPrice);
 
         }
         /// <summary>
@@ -108,8 +107,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
             Filter.Add(PriceTypeIdFilter);
             Filter.Add(DateToFilter);
 
-            var result = Get(Filter);
-            return result;
+            return Get(Filter);
         }
         public ResultSet<List<Model.ProductPrice>> Get_PriceCurrentProduct(int ProductId)
         {
@@ -139,8 +137,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
             Filter.Add(ProductIdFilter);
             Filter.Add(DateToFilter);
 
-            var result = Get(Filter);
-            return result;
+            return Get(Filter);
         }
         public ResultSet<Model.ProductPrice> Get_CurrentPriceProduct(int PriceTypeId, int ProductId)
         {
@@ -184,7 +181,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
 
             // Object is the first matching row, or null when nothing matched. Only the first is
             // returned if several current rows exist.
-            ResultSet<Model.ProductPrice> Result = new ResultSet<Model.ProductPrice>()
+            return new ResultSet<Model.ProductPrice>()
             {
                 Exception = result.Exception,
                 Message = result.Message,
@@ -192,7 +189,6 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
                 Succes = result.Succes,
                 Object = result.Object.FirstOrDefault()
             };
-            return Result;
         }
     }
 

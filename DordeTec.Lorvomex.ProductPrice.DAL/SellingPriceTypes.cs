@@ -34,9 +34,8 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string sql = Resources.SellingPriceTypes;
             return new GetData(connection)
-              .GetTable(Filter, sql);
+              .GetTable(Filter, Resources.SellingPriceTypes);
 
         }
         /// <summary>
@@ -45,10 +44,8 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
         /// </summary>
         public ResultSet<List<Model.SellingPriceTypes>> GetList(List<AdvFilter> Filter)
         {
-            var result = new GetDataFor<Model.SellingPriceTypes>(connection)
+            return new GetDataFor<Model.SellingPriceTypes>(connection)
                 .Get(Filter, Resources.SellingPriceTypes);
-                                  
-            return result;
         }
         public ResultSet<List<Model.SellingPriceTypes>> Get()
         {           
@@ -76,7 +73,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
             var result = GetList(Filter);
 
             // Object is the first matching type, or null when no row has this Id.
-            ResultSet<Model.SellingPriceTypes> Result = new ResultSet<Model.SellingPriceTypes>()
+            return new ResultSet<Model.SellingPriceTypes>()
             {
                 Exception = result.Exception,
                 Message = result.Message,
@@ -84,7 +81,6 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
                 Succes = result.Succes,
                 Object = result.Object.FirstOrDefault()
             };
-            return Result;
         }
         public ResultSet<List<Model.SellingPriceTypes>> Get_ByIsActive(bool IsActive)
         {
@@ -105,8 +101,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
             };          
             Filter.Add(IsActiveFilter);
 
-            var result = GetList(Filter);
-            return result;
+            return GetList(Filter);
         }
 
         public ResultSet<Model.SellingPriceTypes> Get_BySymbol(string Symbol)
@@ -129,7 +124,7 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
             var result = GetList(Filter);
 
             // Object is the first matching type, or null when the symbol is not found.
-            ResultSet<Model.SellingPriceTypes> Result = new ResultSet<Model.SellingPriceTypes>()
+            return new ResultSet<Model.SellingPriceTypes>()
             {
                 Exception = result.Exception,
                 Message = result.Message,
@@ -137,7 +132,6 @@ namespace DordeTec.Lorvomex.ProductPrice.DAL
                 Succes = result.Succes,
                 Object = result.Object.FirstOrDefault()
             };
-            return Result;
         }
     }
 }
