@@ -90,15 +90,14 @@ namespace DordeTec.Lorvomex.Products.DAL
         #endregion
         #region Get_ById
         /// <summary>
-        /// The argument is matched against the assembly's own Id column, not ProductId, despite its
-        /// name.
+        /// The argument is matched against the assembly's own Id column, not ProductId.
         /// </summary>
-        public ResultSet<List<Model.ProductAssembly>> Get_ById(int ProductId)
+        public ResultSet<List<Model.ProductAssembly>> Get_ById(int Id)
         {
 
             var filters = new List<AdvFilter>()
                          {
-                              new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                              new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = Id}
                           };
             return GetData(filters);
 

@@ -98,15 +98,14 @@ namespace DordeTec.Lorvomex.Products.DAL
         #endregion
         #region Get_ById
         /// <summary>
-        /// The argument is matched against the component's own Id column, whatever its name
-        /// suggests.
+        /// The argument is matched against the component's own Id column.
         /// </summary>
-        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ById(int ProductId)
+        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ById(int Id)
         {
 
             var filters = new List<AdvFilter>()
             {
-                 new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                 new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = Id}
              };
             return GetData(filters);
 
@@ -119,12 +118,12 @@ namespace DordeTec.Lorvomex.Products.DAL
         /// The argument is matched against ProductAssemblyId, so this returns all components of one
         /// assembly.
         /// </summary>
-        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ByAssemblyId(int ProductId)
+        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ByAssemblyId(int ProductAssemblyId)
         {
 
             var filters = new List<AdvFilter>()
             {
-                 new AdvFilter(){ ColumnName = "ProductAssemblyId", ColumnNameParameter= "@ProductAssemblyId", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                 new AdvFilter(){ ColumnName = "ProductAssemblyId", ColumnNameParameter= "@ProductAssemblyId", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductAssemblyId}
              };
             return GetData(filters);
 
