@@ -68,15 +68,15 @@ namespace DordeTec.Lorvomex.Products.DAL
                 Parallel.ForEach(resultSetTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
 
-                    var x = row.Mapp<Product>(new Product());
+                    var product = row.Mapp<Product>(new Product());
 
 
                     // With a null or empty FieldsDef only the base columns are mapped; extended
                     // fields are skipped.
                     if (FieldsDef == null || FieldsDef.Count() == 0)
-                        tmpDic.TryAdd(index, x);
+                        tmpDic.TryAdd(index, product);
                     else
-                        tmpDic.TryAdd(index, x.MappExtendedFields<Product>(FieldsDef, row));
+                        tmpDic.TryAdd(index, product.MappExtendedFields<Product>(FieldsDef, row));
                 });
 
             }
