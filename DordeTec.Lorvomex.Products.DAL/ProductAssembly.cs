@@ -40,9 +40,7 @@ namespace DordeTec.Lorvomex.Products.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string cmd = Resources.ProductAssemblys;
-
-            return new GetData(connection).GetTable(Filter, cmd, false);
+            return new GetData(connection).GetTable(Filter, Resources.ProductAssemblys, false);
         }
         public ResultSet<List<Model.ProductAssembly>> GetData(List<AdvFilter> filters)
         {
@@ -55,8 +53,7 @@ namespace DordeTec.Lorvomex.Products.DAL
                 Parallel.ForEach(resultSetTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
 
-                    var x = row.Mapp<Model.ProductAssembly>(new Model.ProductAssembly());
-                    tmpDic.TryAdd(index, x);
+                    tmpDic.TryAdd(index, row.Mapp<Model.ProductAssembly>(new Model.ProductAssembly()));
                 });
 
             }

@@ -39,9 +39,7 @@ namespace DordeTec.Lorvomex.Products.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string cmd = Resources.ProductAssemblysComponents;
-
-            return new GetData(connection).GetTable(Filter, cmd, false);
+            return new GetData(connection).GetTable(Filter, Resources.ProductAssemblysComponents, false);
         }
         public ResultSet<List<Model.ProductAssemblyComponents>> GetData(List<AdvFilter> filters)
         {
@@ -54,8 +52,7 @@ namespace DordeTec.Lorvomex.Products.DAL
                 Parallel.ForEach(resultSetTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
 
-                    var x = row.Mapp<Model.ProductAssemblyComponents>(new Model.ProductAssemblyComponents());
-                    tmpDic.TryAdd(index, x);
+                    tmpDic.TryAdd(index, row.Mapp<Model.ProductAssemblyComponents>(new Model.ProductAssemblyComponents()));
                 });
 
             }

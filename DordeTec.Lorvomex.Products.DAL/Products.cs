@@ -54,8 +54,7 @@ namespace DordeTec.Lorvomex.Products.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string cmd = Resources.Products;
-            return new GetData(connection).GetTable(Filter, cmd, false);
+            return new GetData(connection).GetTable(Filter, Resources.Products, false);
         }
         public ResultSet<List<Product>> GetData(List<AdvFilter> filters)
         {
