@@ -40,9 +40,7 @@ namespace DordeTec.Lorvomex.Products.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string cmd = Resources.ProductAssemblys;
-
-            return new GetData(connection).GetTable(Filter, cmd, false);
+            return new GetData(connection).GetTable(Filter, Resources.ProductAssemblys, false);
         }
         public ResultSet<List<Model.ProductAssembly>> GetData(List<AdvFilter> filters)
         {
@@ -55,8 +53,7 @@ namespace DordeTec.Lorvomex.Products.DAL
                 Parallel.ForEach(resultSetTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
 
-                    var x = row.Mapp<Model.ProductAssembly>(new Model.ProductAssembly());
-                    tmpDic.TryAdd(index, x);
+                    tmpDic.TryAdd(index, row.Mapp<Model.ProductAssembly>(new Model.ProductAssembly()));
                 });
 
             }
@@ -90,15 +87,14 @@ namespace DordeTec.Lorvomex.Products.DAL
         #endregion
         #region Get_ById
         /// <summary>
-        /// The argument is matched against the assembly's own Id column, not ProductId, despite its
-        /// name.
+        /// The argument is matched against the assembly's own Id column, not ProductId.
         /// </summary>
-        public ResultSet<List<Model.ProductAssembly>> Get_ById(int ProductId)
+        public ResultSet<List<Model.ProductAssembly>> Get_ById(int Id)
         {
 
             var filters = new List<AdvFilter>()
                          {
-                              new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                              new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = Id}
                           };
             return GetData(filters);
 

@@ -39,9 +39,7 @@ namespace DordeTec.Lorvomex.Products.DAL
         }
         public ResultSet<DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string cmd = Resources.ProductAssemblysComponents;
-
-            return new GetData(connection).GetTable(Filter, cmd, false);
+            return new GetData(connection).GetTable(Filter, Resources.ProductAssemblysComponents, false);
         }
         public ResultSet<List<Model.ProductAssemblyComponents>> GetData(List<AdvFilter> filters)
         {
@@ -54,8 +52,7 @@ namespace DordeTec.Lorvomex.Products.DAL
                 Parallel.ForEach(resultSetTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
 
-                    var x = row.Mapp<Model.ProductAssemblyComponents>(new Model.ProductAssemblyComponents());
-                    tmpDic.TryAdd(index, x);
+                    tmpDic.TryAdd(index, row.Mapp<Model.ProductAssemblyComponents>(new Model.ProductAssemblyComponents()));
                 });
 
             }
@@ -98,15 +95,14 @@ namespace DordeTec.Lorvomex.Products.DAL
         #endregion
         #region Get_ById
         /// <summary>
-        /// The argument is matched against the component's own Id column, whatever its name
-        /// suggests.
+        /// The argument is matched against the component's own Id column.
         /// </summary>
-        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ById(int ProductId)
+        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ById(int Id)
         {
 
             var filters = new List<AdvFilter>()
             {
-                 new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                 new AdvFilter(){ ColumnName = "Id", ColumnNameParameter= "@Id", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = Id}
              };
             return GetData(filters);
 
@@ -119,12 +115,12 @@ namespace DordeTec.Lorvomex.Products.DAL
         /// The argument is matched against ProductAssemblyId, so this returns all components of one
         /// assembly.
         /// </summary>
-        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ByAssemblyId(int ProductId)
+        public ResultSet<List<Model.ProductAssemblyComponents>> Get_ByAssemblyId(int ProductAssemblyId)
         {
 
             var filters = new List<AdvFilter>()
             {
-                 new AdvFilter(){ ColumnName = "ProductAssemblyId", ColumnNameParameter= "@ProductAssemblyId", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductId}
+                 new AdvFilter(){ ColumnName = "ProductAssemblyId", ColumnNameParameter= "@ProductAssemblyId", DataTypeC = typeof(int), DataTypeTsql = System.Data.SqlDbType.Int, Value = ProductAssemblyId}
              };
             return GetData(filters);
 
