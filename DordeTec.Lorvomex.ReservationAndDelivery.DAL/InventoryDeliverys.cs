@@ -220,7 +220,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                     // CalcReservLeft gives min(demand left, available), never negative for a
                     // non-negative demand. Example: 10 left and 4 available gives 4; 2 left and 5
                     // available gives 2.
-                    QDemandLeft = CalcReservLeft(Convert.ToDecimal(QDemandLeft), delivery.Delivery_AvailableQuantity);
+                    QDemandLeft = CalcReservLeft(QDemandLeft, delivery.Delivery_AvailableQuantity);
                     var newDeliver = delivery.ToInventoryDeliverysDemand();
 
                     // With a non-negative demand this branch is always taken; the else branch is

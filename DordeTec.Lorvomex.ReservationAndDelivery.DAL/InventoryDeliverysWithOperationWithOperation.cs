@@ -364,7 +364,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 {
                     // CalcReservLeft never returns less than zero for positive stock, so the else
                     // branch below runs only with a negative HaveStock passed in.
-                    HaveStock = CalcReservLeft(Convert.ToDecimal(HaveStock), item.Delivery_AvailableQuantity);
+                    HaveStock = CalcReservLeft(HaveStock, item.Delivery_AvailableQuantity);
                     InventoryDeliverysDemand InvDelivDemand = item.ToInventoryDeliverysDemand();
                     if (HaveStock >= 0)
                     {
