@@ -114,8 +114,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseIdAndProductId(Int32 Delivery_InventoryId, Int32 Delivery_ProductId , bool? Delivery_IsIssued=null, bool? Delivery_IsExhausted=null)
         {
 
-            var obj = new Model.WareHauseOutPositionDelivery();
-
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter { ColumnName = "Delivery_InventoryId", ColumnNameParameter = "@Delivery_InventoryId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = Delivery_InventoryId });
             filters.Add(new AdvFilter { ColumnName = "Delivery_ProductId", ColumnNameParameter = "@Delivery_ProductId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = Delivery_ProductId });
@@ -140,8 +138,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseCodeAndProductCode(String Delivery_InventoryCode, String Delivery_ProductCode, bool? Delivery_IsIssued = null, bool? Delivery_IsExhausted = null)
         {
 
-            var obj = new Model.WareHauseOutPositionDelivery();
-
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter { ColumnName = "Delivery_InventoryCode", ColumnNameParameter = "@Delivery_InventoryCode", DataTypeTsql = SqlDbType.NVarChar, Expression = "=", Value = Delivery_InventoryCode });
             filters.Add(new AdvFilter { ColumnName = "Delivery_ProductCode", ColumnNameParameter = "@Delivery_ProductCode", DataTypeTsql = SqlDbType.NVarChar, Expression = "=", Value = Delivery_ProductCode });
@@ -163,8 +159,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByDeliveryName(String Delivery_Name)
         {
 
-            var obj = new Model.WareHauseOutPositionDelivery();
-
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter {ColumnName = "Delivery_Name", ColumnNameParameter = "@Delivery_Name", DataTypeTsql = SqlDbType.NVarChar, Expression="=",  Value = Delivery_Name });
 
@@ -174,7 +168,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         }
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseDocument(int DocumentId)
         {
-            var obj = new Model.WareHauseOutPositionDelivery();
             List<AdvFilter> filters = new List<AdvFilter>();
             // The document id is matched against the WareHauseId column.
             filters.Add(new AdvFilter { ColumnName = "WareHauseId", ColumnNameParameter = "@WareHauseId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = DocumentId });
