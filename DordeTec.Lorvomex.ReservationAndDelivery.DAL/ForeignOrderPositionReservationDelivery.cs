@@ -54,8 +54,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         {
             var qry = Resources.ReservationAndDelivery_ForeignOrders;
 
-            var dba = new GetData(connection);
-            return dba.GetTable(Filter, qry,false);
+            return new GetData(connection).GetTable(Filter, qry,false);
 
         }
 

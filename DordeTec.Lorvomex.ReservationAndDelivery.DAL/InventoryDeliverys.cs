@@ -58,8 +58,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             // The base SELECT comes from the Deliverys resource, and the filters are added to it
             // by GetData.
             string query = Resources.Deliverys;
-            var result = new GetData(connection).GetTable(Filter, query, false);
-            return result;
+            return new GetData(connection).GetTable(Filter, query, false);
         }
         public ResultSet<List<Model.InventoryDeliverys>> GetData(List<AdvFilter> filters)
         {

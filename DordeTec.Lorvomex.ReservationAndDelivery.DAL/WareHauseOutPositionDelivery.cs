@@ -69,8 +69,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         {
             var qry = Resources.Delivery_WareHause_OUT;
 
-            var dba = new GetData(connection);
-            return dba.GetTable(Filter, qry,false);
+            return new GetData(connection).GetTable(Filter, qry,false);
 
         }
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> GetData(List<AdvFilter> filters)
