@@ -97,7 +97,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             ResultSet<DataTable> rsTable = GetTable(filters);
 
             // Mapped and result
-            var tmpDic = new ConcurrentDictionary<long, InventoryDeliverysWithOperation>();
+            var itemsByIndex = new ConcurrentDictionary<long, InventoryDeliverysWithOperation>();
             var result = new ResultSet<List<InventoryDeliverysWithOperation>>();
             if (rsTable.Succes)
             {
@@ -105,13 +105,13 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 // restore the query order afterwards.
                 Parallel.ForEach(rsTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    var v = row.Mapp<InventoryDeliverysWithOperation>(new InventoryDeliverysWithOperation());
-                    tmpDic.TryAdd(index, v.MappExtendedFields(FieldsDef, row));
+                    var item = row.Mapp<InventoryDeliverysWithOperation>(new InventoryDeliverysWithOperation());
+                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
                 });
             }
             // Info is copied even when the query failed; Object is then an empty list, not null.
             result.SetInfo(rsTable.Info);
-            result.Object = tmpDic.ToListSorted();
+            result.Object = itemsByIndex.ToListSorted();
             return result;
         }
 

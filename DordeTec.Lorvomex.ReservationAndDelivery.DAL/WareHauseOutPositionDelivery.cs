@@ -77,7 +77,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
             var resultSet = GetTable(filters);
 
-            var tmpDic = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
+            var itemsByIndex = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
 
 
 
@@ -92,8 +92,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 {
                     // Rows are mapped in parallel, so the loop index is used as the key to keep
                     // each object tied to its row's position in the table.
-                    var obj = row.Mapp<Model.WareHauseOutPositionDelivery>(new Model.WareHauseOutPositionDelivery());
-                    tmpDic.TryAdd(index, obj.MappExtendedFields(FieldsDef,row));
+                    var item = row.Mapp<Model.WareHauseOutPositionDelivery>(new Model.WareHauseOutPositionDelivery());
+                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
                 });
             }
             // Success, message and exception are carried over even when mapping was skipped, so a
@@ -101,7 +101,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             resultSetCustom.SetInfo(resultSet.Info);
             // ToListSorted restores row order from the index keys, since the parallel loop adds
             // entries in no fixed order.
-            resultSetCustom.Object = tmpDic.ToListSorted();
+            resultSetCustom.Object = itemsByIndex.ToListSorted();
             return resultSetCustom;
 
         }
