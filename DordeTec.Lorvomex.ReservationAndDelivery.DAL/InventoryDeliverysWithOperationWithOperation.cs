@@ -346,9 +346,9 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
             // use for calc
             decimal QuantityDemandTmp = QuantityDemand;
-            // HaveStock starts as the full demand and carries the amount still wanted into
+            // DemandLeft starts as the full demand and carries the amount still wanted into
             // CalcReservLeft on each step.
-            decimal HaveStock = QuantityDemand;
+            decimal DemandLeft = QuantityDemand;
 
             // Deliveries with nothing available are skipped, and ordering by Delivery_Date takes
             // from the oldest first.
@@ -363,20 +363,20 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 if (!hasZero)
                 {
                     // CalcReservLeft never returns less than zero for positive stock, so the else
-                    // branch below runs only with a negative HaveStock passed in.
-                    HaveStock = CalcReservLeft(HaveStock, item.Delivery_AvailableQuantity);
+                    // branch below runs only with a negative DemandLeft passed in.
+                    DemandLeft = CalcReservLeft(DemandLeft, item.Delivery_AvailableQuantity);
                     InventoryDeliverysDemand InvDelivDemand = item.ToInventoryDeliverysDemand();
-                    if (HaveStock >= 0)
+                    if (DemandLeft >= 0)
                     {
-                        decimal take = HaveStock;
-                        // Worked example, demand 10 with stocks 4 then 8: first take 4, HaveStock
+                        decimal take = DemandLeft;
+                        // Worked example, demand 10 with stocks 4 then 8: first take 4, DemandLeft
                         // becomes 10-4=6 and the remaining demand 6; second take min(6,8)=6,
-                        // HaveStock becomes 6-6=0 and the loop stops adding.
-                        HaveStock = QuantityDemandTmp - HaveStock;
+                        // DemandLeft becomes 6-6=0 and the loop stops adding.
+                        DemandLeft = QuantityDemandTmp - DemandLeft;
                         QuantityDemandTmp -= take;
                         // Reaching zero ends the allocation; later deliveries are still iterated
                         // but only update the codes.
-                        if (HaveStock == 0)
+                        if (DemandLeft == 0)
                         {
                             hasZero = true;
                         }
@@ -385,7 +385,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                     }
                     else
                     {
-                        InvDelivDemand.Take = item.Delivery_AvailableQuantity + HaveStock;
+                        InvDelivDemand.Take = item.Delivery_AvailableQuantity + DemandLeft;
                         DemandQuantity.Deliverys.Add(InvDelivDemand);
                         hasZero = true;
                     }
