@@ -69,8 +69,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         {
             var qry = Resources.Delivery_WareHause_OUT;
 
-            var dba = new GetData(connection);
-            return dba.GetTable(Filter, qry,false);
+            return new GetData(connection).GetTable(Filter, qry,false);
 
         }
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> GetData(List<AdvFilter> filters)
@@ -78,7 +77,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
             var resultSet = GetTable(filters);
 
-            var tmpDic = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
+            var itemsByIndex = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
 
 
 
@@ -93,8 +92,8 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 {
                     // Rows are mapped in parallel, so the loop index is used as the key to keep
                     // each object tied to its row's position in the table.
-                    var obj = row.Mapp<Model.WareHauseOutPositionDelivery>(new Model.WareHauseOutPositionDelivery());
-                    tmpDic.TryAdd(index, obj.MappExtendedFields(FieldsDef,row));
+                    var item = row.Mapp<Model.WareHauseOutPositionDelivery>(new Model.WareHauseOutPositionDelivery());
+                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
                 });
             }
             // Success, message and exception are carried over even when mapping was skipped, so a
@@ -102,7 +101,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             resultSetCustom.SetInfo(resultSet.Info);
             // ToListSorted restores row order from the index keys, since the parallel loop adds
             // entries in no fixed order.
-            resultSetCustom.Object = tmpDic.ToListSorted();
+            resultSetCustom.Object = itemsByIndex.ToListSorted();
             return resultSetCustom;
 
         }
@@ -113,8 +112,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         /// </summary>
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseIdAndProductId(Int32 Delivery_InventoryId, Int32 Delivery_ProductId , bool? Delivery_IsIssued=null, bool? Delivery_IsExhausted=null)
         {
-
-            var obj = new Model.WareHauseOutPositionDelivery();
 
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter { ColumnName = "Delivery_InventoryId", ColumnNameParameter = "@Delivery_InventoryId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = Delivery_InventoryId });
@@ -140,8 +137,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseCodeAndProductCode(String Delivery_InventoryCode, String Delivery_ProductCode, bool? Delivery_IsIssued = null, bool? Delivery_IsExhausted = null)
         {
 
-            var obj = new Model.WareHauseOutPositionDelivery();
-
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter { ColumnName = "Delivery_InventoryCode", ColumnNameParameter = "@Delivery_InventoryCode", DataTypeTsql = SqlDbType.NVarChar, Expression = "=", Value = Delivery_InventoryCode });
             filters.Add(new AdvFilter { ColumnName = "Delivery_ProductCode", ColumnNameParameter = "@Delivery_ProductCode", DataTypeTsql = SqlDbType.NVarChar, Expression = "=", Value = Delivery_ProductCode });
@@ -163,8 +158,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByDeliveryName(String Delivery_Name)
         {
 
-            var obj = new Model.WareHauseOutPositionDelivery();
-
             var filters = new List<AdvFilter>();
             filters.Add(new AdvFilter {ColumnName = "Delivery_Name", ColumnNameParameter = "@Delivery_Name", DataTypeTsql = SqlDbType.NVarChar, Expression="=",  Value = Delivery_Name });
 
@@ -174,7 +167,6 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         }
         public ResultSet<List<Model.WareHauseOutPositionDelivery>> Get_ByWareHauseDocument(int DocumentId)
         {
-            var obj = new Model.WareHauseOutPositionDelivery();
             List<AdvFilter> filters = new List<AdvFilter>();
             // The document id is matched against the WareHauseId column.
             filters.Add(new AdvFilter { ColumnName = "WareHauseId", ColumnNameParameter = "@WareHauseId", DataTypeTsql = SqlDbType.Int, Expression = "=", Value = DocumentId });
