@@ -98,10 +98,10 @@ namespace DordeTec.Lorvomex.SalesDocument
         /// <param name="Contractor"> Informacja przygotować kontrahenta</param>
         public void Load(int SalesId, bool Position = true, bool Contractor = true)
         {
-            var filer = new List<AdvFilter>();
+            var filters = new List<AdvFilter>();
             // Filters on the internal Id, so at most one header is expected unless ids repeat.
-            filer.Add(new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeTsql = System.Data.SqlDbType.Int, Expression = "=", Value = SalesId });
-            Load(filer, Position, Contractor);
+            filters.Add(new AdvFilter() { ColumnName = "Id", ColumnNameParameter = "@Id", DataTypeTsql = System.Data.SqlDbType.Int, Expression = "=", Value = SalesId });
+            Load(filters, Position, Contractor);
         }
 
         public void Load(List<AdvFilter> filters, bool Position, bool Contractor)
