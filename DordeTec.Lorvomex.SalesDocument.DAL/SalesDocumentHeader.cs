@@ -176,8 +176,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
                 });
                 index++;
             }
-            helper.ResultSet<List<SalesDocumentHeaderModel>> result = GetData(filters);
-            return result;
+            return GetData(filters);
         }
 
         internal helper.ResultSet<List<SalesDocumentHeaderModel>> GetData_ById_chunk(List<int> value)
@@ -198,8 +197,7 @@ namespace DordeTec.Lorvomex.SalesDocument.DAL
                 });
                 index++;
             }
-            helper.ResultSet<List<SalesDocumentHeaderModel>> result = GetData(filters);
-            return result;
+            return GetData(filters);
         }
         /// <summary>
         /// Duplicates are dropped, then keys go in batches of 100, so 250 distinct Ids make three
