@@ -66,10 +66,10 @@ namespace DordeTec.Lorvomex.WareHause.DAL
                 // completes.
                 System.Threading.Tasks.Parallel.ForEach(data.Object.Rows.Cast<System.Data.DataRow>(), (row, state, index) =>
                 {
-                    var val = row.Mapp(new Model.WareHause());
+                    var model = row.Mapp(new Model.WareHause());
                     // The keys come from a unique loop index, so TryAdd never meets a duplicate
                     // and no row is dropped.
-                    tmpDic.TryAdd(index, val);
+                    tmpDic.TryAdd(index, model);
                 });
             }
             var response = new Connect.Adapter.SQL.Helper.ResultSet<System.Collections.Generic.List<Model.WareHause>>();
