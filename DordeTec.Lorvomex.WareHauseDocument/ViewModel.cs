@@ -84,17 +84,17 @@ namespace DordeTec.Lorvomex.WareHauseDocument
         public void Load()
         {
             Documents.Clear();
-            foreach (var h in DAL_DocumenHeader.GetData().Object)
+            foreach (var header in DAL_DocumenHeader.GetData().Object)
             {
-                Documents.Add(new Model.WareHauseDocument() { Header = h });
+                Documents.Add(new Model.WareHauseDocument() { Header = header });
             }
         }
         private void Load_Header(List<AdvFilter> filters)
         {
             Documents.Clear();
-            foreach (var h in DAL_DocumenHeader.GetData(filters).Object)
+            foreach (var header in DAL_DocumenHeader.GetData(filters).Object)
             {
-                Documents.Add(new Model.WareHauseDocument() { Header = h });
+                Documents.Add(new Model.WareHauseDocument() { Header = header });
             }
         }
         public void Load(int WareHauseDocumentId, bool Position = true, bool Contractor = true)
@@ -121,12 +121,12 @@ namespace DordeTec.Lorvomex.WareHauseDocument
             Load_Header(filters);
             if (Position)
             {
-                foreach(var d in Documents)
-                    d.Positions = DAL_DocumenPosition.GetData_ByWareHauseDocumentId(d.Header.Id).Object;
+                foreach(var document in Documents)
+                    document.Positions = DAL_DocumenPosition.GetData_ByWareHauseDocumentId(document.Header.Id).Object;
             }
             if (Contractor)
             {
-                foreach (var d in Documents)
+                foreach (var document in Documents)
                 {
                     // A fresh contractor DAL per document keeps one document's contractor or
                     // delivery address from carrying over to the next.
@@ -134,13 +134,13 @@ namespace DordeTec.Lorvomex.WareHauseDocument
                     Contractors.DAL.CurrentContractor dal_deliveryaddress = new Contractors.DAL.CurrentContractor(ContextApp.SqlConnection, ExtendContractor);
                     // With no ContractorId or ContractorAddressId, that part is not loaded and the
                     // document takes whatever the new DAL's model holds.
-                    if (d.Header.ContractorId.HasValue)
-                        dal.LoadData(d.Header.ContractorId.Value, false, false, false, false, false, false);
-                    if (d.Header.ContractorAddressId.HasValue)
-                        dal.LoadDelivery(d.Header.ContractorAddressId.Value);
+                    if (document.Header.ContractorId.HasValue)
+                        dal.LoadData(document.Header.ContractorId.Value, false, false, false, false, false, false);
+                    if (document.Header.ContractorAddressId.HasValue)
+                        dal.LoadDelivery(document.Header.ContractorAddressId.Value);
                     DordeTec.Lorvomex.Contractors.Model.CurrentContractor model = dal.Model_CurrentContractor;
-                    d.Contractor = model.Header;
-                    d.DeliveryAdress = model.AdressDelivery;
+                    document.Contractor = model.Header;
+                    document.DeliveryAdress = model.AdressDelivery;
                 }
             }
         }
