@@ -84,8 +84,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 additonalColumnNameParameter++;
             }
 
-            ResultSet<List<Model.WareHauseDocumentHeader>> Result = GetData(filters);
-            return Result;
+            return GetData(filters);
         }
 
         internal ResultSet<List<Model.WareHauseDocumentHeader>> GetData_ById_chunk(List<int> value)
@@ -111,8 +110,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 additonalColumnNameParameter++;
             }
 
-            ResultSet<List<Model.WareHauseDocumentHeader>> Result = GetData(filters);
-            return Result;
+            return GetData(filters);
         }
 
         private List<ExtendedFieldsDefinition> FieldsDef { get; set; }
@@ -139,12 +137,11 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 Parallel.ForEach(Table.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     Model.WareHauseDocumentHeader item = row.Mapp<Model.WareHauseDocumentHeader>(new Model.WareHauseDocumentHeader());
-                    Model.WareHauseDocumentHeader _tmpObj = item;
 
                     // Each index is unique, so TryAdd never meets a duplicate key here; FieldsDef
                     // is read concurrently by every worker and must not be changed while this
                     // runs.
-                    tmpDic.TryAdd(index, _tmpObj.MappExtendedFields(FieldsDef, row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
                 });
             }
 

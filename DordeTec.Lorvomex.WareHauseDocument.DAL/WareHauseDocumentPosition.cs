@@ -85,8 +85,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
           }
 
 
-          var rs = GetData(Filters);
-          return rs;
+          return GetData(Filters);
      }
 
      internal ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ById_chunk(List<int> value)
@@ -110,8 +109,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
           }
 
 
-          var rs = GetData(Filters);
-          return rs;
+          return GetData(Filters);
      }
 
      internal ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ByWareHauseDocumentGuid_chunk(List<Guid> value)
@@ -135,8 +133,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
           }
 
 
-          var rs = GetData(Filters);
-          return rs;
+          return GetData(Filters);
      }
 
      internal ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ByWareHauseDocumentId_chunk(List<int> value)
@@ -160,8 +157,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
           }
 
 
-          var rs = GetData(Filters);
-          return rs;
+          return GetData(Filters);
      }
 
 
