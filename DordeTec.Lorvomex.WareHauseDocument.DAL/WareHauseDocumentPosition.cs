@@ -263,9 +263,9 @@ Res.Object = new List<Model.WareHauseDocumentPosition>();
 // Keys are deduplicated before chunking, so repeated ids cost no extra parameters, and each chunk
 // holds at most 100 keys, which keeps the parameter count of one query bounded. An empty input
 // list runs no query and returns an empty, non-null list.
-foreach (var _item in value.Distinct().ToList().ChunkBy(100))
+foreach (var chunk in value.Distinct().ToList().ChunkBy(100))
 {
-var rs = GetData_ById_chunk(_item);
+var rs = GetData_ById_chunk(chunk);
 // SetInfo runs once per chunk; a failed chunk ends the loop, so its failure is the info returned.
 // Rows from the chunks before it are kept.
 Res.SetInfo(rs.Info);
@@ -283,9 +283,9 @@ public ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ByGuid(List<Guid
 var Res = new ResultSet<List<Model.WareHauseDocumentPosition>>();
 Res.Object = new List<Model.WareHauseDocumentPosition>();
 // Guid lookups follow the same distinct, 100-key chunking as the id overload.
-foreach (var _item in value.Distinct().ToList().ChunkBy(100))
+foreach (var chunk in value.Distinct().ToList().ChunkBy(100))
 {
-var rs = GetData_ByGuid_chunk(_item);
+var rs = GetData_ByGuid_chunk(chunk);
 Res.SetInfo(rs.Info);
 if (!rs.Succes) break;
 if (rs.Object != null)
@@ -300,9 +300,9 @@ public ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ByWareHauseDocum
 {
 var Res = new ResultSet<List<Model.WareHauseDocumentPosition>>();
 Res.Object = new List<Model.WareHauseDocumentPosition>();
-foreach (var _item in value.Distinct().ToList().ChunkBy(100))
+foreach (var chunk in value.Distinct().ToList().ChunkBy(100))
 {
-var rs = GetData_ByWareHauseDocumentId_chunk(_item);
+var rs = GetData_ByWareHauseDocumentId_chunk(chunk);
 Res.SetInfo(rs.Info);
 if (!rs.Succes) break;
 if (rs.Object != null)
@@ -317,9 +317,9 @@ public ResultSet<List<Model.WareHauseDocumentPosition>> GetData_ByWareHauseDocum
 {
 var Res = new ResultSet<List<Model.WareHauseDocumentPosition>>();
 Res.Object = new List<Model.WareHauseDocumentPosition>();
-foreach (var _item in value.Distinct().ToList().ChunkBy(100))
+foreach (var chunk in value.Distinct().ToList().ChunkBy(100))
 {
-var rs = GetData_ByWareHauseDocumentGuid_chunk(_item);
+var rs = GetData_ByWareHauseDocumentGuid_chunk(chunk);
 Res.SetInfo(rs.Info);
 if (!rs.Succes) break;
 if (rs.Object != null)
