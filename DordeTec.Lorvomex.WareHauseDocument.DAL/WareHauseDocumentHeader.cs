@@ -116,11 +116,11 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
         private List<ExtendedFieldsDefinition> FieldsDef { get; set; }
         public ResultSet<System.Data.DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string Viewname = Resources.WareHauseDocumentHeader;
+            string query = Resources.WareHauseDocumentHeader;
 
             // All queries read from the view whose name is stored in the resources, through the
             // shared GetData helper on this connection.
-            return new GetData(connection).GetTable(Filter, Viewname , false, null,null);
+            return new GetData(connection).GetTable(Filter, query , false, null,null);
         }
         public ResultSet<List<Model.WareHauseDocumentHeader>> GetData(List<AdvFilter> filters)
         {
