@@ -84,8 +84,7 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 additonalColumnNameParameter++;
             }
 
-            ResultSet<List<Model.WareHauseDocumentHeader>> Result = GetData(filters);
-            return Result;
+            return GetData(filters);
         }
 
         internal ResultSet<List<Model.WareHauseDocumentHeader>> GetData_ById_chunk(List<int> value)
@@ -111,18 +110,17 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 additonalColumnNameParameter++;
             }
 
-            ResultSet<List<Model.WareHauseDocumentHeader>> Result = GetData(filters);
-            return Result;
+            return GetData(filters);
         }
 
         private List<ExtendedFieldsDefinition> FieldsDef { get; set; }
         public ResultSet<System.Data.DataTable> GetTable(List<AdvFilter> Filter)
         {
-            string Viewname = Resources.WareHauseDocumentHeader;
+            string query = Resources.WareHauseDocumentHeader;
 
             // All queries read from the view whose name is stored in the resources, through the
             // shared GetData helper on this connection.
-            return new GetData(connection).GetTable(Filter, Viewname , false, null,null);
+            return new GetData(connection).GetTable(Filter, query , false, null,null);
         }
         public ResultSet<List<Model.WareHauseDocumentHeader>> GetData(List<AdvFilter> filters)
         {
@@ -139,12 +137,11 @@ namespace DordeTec.Lorvomex.WareHauseDocument.DAL
                 Parallel.ForEach(Table.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     Model.WareHauseDocumentHeader item = row.Mapp<Model.WareHauseDocumentHeader>(new Model.WareHauseDocumentHeader());
-                    Model.WareHauseDocumentHeader _tmpObj = item;
 
                     // Each index is unique, so TryAdd never meets a duplicate key here; FieldsDef
                     // is read concurrently by every worker and must not be changed while this
                     // runs.
-                    tmpDic.TryAdd(index, _tmpObj.MappExtendedFields(FieldsDef, row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
                 });
             }
 
