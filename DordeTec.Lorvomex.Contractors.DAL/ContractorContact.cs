@@ -70,7 +70,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var data = Get(filters);
             // Keys are row indexes so the parallel mapping can write out of order and the list can
             // be rebuilt in row order afterwards.
-            ConcurrentDictionary<long, Model.ContractorContact> mappedRows = new ConcurrentDictionary<long, Model.ContractorContact>();
+            ConcurrentDictionary<long, Model.ContractorContact> tmpDic = new ConcurrentDictionary<long, Model.ContractorContact>();
             if (data.Succes)
             {
 
@@ -80,13 +80,13 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     Model.ContractorContact value = row.Mapp(new Model.ContractorContact());
 
                     // Indexes are unique per row, so TryAdd never rejects an entry.
-                    mappedRows.TryAdd(index, value);
+                    tmpDic.TryAdd(index, value);
 
                 });
             }
             ret.SetInfo(data.Info);
             // When the query failed the dictionary is empty, so Object is an empty list, not null.
-            ret.Object = mappedRows.ToListSorted();
+            ret.Object = tmpDic.ToListSorted();
             return ret;
         }
 

@@ -120,7 +120,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
         {
             ResultSet<List<Model.ContractorHeader>> result = new ResultSet<List<Model.ContractorHeader>>();
             var retval = Get(filters);
-            ConcurrentDictionary<long, Model.ContractorHeader> mappedRows = new ConcurrentDictionary<long, Model.ContractorHeader>();
+            ConcurrentDictionary<long, Model.ContractorHeader> tmpDic = new ConcurrentDictionary<long, Model.ContractorHeader>();
             if (retval.Succes)
                 Parallel.ForEach(retval.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
@@ -131,11 +131,11 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     // definitions are present. Otherwise only the plain header columns are filled.
                     if (FieldsDef == null || FieldsDef.Count() == 0)
                     {
-                        mappedRows.TryAdd(index, ValueObject);
+                        tmpDic.TryAdd(index, ValueObject);
                     }
                     else
                     {
-                        mappedRows.TryAdd(index, ValueObject.MappExtendedFields(FieldsDef, row));
+                        tmpDic.TryAdd(index, ValueObject.MappExtendedFields(FieldsDef, row));
                     }
 
                 });
@@ -144,7 +144,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             result.Succes = retval.Succes;
             // Ordering by key brings back the database row order that the parallel mapping lost.
             // For example, rows 0,1,2 finishing as 2,0,1 come out as 0,1,2.
-            result.Object = mappedRows.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
+            result.Object = tmpDic.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
             // The count covers mapped rows. It is zero when the query failed, because nothing was
             // added.
             result.ObjectCount = result.Object.Count;
@@ -376,18 +376,18 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             var retval = GetIdentHeaderSearchTable(filters);
             // Mapping follows the same pattern as GetData: parallel per row, keyed by row index,
             // then ordered back.
-            ConcurrentDictionary<long, IdentContractorHeader> mappedRows = new ConcurrentDictionary<long, Model.IdentContractorHeader>();
+            ConcurrentDictionary<long, IdentContractorHeader> tmpDic = new ConcurrentDictionary<long, Model.IdentContractorHeader>();
             if (retval.Succes)
                 Parallel.ForEach(retval.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var ValueObject = row.Mapp<Model.IdentContractorHeader>(new Model.IdentContractorHeader());
-                    mappedRows.TryAdd(index, ValueObject);
+                    tmpDic.TryAdd(index, ValueObject);
 
                 });
             result.Exception = retval.Exception;
             result.Message = retval.Message;
             result.Succes = retval.Succes;
-            result.Object = mappedRows.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
+            result.Object = tmpDic.OrderBy(entry => entry.Key).ToDictionary(entry => entry.Key, entry => entry.Value).OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value).Values.ToList();
             result.ObjectCount = result.Object.Count;
 
             return result;

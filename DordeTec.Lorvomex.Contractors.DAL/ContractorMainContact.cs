@@ -84,7 +84,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             ResultSet<Model.ContractorMainContact> rs = new ResultSet<Model.ContractorMainContact>();
             ResultSet<DataTable> table = Get(filters);
 
-            ConcurrentDictionary<long, Model.ContractorMainContact> mappedRows = new ConcurrentDictionary<long, Model.ContractorMainContact>();
+            ConcurrentDictionary<long, Model.ContractorMainContact> tmpDic = new ConcurrentDictionary<long, Model.ContractorMainContact>();
 
             // On failure no rows are mapped and the dictionary stays empty; the error details
             // still come through from SetInfo below.
@@ -96,7 +96,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
                     {
                         Model.ContractorMainContact contact = row.Mapp(new Model.ContractorMainContact());
 
-                        mappedRows.TryAdd(index, contact);
+                        tmpDic.TryAdd(index, contact);
                     });
 
             }
@@ -104,7 +104,7 @@ namespace DordeTec.Lorvomex.Contractors.DAL
             // Rows are keyed by their enumeration index, so sorting the dictionary restores table
             // order even though Parallel.ForEach adds them out of order; only the first mapped row
             // is kept.
-            rs.Object = mappedRows.ToListSorted().FirstOrNew();
+            rs.Object = tmpDic.ToListSorted().FirstOrNew();
 
             // A failed or empty query still yields a non-null object here, so callers must check
             // Succes rather than null to detect a miss.

@@ -48,7 +48,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
             var get_data = GetTable(filters);
-            var mappedRows = new ConcurrentDictionary<long, DictionaryElements>();
+            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
             if (get_data.Succes)
             {
                 // Rows are mapped in parallel, so mapping can finish in any order. Each row is
@@ -56,7 +56,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 // duplicate key.
                 Parallel.ForEach(get_data.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                    {
-                       mappedRows.TryAdd(index, Mapp(row));
+                       tmpDic.TryAdd(index, Mapp(row));
                    });
             }
 
@@ -67,7 +67,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Exception = get_data.Exception,
                 Message = get_data.Message,
                 Succes = get_data.Succes,
-                Object = mappedRows.ToListSorted()
+                Object = tmpDic.ToListSorted()
             };
         }
         public ResultSet<List<DictionaryElements>> GetDatata_ByDictionary(int ElementKindId)
@@ -91,7 +91,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(List<int> ElementId)
         {
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
-            var elementsByIndex = new ConcurrentDictionary<long, DictionaryElements>();
+            var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
             Parallel.ForEach(ElementId, (row, state, index) =>
             {
@@ -100,7 +100,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 {
                     // An ID with no matching row stores the default value, which is null, so the
                     // list can hold nulls.
-                    elementsByIndex.TryAdd(index, elementResult.Object.FirstOrDefault());
+                    tmpDic.TryAdd(index, elementResult.Object.FirstOrDefault());
                 }
                 else
                 {
@@ -115,7 +115,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                     }
                 }
             });
-            result.Object = elementsByIndex.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
             result.ObjectCount = result.Object.Count;
 
             return result;

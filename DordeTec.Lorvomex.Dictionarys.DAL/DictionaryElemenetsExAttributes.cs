@@ -50,14 +50,14 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetData(List<AdvFilter> filters)
         {
             ResultSet<DataTable> ResData = GetTable(filters);
-            ConcurrentDictionary<long, DictionaryElements> mappedRows = new ConcurrentDictionary<long, DictionaryElements>();
+            ConcurrentDictionary<long, DictionaryElements> tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
             if (ResData.Succes)
             {
                 // Rows are mapped on several threads; the Parallel.ForEach index serves as the key
                 // so that ToListSorted can restore the row order the query returned.
                 Parallel.ForEach(ResData.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
-                    mappedRows.TryAdd(index, row.Mapp(new DictionaryElements()));
+                    tmpDic.TryAdd(index, row.Mapp(new DictionaryElements()));
                 });
             }
 
@@ -68,7 +68,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 Exception = ResData.Exception,
                 Message = ResData.Message,
                 Succes = ResData.Succes,
-                Object = mappedRows.ToListSorted(),
+                Object = tmpDic.ToListSorted(),
             };
 
         }
@@ -153,7 +153,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
         public ResultSet<List<DictionaryElements>> GetDatata_ByElementId(List<int> ElementId)
         {
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
-            ConcurrentDictionary<long, DictionaryElements> elementsByIndex = new ConcurrentDictionary<long, DictionaryElements>();
+            ConcurrentDictionary<long, DictionaryElements> tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
 
             // Runs one query per id in parallel; each result keeps its input position as the key,
@@ -166,7 +166,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                 {
                     // FirstOrDefault takes only the first row per id; an id with no match adds a
                     // null entry to the list.
-                    elementsByIndex.TryAdd(index, elementResult.Object.FirstOrDefault());
+                    tmpDic.TryAdd(index, elementResult.Object.FirstOrDefault());
                 }
                 else
                 {
@@ -178,7 +178,7 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
                     result.Succes = elementResult.Succes;
                 }
             });
-            result.Object = elementsByIndex.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
             result.ObjectCount = result.Object.Count;
 
             return result;

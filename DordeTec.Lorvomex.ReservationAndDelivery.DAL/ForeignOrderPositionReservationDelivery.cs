@@ -63,7 +63,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
             var resultSet = GetTable(filters);
 
-            var itemsByIndex = new ConcurrentDictionary<long, Model.ForeignOrderPositionReservationDelivery>();
+            var tmpDic = new ConcurrentDictionary<long, Model.ForeignOrderPositionReservationDelivery>();
 
             // On a failed query no rows are mapped and the list stays empty, while the failure is
             // carried over below.
@@ -75,7 +75,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 Parallel.ForEach(resultSet.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<Model.ForeignOrderPositionReservationDelivery>(new Model.ForeignOrderPositionReservationDelivery());
-                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
                 });
             }
             var resultSetCustom = new ResultSet<List<Model.ForeignOrderPositionReservationDelivery>>();
@@ -84,7 +84,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             resultSetCustom.Succes = resultSet.Succes;
             // ToListSorted orders by the loop index, giving back the order the rows had in the
             // query result.
-            resultSetCustom.Object = itemsByIndex.ToListSorted();
+            resultSetCustom.Object = tmpDic.ToListSorted();
             return resultSetCustom;
 
         }

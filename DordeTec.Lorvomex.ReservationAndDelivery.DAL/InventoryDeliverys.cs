@@ -63,7 +63,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
         public ResultSet<List<Model.InventoryDeliverys>> GetData(List<AdvFilter> filters)
         {
             var resultDt = GetTable(filters);
-            ConcurrentDictionary<long, Model.InventoryDeliverys> itemsByIndex = new ConcurrentDictionary<long, Model.InventoryDeliverys>();
+            ConcurrentDictionary<long, Model.InventoryDeliverys> tmpDic = new ConcurrentDictionary<long, Model.InventoryDeliverys>();
             ResultSet<List<Model.InventoryDeliverys>> resultObj = new ResultSet<List<Model.InventoryDeliverys>>();
 
             // When the query fails, no rows are mapped, and the failure is passed on only through
@@ -71,17 +71,17 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             if (resultDt.Succes)
             {
                 // Rows are mapped in parallel, so each item is stored under its row index to keep
-                // a stable key per source row. itemsByIndex is concurrent because several threads add to
+                // a stable key per source row. tmpDic is concurrent because several threads add to
                 // it.
                 Parallel.ForEach(resultDt.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<Model.InventoryDeliverys>(new Model.InventoryDeliverys());
-                    itemsByIndex.TryAdd(index, item.MappExtendedFields<Model.InventoryDeliverys>(FieldsDef, row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields<Model.InventoryDeliverys>(FieldsDef, row));
                 });
             }
 
             resultObj.SetInfo(resultDt.Info);
-            resultObj.Object = itemsByIndex.ToListSorted();
+            resultObj.Object = tmpDic.ToListSorted();
 
             return resultObj;
         }

@@ -97,7 +97,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             ResultSet<DataTable> rsTable = GetTable(filters);
 
             // Mapped and result
-            var itemsByIndex = new ConcurrentDictionary<long, InventoryDeliverysWithOperation>();
+            var tmpDic = new ConcurrentDictionary<long, InventoryDeliverysWithOperation>();
             var result = new ResultSet<List<InventoryDeliverysWithOperation>>();
             if (rsTable.Succes)
             {
@@ -106,12 +106,12 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                 Parallel.ForEach(rsTable.Object.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<InventoryDeliverysWithOperation>(new InventoryDeliverysWithOperation());
-                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef, row));
                 });
             }
             // Info is copied even when the query failed; Object is then an empty list, not null.
             result.SetInfo(rsTable.Info);
-            result.Object = itemsByIndex.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
             return result;
         }
 

@@ -77,7 +77,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
 
             var resultSet = GetTable(filters);
 
-            var itemsByIndex = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
+            var tmpDic = new ConcurrentDictionary<long, Model.WareHauseOutPositionDelivery>();
 
 
 
@@ -93,7 +93,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
                     // Rows are mapped in parallel, so the loop index is used as the key to keep
                     // each object tied to its row's position in the table.
                     var item = row.Mapp<Model.WareHauseOutPositionDelivery>(new Model.WareHauseOutPositionDelivery());
-                    itemsByIndex.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
+                    tmpDic.TryAdd(index, item.MappExtendedFields(FieldsDef,row));
                 });
             }
             // Success, message and exception are carried over even when mapping was skipped, so a
@@ -101,7 +101,7 @@ namespace DordeTec.Lorvomex.ReservationAndDelivery.DAL
             resultSetCustom.SetInfo(resultSet.Info);
             // ToListSorted restores row order from the index keys, since the parallel loop adds
             // entries in no fixed order.
-            resultSetCustom.Object = itemsByIndex.ToListSorted();
+            resultSetCustom.Object = tmpDic.ToListSorted();
             return resultSetCustom;
 
         }

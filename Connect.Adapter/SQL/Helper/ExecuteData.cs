@@ -225,7 +225,7 @@ namespace Connect.Adapter.SQL.Helper
             Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
             // Keyed by row index, so the parallel mapping can finish out of order and still be
             // sorted back into the source order.
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             var table = adapter.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql),out var IsDone, out var  XException,out var isNull,out var rowsCount);
 
@@ -236,7 +236,7 @@ namespace Connect.Adapter.SQL.Helper
                 Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    itemsByIndex.TryAdd(index, item);
+                    tmpDic.TryAdd(index, item);
                 });
 
 
@@ -252,7 +252,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Message = XException.AllMessage(1);
             // Items are ordered by their row index. For example, rows mapped in the order 2, 0, 1
             // come out as 0, 1, 2.
-            returnResult.Object = itemsByIndex.ToListSorted<T>();
+            returnResult.Object = tmpDic.ToListSorted<T>();
 
 
 
@@ -275,7 +275,7 @@ namespace Connect.Adapter.SQL.Helper
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
 
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             var table = adapter.SQL_GetFrom(command.GetProcedur(connection, InputValues, tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
 
@@ -284,7 +284,7 @@ namespace Connect.Adapter.SQL.Helper
                 Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    itemsByIndex.TryAdd(index, item);
+                    tmpDic.TryAdd(index, item);
                 });
 
 
@@ -297,7 +297,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Message = XException.AllMessage(1);
             // FirstOrNew picks the item from row 0, so an empty result gives a new T rather than
             // an exception.
-            returnResult.Object = itemsByIndex.ToListSorted<T>().FirstOrNew<T>();
+            returnResult.Object = tmpDic.ToListSorted<T>().FirstOrNew<T>();
 
 
 
@@ -321,7 +321,7 @@ namespace Connect.Adapter.SQL.Helper
 
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             // An empty parameter interface is used instead of null.
 
@@ -332,7 +332,7 @@ namespace Connect.Adapter.SQL.Helper
                 Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    itemsByIndex.TryAdd(index, item);
+                    tmpDic.TryAdd(index, item);
                 });
 
 
@@ -347,7 +347,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Succes = IsDone;
             returnResult.Exception = XException;
             returnResult.Message = XException.AllMessage(1);
-            returnResult.Object = itemsByIndex.ToListSorted<T>();
+            returnResult.Object = tmpDic.ToListSorted<T>();
 
             return returnResult;
         }
@@ -367,7 +367,7 @@ namespace Connect.Adapter.SQL.Helper
 
             ICommand command = new Command();
             Adapter.SQL.Readers.IAdapter adapter = new Adapter.SQL.Readers.Adapter();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
 
             var table = adapter.SQL_GetFrom(command.GetProcedur(connection, new Parameters().GetInterface(), tsql), out var IsDone, out var XException, out var isNull, out var rowsCount);
@@ -377,7 +377,7 @@ namespace Connect.Adapter.SQL.Helper
                 Parallel.ForEach(table.Rows.Cast<DataRow>(), (row, state, index) =>
                 {
                     var item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    itemsByIndex.TryAdd(index, item);
+                    tmpDic.TryAdd(index, item);
                 });
 
 
@@ -388,7 +388,7 @@ namespace Connect.Adapter.SQL.Helper
             returnResult.Succes = IsDone;
             returnResult.Exception = XException;
             returnResult.Message = XException.AllMessage(1);
-            returnResult.Object = itemsByIndex.ToListSorted<T>().FirstOrNew<T>();
+            returnResult.Object = tmpDic.ToListSorted<T>().FirstOrNew<T>();
 
 
 

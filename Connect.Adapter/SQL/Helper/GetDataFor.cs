@@ -31,7 +31,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             RowIndexPage<Dictionary<RowIndexInPage, T>> page = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
             ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>> r = new ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>>();
-            ConcurrentDictionary<LongSortedRowIndexInPage, T> itemsByIndex = new ConcurrentDictionary<LongSortedRowIndexInPage, T>();
+            ConcurrentDictionary<LongSortedRowIndexInPage, T> tmpDic = new ConcurrentDictionary<LongSortedRowIndexInPage, T>();
             RowIndexInPage pageInfo = new RowIndexInPage();
             // t.Object is read here before the null check below, so a successful result must
             // always carry a table.
@@ -44,7 +44,7 @@ namespace Connect.Adapter.SQL.Helper
                         RowIndexBaseModel model = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
                         // Keys wrap the row index, so two rows never collide and TryAdd does not
                         // drop a row.
-                        itemsByIndex.TryAdd(new LongSortedRowIndexInPage(index, new RowIndexInPage(model)), item);
+                        tmpDic.TryAdd(new LongSortedRowIndexInPage(index, new RowIndexInPage(model)), item);
                         // Written from several threads without a lock; the last writer wins.
                         pageInfo = new RowIndexInPage(model);
                     });
@@ -57,7 +57,7 @@ namespace Connect.Adapter.SQL.Helper
                 r.Object = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
                 r.Object.Page = new Dictionary<RowIndexInPage, T>();
             }
-            // On failure itemsByIndex is empty, so the caller gets an empty page with the failed Info
+            // On failure tmpDic is empty, so the caller gets an empty page with the failed Info
             // rather than a null Object.
             ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>> result = new ResultSet<RowIndexPage<Dictionary<RowIndexInPage, T>>>();
             result.Object = new RowIndexPage<Dictionary<RowIndexInPage, T>>();
@@ -66,7 +66,7 @@ namespace Connect.Adapter.SQL.Helper
             // and pageInfo is still the default.
             result.Object.Set(pageInfo);
             result.SetInfo(t.Info);
-            result.Object.Page = itemsByIndex.ToDictionaryWithRowIndexInPage();
+            result.Object.Page = tmpDic.ToDictionaryWithRowIndexInPage();
             return result;
         }
 
@@ -77,7 +77,7 @@ namespace Connect.Adapter.SQL.Helper
         public ResultSet<List<T>> Converter_DataTable_ToList(ResultSet<DataTable> t)
         {
             ResultSet<List<T>> r = new ResultSet<List<T>>();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
             // Success implies a non-null table; the rows are read before the later null check.
             if (t.Succes == true)
             {
@@ -85,7 +85,7 @@ namespace Connect.Adapter.SQL.Helper
                     (row, state, index) =>
                     {
                         T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                        itemsByIndex.TryAdd(index, item);
+                        tmpDic.TryAdd(index, item);
                     });
                 if (t.Object == null) r.Object = new List<T>();
             }
@@ -97,7 +97,7 @@ namespace Connect.Adapter.SQL.Helper
             // history.
             ResultSet<List<T>> result = new ResultSet<List<T>>();
             result.SetInfo(t.Info);
-            result.Object = itemsByIndex.ToListSorted();
+            result.Object = tmpDic.ToListSorted();
 
             return result;
         }
@@ -110,7 +110,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             RowIndexPage<List<T>> page = new RowIndexPage<List<T>>();
             ResultSet<RowIndexPage<List<T>>> r = new ResultSet<RowIndexPage<List<T>>>();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
             RowIndexInPage pageInfo = new RowIndexInPage();
             if (t.Succes == true)
             {
@@ -120,7 +120,7 @@ namespace Connect.Adapter.SQL.Helper
                         T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
 
                         RowIndexBaseModel model = row.Mapp<RowIndexBaseModel>(new RowIndexBaseModel { });
-                        itemsByIndex.TryAdd(index, item);
+                        tmpDic.TryAdd(index, item);
                         pageInfo = new RowIndexInPage(model);
                     });
                 if (t.Object == null) r.Object = new RowIndexPage<List<T>>();
@@ -135,7 +135,7 @@ namespace Connect.Adapter.SQL.Helper
             result.Object.Page = new List<T>();
             result.Object.Set(pageInfo);
             result.SetInfo(t.Info);
-            result.Object.Page = itemsByIndex.ToListSorted();
+            result.Object.Page = tmpDic.ToListSorted();
             return result;
         }
         #region Ctor
@@ -160,7 +160,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ResultSet<object> table = GD.GetSingle(parameters, tsql);
             ResultSet<T> r = new ResultSet<T>();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             ResultSet<T> result = new ResultSet<T>();
             result.SetInfo(table.Info);
@@ -184,7 +184,7 @@ namespace Connect.Adapter.SQL.Helper
         {
             ResultSet<object> table = GD.GetSingle(tsql);
             ResultSet<T> r = new ResultSet<T>();
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
 
             ResultSet<T> result = new ResultSet<T>();
             result.SetInfo(table.Info);
@@ -214,14 +214,14 @@ namespace Connect.Adapter.SQL.Helper
         /// </summary>
         public List<T> TableToObject(DataTable table)
         {
-            ConcurrentDictionary<long, T> itemsByIndex = new ConcurrentDictionary<long, T>();
+            ConcurrentDictionary<long, T> tmpDic = new ConcurrentDictionary<long, T>();
             Parallel.ForEach(table.Rows.Cast<DataRow>(),
                 (row, state, index) =>
                 {
                     T item = row.Mapp<T>(ClassExtension.GetNewClassObject<T>());
-                    itemsByIndex.TryAdd(index, item);
+                    tmpDic.TryAdd(index, item);
                 });
-            return itemsByIndex.ToListSorted();
+            return tmpDic.ToListSorted();
         }
         #endregion
 
