@@ -93,9 +93,9 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
             ResultSet<List<DictionaryElements>> result = new ResultSet<List<DictionaryElements>>();
             var tmpDic = new ConcurrentDictionary<long, DictionaryElements>();
             result.Succes = true;
-            Parallel.ForEach(ElementId, (row, state, index) =>
+            Parallel.ForEach(ElementId, (id, state, index) =>
             {
-                var elementResult = GetDatata_ByElementId(row);
+                var elementResult = GetDatata_ByElementId(id);
                 if (elementResult.Succes)
                 {
                     // An ID with no matching row stores the default value, which is null, so the

@@ -159,9 +159,9 @@ namespace DordeTec.Lorvomex.Dictionarys.DAL
             // Runs one query per id in parallel; each result keeps its input position as the key,
             // so the returned list follows the order of ElementId, not the order the queries
             // finish.
-            Parallel.ForEach(ElementId, (row, state, index) =>
+            Parallel.ForEach(ElementId, (id, state, index) =>
             {
-                ResultSet<List<DictionaryElements>> elementResult = GetDatata_ByElementId(row);
+                ResultSet<List<DictionaryElements>> elementResult = GetDatata_ByElementId(id);
                 if (elementResult.Succes)
                 {
                     // FirstOrDefault takes only the first row per id; an id with no match adds a
