@@ -122,8 +122,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
         public int Add(DocumentRepository.Model.Attachments attachments)
         {
-            var m = attachments;
-            return Add(m.guid, m.Version, m.type, m.name, m.ContentFormatId, m.ContentTypeId, m.Content, m.Size, m.CRC, m.Comments);
+            return Add(attachments.guid, attachments.Version, attachments.type, attachments.name, attachments.ContentFormatId, attachments.ContentTypeId, attachments.Content, attachments.Size, attachments.CRC, attachments.Comments);
         }
 
         /// <summary>
@@ -133,11 +132,10 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
         public ResultSet<DocumentRepository.Model.Attachments> AddModel(DocumentRepository.Model.Attachments attachments)
         {
             Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.Attachments> result = new Connect.Adapter.SQL.Helper.ResultSet<DocumentRepository.Model.Attachments>();
-           var m = attachments;
             int id;
             try
             {
-                id = Add(m.guid, m.Version, m.type, m.name, m.ContentFormatId, m.ContentTypeId, m.Content, m.Size, m.CRC, m.Comments);
+                id = Add(attachments.guid, attachments.Version, attachments.type, attachments.name, attachments.ContentFormatId, attachments.ContentTypeId, attachments.Content, attachments.Size, attachments.CRC, attachments.Comments);
             }
             catch (Exception ex)
             {
@@ -156,8 +154,7 @@ namespace DordeTec.Lorvomex.DocumentRepository.DAL
 
         public ResultSet<bool> Update(DocumentRepository.Model.Attachments attachments)
         {
-            var m = attachments;
-            return Update(m.guid, m.Version, m.type, m.name, m.ContentFormatId, m.ContentTypeId, m.Content, m.Size, m.CRC, m.Comments);
+            return Update(attachments.guid, attachments.Version, attachments.type, attachments.name, attachments.ContentFormatId, attachments.ContentTypeId, attachments.Content, attachments.Size, attachments.CRC, attachments.Comments);
         }
 
 
